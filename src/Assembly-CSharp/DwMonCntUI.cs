@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DwMonCntUI : MonoBehaviour
+{
+    void Start()
+    {
+    }
+	
+	void Update ()
+    {
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ReAssignShader : MonoBehaviour {
+	public Material	 m_material;
+	void Start () {
+		m_material.shader = Shader.Find("Custom/GlowShader");
+	}
+}

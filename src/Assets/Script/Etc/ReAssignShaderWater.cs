@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ReAssignShaderWater : MonoBehaviour {
+
+	public Material	 m_material;
+	void Start () {
+		m_material.shader = Shader.Find("Cartoon FX/Demo/Water Wiggle");
+	}
+}
