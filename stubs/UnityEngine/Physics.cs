@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine: physics (raycasts hit nothing), colliders, collisions and NavMeshAgent.
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public Transform transform;
+	}
+	public static class Physics
+	{
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
+	}
+	public class Collider : Component
+	{
+		public bool enabled = true, isTrigger;
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+	}
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+	}
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f, height = 2f;
+	}
+	public class CharacterController : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f, height = 2f;
+	}
+	public class Collision
+	{
+		public Collider collider;
+	}
+	public class NavMeshAgent : Behaviour
+	{
+		public float radius = 0.5f, height = 2f, speed = 3.5f, acceleration = 8f;
+		public bool autoBraking = true, autoRepath = true, updatePosition = true, updateRotation = true, isStopped;
+		public Vector3 velocity, destination;
+		public bool SetDestination(Vector3 target) { destination = target; isStopped = false; return true; }
+		public void Stop() { isStopped = true; }
+		public void Resume() { isStopped = false; }
+	}
+}

@@ -1,0 +1,138 @@
+// Stand-in for the Unity engine: Resources.Load from src/Assets/Resources (view descriptors, text files, placeholders), TextAsset, ScriptableObject.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		internal static int building;
+		internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static Dictionary<string, Type> types = new Dictionary<string, Type>();
+		static readonly string[] textExts = { ".txt", ".json", ".bytes", ".csv", ".xml", "" };
+		const int MaxDepth = 4;
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string key = path + "|" + systemTypeInstance.FullName;
+			if (!cache.TryGetValue(key, out Object o)) cache[key] = o = Build(path, systemTypeInstance);
+			return o;
+		}
+		public static void UnloadUnusedAssets() { }
+		static Object Build(string path, Type type)
+		{
+			string file = Path.Combine(EngineHost.ResourcesRoot ?? ".", path);
+			bool textWanted = type == typeof(Object) || type == typeof(TextAsset);
+			if (File.Exists(file + ".prefab") && type.IsAssignableFrom(typeof(GameObject))) return BuildView(File.ReadAllLines(file + ".prefab"), Path.GetFileName(path));
+			foreach (string ext in textExts)
+				if (textWanted && File.Exists(file + ext)) return new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
+			if (type == typeof(TextAsset)) return null;
+			if (type == typeof(Object) || type == typeof(GameObject)) return BuildView(new string[0], Path.GetFileName(path));
+			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+			var blank = (Object)Activator.CreateInstance(type);
+			blank.name = Path.GetFileName(path);
+			return blank;
+		}
+		static GameObject BuildView(string[] lines, string name)
+		{
+			building++;
+			try
+			{
+				var g = new GameObject(name);
+				var lengths = new Dictionary<string, int>();
+				foreach (string raw in lines)
+				{
+					string[] w = raw.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					if (w.Length == 2 && int.TryParse(w[1], out int n)) lengths[w[0]] = n;
+					else if (w.Length == 1 && !w[0].StartsWith("#"))
+					{
+						Type t = FindType(w[0]);
+						if (t != null) g.AddComponent(t);
+						else Console.WriteLine("Resources: no component type " + w[0] + " for " + name);
+					}
+				}
+				foreach (Component c in g.components.ToArray()) Fill(c, g.transform, lengths, 0);
+				return g;
+			}
+			finally { building--; }
+		}
+		static Type FindType(string name)
+		{
+			if (types.TryGetValue(name, out Type found)) return found;
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (a != typeof(Component).Assembly && Array.FindIndex(a.GetReferencedAssemblies(), r => r.Name == "Stubs") < 0) continue;
+				Type[] all;
+				try { all = a.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types; }
+				foreach (Type t in all)
+					if (t != null && (t.FullName == name || t.Name == name) && typeof(Component).IsAssignableFrom(t)) found = t;
+			}
+			if (found != null) types[name] = found;
+			return found;
+		}
+		static void Fill(object target, Transform owner, Dictionary<string, int> lengths, int depth)
+		{
+			if (depth >= MaxDepth) return;
+			for (Type t = target.GetType(); t != null && t != typeof(object) && t.Namespace != "UnityEngine"; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(target) != null) continue;
+					lengths.TryGetValue(f.Name, out int n);
+					object v;
+					if (f.FieldType.IsArray)
+					{
+						Type et = f.FieldType.GetElementType();
+						Array a = Array.CreateInstance(et, n);
+						for (int i = 0; i < n; i++) a.SetValue(Make(et, f.Name + "[" + i + "]", owner, lengths, depth), i);
+						v = a;
+					}
+					else if (Object.IsList(f.FieldType))
+					{
+						var l = (IList)Activator.CreateInstance(f.FieldType);
+						Type et = f.FieldType.GetGenericArguments()[0];
+						for (int i = 0; i < n; i++) l.Add(Make(et, f.Name + "[" + i + "]", owner, lengths, depth));
+						v = l;
+					}
+					else v = Make(f.FieldType, f.Name, owner, lengths, depth);
+					if (v != null) f.SetValue(target, v);
+				}
+		}
+		static object Make(Type t, string name, Transform owner, Dictionary<string, int> lengths, int depth)
+		{
+			if (t == typeof(string)) return "";
+			if (t == typeof(object) || t.IsValueType || t.IsAbstract || t.IsInterface || t.IsArray || t.ContainsGenericParameters) return null;
+			if (t == typeof(GameObject) || t == typeof(Transform) || typeof(Component).IsAssignableFrom(t))
+			{
+				var g = new GameObject(name);
+				g.transform.parent0 = owner; owner.children.Add(g.transform);
+				if (t == typeof(GameObject)) return g;
+				if (t == typeof(Transform)) return g.transform;
+				Component c = g.AddComponent(t);
+				Fill(c, g.transform, lengths, depth + 1);
+				return c;
+			}
+			if (t.GetConstructor(Type.EmptyTypes) == null || typeof(Delegate).IsAssignableFrom(t)) return null;
+			if (typeof(Object).IsAssignableFrom(t)) return Activator.CreateInstance(t);
+			if (!t.IsDefined(typeof(SerializableAttribute), false) || t.IsGenericType) return null;
+			object o = Activator.CreateInstance(t);
+			Fill(o, owner, lengths, depth + 1);
+			return o;
+		}
+	}
+	public class TextAsset : Object
+	{
+		public byte[] bytes { get; }
+		public string text { get; }
+		internal TextAsset(byte[] data)
+		{
+			bytes = data;
+			text = new StreamReader(new MemoryStream(data), true).ReadToEnd();
+		}
+	}
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+	}
+}
