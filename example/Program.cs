@@ -1,11 +1,88 @@
-// The host's part: filled by the issue on the start.
+// The host's part, as Unity plays it: points the game at the server given, builds the title scene's
+// root objects through the view loader, runs frames, and takes a person's taps and keys from standard input.
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
 namespace Example
 {
 public static class Program
 {
+	// The title scene's root objects (views under Resources/Scene/), which the game finds rather than creates.
+	public static readonly string[] SceneRoots = { "Main", "UIManager", "PopUpManager", "CameraManager", "EffectManager", "SoundManager",
+		"AssetManager", "ImageManager", "SkillManager", "InGameItemManager", "UnitPoolManager", "ResourceManager", "TitleManager" };
+
 	public static int Main(string[] args)
 	{
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:8080";
+		for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--server") server = args[i + 1];
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "game-example-data");
+		Start(server);
+		Thread input = new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lock (lines) lines.Enqueue(line); lock (lines) lines.Enqueue("quit"); });
+		input.IsBackground = true;
+		input.Start();
+		while (!EngineHost.QuitRequested)
+		{
+			string line = null;
+			lock (lines) if (lines.Count > 0) line = lines.Dequeue();
+			if (line != null) Command(line, Console.Out);
+			else { EngineHost.Frame(); Thread.Sleep((int)(EngineHost.FixedStep * 1000)); }
+		}
 		return 0;
+	}
+	static readonly System.Collections.Generic.Queue<string> lines = new System.Collections.Generic.Queue<string>();
+
+	// Points every fixed address of URLData at the server (keeping each path), then loads the scene.
+	public static void Start(string server)
+	{
+		server = server.TrimEnd('/');
+		URLData.m_BaseURL = Rehost(URLData.m_BaseURL, server);
+		URLData.m_BaseURLDev = Rehost(URLData.m_BaseURLDev, server);
+		URLData.m_EmergencyURL = Rehost(URLData.m_EmergencyURL, server);
+		URLData.m_BaseURLTWD = Rehost(URLData.m_BaseURLTWD, server);
+		URLData.m_BaseURLDevGALDAVIA = Rehost(URLData.m_BaseURLDevGALDAVIA, server);
+		URLData.m_EmergencyURLTWD = Rehost(URLData.m_EmergencyURLTWD, server);
+		foreach (string root in SceneRoots)
+		{
+			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scene/" + root));
+			go.name = root;
+		}
+	}
+
+	static string Rehost(string url, string server)
+	{
+		return server + new Uri(url).PathAndQuery;
+	}
+
+	// tap NAME | key NAME | show | wait N | quit
+	public static void Command(string line, TextWriter output)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 2);
+		string arg = words.Length > 1 ? words[1].Trim() : "";
+		switch (words[0])
+		{
+		case "tap":
+			foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem)))
+				if (item.gameObject.name == arg) { item.SimulateTap(); EngineHost.Frame(); return; }
+			output.WriteLine("no active button " + arg);
+			break;
+		case "key":
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg);
+			Input.SetKey(key, true); EngineHost.Frame(); Input.SetKey(key, false); EngineHost.Frame();
+			break;
+		case "show":
+			foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem))) output.WriteLine("button " + item.gameObject.name);
+			foreach (tk2dTextMesh text in UnityEngine.Object.FindObjectsOfType(typeof(tk2dTextMesh)))
+				if (!string.IsNullOrEmpty(text.text)) output.WriteLine("text " + text.gameObject.name + ": " + text.text);
+			break;
+		case "wait":
+			EngineHost.Run(arg.Length > 0 ? int.Parse(arg) : 1);
+			break;
+		case "quit":
+			EngineHost.Quit();
+			break;
+		}
 	}
 }
 }

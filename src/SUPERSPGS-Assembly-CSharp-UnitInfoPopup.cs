@@ -54,7 +54,7 @@ public class UnitInfoPopup : UIBase
 
 	public void set_ItemInfo()
 	{
-		itemInfoWindow.setEquipmentData(m_SelectItemObj);
+		itemInfoWindow.setEquipmentData(m_SelectItemObj, null);
 		set_ItemInfoPos(m_SelectItemObj);
 	}
 

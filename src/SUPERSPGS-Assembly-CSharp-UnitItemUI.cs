@@ -100,7 +100,7 @@ public class UnitItemUI : MonoBehaviour {
 
 	public void SetPartyImage() {
 		if( m_uiType == UnitItemType.MyUnit ) {
-			UserMain.instance.SetPartyImage(data, PartyImg);
+			UserMain.instance.SetPartyImage(data, PartyImg, -1);
 		}
 	}
 

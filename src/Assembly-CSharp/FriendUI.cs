@@ -35,7 +35,7 @@ public class FriendUI : UIBase {
 			if(GameData.LocaleCode == LOCALCODE.GALDAVIA){
 				selectTap = FriendTap.MyFriend;
 				
-				FriendBtn[0].gameObject.SetActive(GameData.LocaleCode == LOCALCODE.KOR);
+				FriendBtn[0].gameObject.SetActive(GameData.LocaleCode == LOCALCODE.KR);
 				
 				for(int i = FriendBtn.Length-1; i > 0; i--){
 					FriendBtn[i].transform.localPosition = FriendBtn[i-1].transform.localPosition;

@@ -66,7 +66,7 @@ public class EventPopup : UIBase {
 	}
 	
 	void TouchCafemove(){
-		if(GameData.LocaleCode == LOCALCODE.KOR){
+		if(GameData.LocaleCode == LOCALCODE.KR){
 			NativeBinding.StartWebView(TextData.CafeURL ,Screen.width , Screen.height, "btn_close",80,80,false);
 		}else if(GameData.LocaleCode == LOCALCODE.GALDAVIA){
 			PelvoNoManager.instance.OpenEventPage();

@@ -88,7 +88,7 @@ public class AssetManager : MonoBehaviour {
 	}
 		
 	// Sound LOAD
-	public AssetData LoadFX(string _name, loadCompleteDel del ) {
+	public AssetData LoadFX(string _name, loadCompleteDel del = null ) {
 		if( string.IsNullOrEmpty(_name) ) {
 			return null;
 		}

@@ -175,7 +175,7 @@ public class ResourceManager : MonoBehaviour {
     {
         get
         {
-            if (GameData.LocaleCode == LOCALCODE.KOR)
+            if (GameData.LocaleCode == LOCALCODE.KR)
             {
                 if (GameData.ProductVersion)
                 {

@@ -91,5 +91,14 @@ namespace UnityEngine
 						if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = new List<Object>();
+			foreach (GameObject g in EngineHost.live.ToArray())
+				if (g.activeInHierarchy)
+					foreach (Component c in g.components)
+						if (type.IsInstanceOfType(c)) found.Add(c);
+			return found.ToArray();
+		}
 	}
 }

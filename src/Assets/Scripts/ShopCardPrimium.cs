@@ -234,7 +234,7 @@ public class ShopCardEffect : GetFreshUnitUI {
 		} else {
 			if( GameData.selectUnitData != null ) {
 				UIManager.instance.release_UI( SoundIndex.NONE );
-				UIManager.instance.addUIMenu( UI_InfoType.Unit_Info ,SoundIndex.NONE );
+				UIManager.instance.addUIMenu( UI_InfoType.Unit_InfoPopup ,SoundIndex.NONE );
 			}
 		}
 	}

@@ -157,7 +157,7 @@ public class MissionManager
     #endregion
     #region 데이트 미션 체크
     // 데이트 미션 체크
-    public void AddDateMissionCntCheck(DateMissionType _type, int _Cnt)
+    public void AddDateMissionCntCheck(DateMissionType _type, int _Cnt = 1)
     {
         DateMissionCntCheck(_type, DateMissionClearCnt[(int)_type] + _Cnt);
     }

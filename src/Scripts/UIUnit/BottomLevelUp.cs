@@ -1,4 +1,4 @@
-using UnityEngine; using UI;
+using UnityEngine;
 using System.Collections.Generic;
 using System;
 

@@ -205,7 +205,7 @@ public class PrimiumGatchaEffect : UIBase
 
         UIManager.instance.Dismiss_UI();
         GameData.selectUnitData = UserMain.instance.get_UnitData(_index);
-        UIManager.instance.addUIMenu(UI_InfoType.Unit_InfoStore, SoundIndex.NONE);
+        UIManager.instance.addUIMenu(UI_InfoType.Unit_InfoPopup, SoundIndex.NONE);
     }
 
     private void startDel(EZAnimation anim)

@@ -29,7 +29,7 @@ public class AnimationComponent : ComponentBase{
 
 	public override void init()
 	{
-        GameObject obj = controller.Obj;
+        GameObject obj = controller.get_Obj();
 		this.ani = obj.GetComponentInChildren<Animation> ();
 		
 		foreach(AnimationState s in ani) 
@@ -82,11 +82,11 @@ public class AnimationComponent : ComponentBase{
 		
 		m_AniPlaySpeedDic[aniState] = speed;
 		if(ani == null) {
-			Debug.LogError(controller.Obj.name +" Ani NULL ");
+			Debug.LogError(controller.get_Obj().name +" Ani NULL ");
 			return;
 		}
 		if(ani.GetClip(get_AniName(aniState))== null) {
-			Debug.LogError(controller.Obj.name +" :"+ get_AniName(aniState) +" Ani Clip NULL");
+			Debug.LogError(controller.get_Obj().name +" :"+ get_AniName(aniState) +" Ani Clip NULL");
 			return;
 		}
 		ani[get_AniName(aniState)].speed = speed;
@@ -248,14 +248,14 @@ public class AnimationComponent : ComponentBase{
 	public void pauseAni(bool bPause)
 	{
 		if (ani == null) {
-			Debug.LogError(controller.Obj.name + " ani == null");
+			Debug.LogError(controller.get_Obj().name + " ani == null");
 			return;
 		}
 		if(bPause)
 		{
 			m_PauseAniName = null;
 			if (aniState == AniState.None || aniState == AniState.End) {
-				Debug.LogWarning (controller.Obj.name + "aniState " + aniState);
+				Debug.LogWarning (controller.get_Obj().name + "aniState " + aniState);
 				return;
 			}
 			this.m_nPauseAniSpeed = ani[get_AniName(aniState)].speed;
@@ -323,13 +323,13 @@ public class AttackComponent : ComponentBase
 	public override void init()
 	{
         
-        m_Owner = controller.Obj;
+        m_Owner = controller.get_Obj();
         //연계스킬 데이터
         normalAtkData = m_Owner.GetComponent<NormalAttackData>();
 
 
-		this.m_UnitDataTable = controller.UnitTable;
-		this.AttackDelay = controller.GetUnitData (UnitDataType.AttackSpeed);
+		this.m_UnitDataTable = controller.get_UnitTable();
+		this.AttackDelay = controller.get_UnitData (UnitDataType.AttackSpeed);
 		this.attackID = m_UnitDataTable.normalAttackIndex;
 		
         AttackDelayTime = 0.0f;
@@ -339,7 +339,7 @@ public class AttackComponent : ComponentBase
 		this.bUseAttackEffect = false;
 		this.bUseReadyEffect = false;
 		this.comType = ComponentType.AttackComponent;
-		controller.AttackDelay = AttackDelay;
+		controller.set_AttackDelay(AttackDelay);
 	}
 
 	public void set_AttackSpeed(float _aniSpeed, float _delay)
@@ -435,14 +435,14 @@ public class AttackComponent : ComponentBase
     public void set_Attack()
     {
         //연계스킬 데이터
-        if(normalAtkData.spaType != NormalAttackType.None)
+        if(normalAtkData.spaType != SPAType.None)
 		{
 			controller.add_ComponentInGame(new SPAComponent(normalAtkData,controller ,attackAniSpeed));
 		}
 
         state = State.Attacking;
-		if (controller.TeamType == TeamType.Hero && controller.UnitTable.isAtkAni) {
-			SoundManager.instance.playUnitFxSound(controller.UnitTable.normalAtkSnd, 0.6f);
+		if (controller.get_TeamType() == TeamType.Hero && controller.get_UnitTable().isAtkAni) {
+			SoundManager.instance.playUnitFxSound(controller.get_UnitTable().normalAtkSnd, 0.6f);
 
 		}
     }

@@ -271,7 +271,7 @@ public class ItemSetUI : UIBase
 		}else
 		if((get_UnitItem (equipType) == null) && (get_SelectItemData () != null))
 		{
-			if(selectUnitData != null && selectUnitData.unitType != default(MonsterType))
+			if(selectUnitData != null && selectUnitData.unitType != default(UnitType))
 			{
 				PopUpManager.instance.addAlertPopDialog(TextData.PopUpText[57]);
 				return;
@@ -283,7 +283,7 @@ public class ItemSetUI : UIBase
 		}else
 		if((get_UnitItem (equipType) != null) && (get_SelectItemData () != null))
 		{
-			if(selectUnitData != null && selectUnitData.unitType != default(MonsterType))
+			if(selectUnitData != null && selectUnitData.unitType != default(UnitType))
 			{
 				PopUpManager.instance.addAlertPopDialog(TextData.PopUpText[57]);
 				return;

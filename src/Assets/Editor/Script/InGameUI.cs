@@ -204,7 +204,7 @@ public class InGameUI : UIBase
 
     void speedButtonUI()
     {
-        BattleManager.instance.gameTimeState = BattleManager.instance.gameTimeState == 0 ? TimeState.Normal_Two : TimeState.Normal;
+        BattleManager.instance.gameTimeState = BattleManager.instance.gameTimeState == 0 ? TimeState.Double : TimeState.Normal;
         TimeManager.instance.set_TimeState(BattleManager.instance.gameTimeState);
         set_SpeedBtn();
     }

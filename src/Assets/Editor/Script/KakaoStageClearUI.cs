@@ -113,7 +113,7 @@ public class KakaoStageClearUI : UIBase
         playerIistItem.setPlayerInfo();
 
         setState(UIState.ExpUp);
-        if (TableDataManager.instance.get_StageData(GameData.SelectStage).dungeonType == (int)DungeonType.Story)
+        if (TableDataManager.instance.get_StageData(GameData.SelectStage).dungeonType == (int)DungeonType.Normal)
         {
             if (TextData.debug)
                 Debug.Log("GetGoBell: " + GameData.battleResultAdGoBell);

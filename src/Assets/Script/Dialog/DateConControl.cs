@@ -97,7 +97,7 @@ public class DateConControl : PopupControl
             if (SelectList.Count == MissionManager.instance.DateConCount)
             {
                 int eventOpenIndex = MissionManager.instance.DateConIndex;
-                NetManager.instance.SendReceiveMissionItemGet(NetRequest.GetMissionItem, eventOpenIndex, ReceiveDateMisson);
+                NetManager.instance.SendReceiveMissionItemGet((int)NetRequest.GetMissionItem, eventOpenIndex, ReceiveDateMisson);
             }
             else
             {
@@ -201,7 +201,7 @@ public class DateConControl : PopupControl
     {
         TouchOkButton();
 
-        if (UserMain.instance.EventShopIndex > 0&&GameData.LocaleCode==LocaleCode.Kor)
+        if (UserMain.instance.EventShopIndex > 0&&GameData.LocaleCode==LOCALCODE.KR)
         {
             //이벤트 샵 공지
             PopUpManager.instance.addPopDialog(PopUpUI.EventShopPopup, new PopupData(PopupType.Notice, string.Empty));

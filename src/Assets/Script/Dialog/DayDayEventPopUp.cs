@@ -67,7 +67,7 @@ public class DayDayEventPopUp : PopupControl
         if (sendCnt >= UserMain.instance.missionLwdLst.Count)
             TouchOkButton();
         else
-            NetManager.instance.SendReceiveMissionItemGet(NetRequest.GetMissionItem,UserMain.instance.missionLwdLst[sendCnt], ReceiveMissionItem);
+            NetManager.instance.SendReceiveMissionItemGet((int)NetRequest.GetMissionItem,UserMain.instance.missionLwdLst[sendCnt], ReceiveMissionItem);
     }
 
     //출석 보상 받기.

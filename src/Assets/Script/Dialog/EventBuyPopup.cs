@@ -113,7 +113,7 @@ public class EventBuyPopup : PopupControl
     //아이템 구매후 결과처리.
     void CashBuyItemResult(InAppResult _result, string _msg, string _signature)
     {
-        if (_result == InAppResult.Success)
+        if (_result == InAppResult.SUCCESS)
         {
             NetManager.instance.SendBuyItem(m_pShopData.Index, _msg, _signature, WebResultBuyItem);//서버에 구매 응답처리
         }

@@ -13,7 +13,7 @@ public class ParticleSizeFromUnit : MonoBehaviour
         {
             unitTrans = transform;
         }
-        if (Main.instance.mainState > MainState.MAINMENU ||
+        if (Main.instance.mainState > MainState.Menu ||
             UserMain.instance.optionData.LowOption)
         {
             foreach (GameObject UIBattleEffect in GUIParticle)

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ClientCommon;
-using ClientCommonUtil;
 
 public class CastleManager {
 

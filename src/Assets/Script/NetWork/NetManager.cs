@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MiniJSON;
 using System.Text;
 using System;
-using Packet;
 
 public class NetManager : MonoBehaviour
 {
@@ -717,7 +716,7 @@ public class NetManager : MonoBehaviour
     public void registerReq(string _nickname, netReciveDataDel del)
     {
         PacketForm form = new PacketForm();
-        if (GameData.LocaleCode == Localize.KO)
+        if (GameData.LocaleCode == LOCALCODE.KR)
         {
             form.AddData(NetJsonKey.BandID, UserMain.instance.PlatformUserID); //BandID
         }
@@ -739,7 +738,7 @@ public class NetManager : MonoBehaviour
         form.AddData(NetJsonKey.UserURL, AES256Cipher.AES_encrypt(UserMain.instance.PlatformProfileImageURL));
         // japan call IS
         // add PelvoNoManager user data
-        if (GameData.LocaleCode == Localize.KO)
+        if (GameData.LocaleCode == LOCALCODE.KR)
         {
             sendMessage(NetRequest.SetMemberJoin, form, del);
         }
@@ -809,7 +808,7 @@ public class NetManager : MonoBehaviour
         form.AddData(NetJsonKey.Version, URLData.GAME_VERSION);
 
         // add PelvoNoManager user data
-        if (GameData.LocaleCode == Localize.KO)
+        if (GameData.LocaleCode == LOCALCODE.KR)
         {
             sendMessage(NetRequest.SetMemberLogin, form, del);
         }

@@ -262,7 +262,7 @@ public class UnitUiManager : UIBase
 
   void TouchMaxUnitUp()
   {
-    if (SelectUnitData.unitType != UnitType.MyUnit)
+    if (SelectUnitData.unitType != UnitType.Normal)
     {
       PopUpManager.instance.addAlertPopDialog(TextData.UnitUI[22]);
       return;
@@ -301,7 +301,7 @@ public class UnitUiManager : UIBase
 
   void TouchSkillUp()
   {
-    if (SelectUnitData.unitType != UnitType.MyUnit)
+    if (SelectUnitData.unitType != UnitType.Normal)
     {
       PopUpManager.instance.addAlertPopDialog(TextData.UnitUI[23]);
       return;
@@ -339,7 +339,7 @@ public class UnitUiManager : UIBase
       return;
     }
 
-    if (SelectUnitData.unitType != UnitType.MyUnit)
+    if (SelectUnitData.unitType != UnitType.Normal)
     {
       PopUpManager.instance.addAlertPopDialog(TextData.UnitUI[35]);
       return;
@@ -1333,7 +1333,7 @@ public class UnitUiManager : UIBase
       return;
     }
 
-    if (GameData.LocaleCode == CrossPlatformLibrary.Ads.LocaleCode.kr)
+    if (GameData.LocaleCode == LOCALCODE.KR)
     {
       SelectBottomMenu(7);
     }

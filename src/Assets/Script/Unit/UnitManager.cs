@@ -385,7 +385,7 @@ public class UnitManager
 				if(con.get_UnitAtt() != att)
 				continue;
 			
-			if(attackType != UnitAttackType.NONE)
+			if(attackType != UnitAttackType.None)
 				if(con.get_UnitAttackType() != attackType)
 				continue;
 
@@ -426,7 +426,7 @@ public class UnitManager
 				if(con.get_UnitAtt() != att)
 				continue;
 			
-			if(attackType != UnitAttackType.NONE)
+			if(attackType != UnitAttackType.None)
 				if(con.get_UnitAttackType() != attackType)
 				continue;
 
@@ -490,7 +490,7 @@ public class UnitManager
 				if(con.get_UnitAtt() != att)
 					continue;
 			
-			if(attackType != UnitAttackType.NONE)
+			if(attackType != UnitAttackType.None)
 				if(con.get_UnitAttackType() != attackType)
 					continue;
 

@@ -133,7 +133,7 @@ public class HeroAIComponent : AIComponent {
                     }
                     else
                     {
-                        ComponentController targetController = UnitManager.instance.get_AssistantUnit(AssistUnitType.HighDamage, this.controller, myTeamType);
+                        ComponentController targetController = UnitManager.instance.get_AssistantUnit(AssistUnitType.AttackHighDamageHero, this.controller, myTeamType);
                         set_AssisterUnit(targetController);
                     }
                 }

@@ -1,4 +1,3 @@
-using NaSrcBase;
 using UnityEngine;
 
 public class MonsterAIComponent : AIComponent {

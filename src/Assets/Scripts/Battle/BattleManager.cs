@@ -547,7 +547,7 @@ public class BattleManager
 
     void tipPopupResult(PopResult res, object param)
     {
-        if (res == PopResult.Yes || res == PopResult.Ok)
+        if (res == PopResult.Yes || res == PopResult.OK)
         {
             TipPopupType type = (TipPopupType)((int)param);
 
@@ -1059,7 +1059,7 @@ public class BattleManager
         }
         else
         {
-            if(GameData.SelectDungeonType == DungeonType.Story)
+            if(GameData.SelectDungeonType == DungeonType.Normal)
             {
                 int currentStage = UserMain.instance.currentStage;
                 if (currentStage + 1 == StageManager.instance.stageNum)

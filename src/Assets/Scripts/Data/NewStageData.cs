@@ -35,7 +35,7 @@ public class NewStageData
 		m_nDungeonType = m_nStgIDX >> 13;
 		m_nWorldIndex = (m_nStgIDX - (m_nDungeonType << 13)) >> 6;
 		m_nStageIndex = (m_nStgIDX - ((m_nDungeonType << 13) + (m_nWorldIndex << 6)));
-		if(m_nDungeonType == (int)DungeonType.Main)
+		if(m_nDungeonType == (int)DungeonType.Normal)
 		{
 			m_nUIMapNum = TableDataManager.StageUINum++;
 		}
@@ -158,7 +158,7 @@ public class NewStageData
 	{
 		get 
 		{
-			if(m_nDungeonType == (int)DungeonType.Main)
+			if(m_nDungeonType == (int)DungeonType.Normal)
 			{
 				return m_nUseStamina + GameData.SelectStageMode - 1;
 			}

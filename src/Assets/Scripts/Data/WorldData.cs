@@ -35,7 +35,7 @@ public class WorldData
 
 		m_StageList = TableDataManager.instance.getWorldStageList(m_nDungeonType, m_nWorldIndex);
 		
-		if(m_nDungeonType == (int)DungeonType.Main)
+		if(m_nDungeonType == (int)DungeonType.Normal)
 		{
 			m_nMinStageIndex = m_StageList[0];
 			m_nMaxStageIndex = m_StageList[m_StageList.Count-1];

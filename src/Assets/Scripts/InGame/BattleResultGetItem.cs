@@ -54,7 +54,7 @@ public class BattleResultGetItem : UIBase
 	}
 
 	void update_ZoomOut(){
-		if( CameraManager.instance.mainCameraState == CameraManager.MainCameraState.IDLE)
+		if( CameraManager.instance.mainCameraState == MainCameraState.None)
 		{
 			if(BattleManager.instance.battleResult == BattleResult.Lose || InGameItemManager.instance.itemList.Count <= 0){
 				set_End();

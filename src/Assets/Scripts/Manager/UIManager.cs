@@ -460,7 +460,7 @@ public class UIManager : MonoBehaviour {
 				release_AllUI();
 			}else{				
 				// 같은 영웅정보를 보는 경우 스킵
-				if( m_pUIBaseList[m_pUIBaseList.Count-1].uiInfoType != UI_InfoType.Unit_Info)						
+				if( m_pUIBaseList[m_pUIBaseList.Count-1].uiInfoType != UI_InfoType.Unit_InfoPopup)						
 					return;
 			}
 		}
@@ -681,7 +681,7 @@ public class UIManager : MonoBehaviour {
 	#region battle result
 	public void end_Battle()
 	{
-		if(GameData.SelectDungeonType == DefineClass.DUNGEON_SOLO)
+		if(GameData.SelectDungeonType == DungeonType.Normal)
 		{
 			instance.newUIMenu(UI_Type.MapUI, UI_InfoType.Map_WorldMapUI,SoundIndex.NONE);						
 		}else{
@@ -816,7 +816,7 @@ public class UIManager : MonoBehaviour {
 			// 다른 이미지 해상도를 위해 리소스 이름에 '_GALDAVIA'를 추가한다
 			if( GameData.LocaleCode == LOCALCODE.GALDAVIA)
 			{
-				 if(_infoType == UI_InfoType.TitleUI || _infoType == UI_InfoType.NONE)
+				 if(_infoType == UI_InfoType.TitleUI || _infoType == UI_InfoType.Lobby_Menu)
 				 {
 					uiStr += "_GALDAVIA";
 				 }

@@ -104,7 +104,7 @@ public class BottomSumUnit : BottomUIBase {
 			return;
 		}
 
-		if(_unitData.unitType != UnitType.MONSTER) {
+		if(_unitData.unitType != UnitType.Normal) {
 			PopUpManager.instance.addAlertPopDialog(TextData.UnitUI[25]);
             return;
 		}

@@ -15,8 +15,8 @@ public class ItemInvenWindow : MonoBehaviour {
     float MinMoveLen = 100;
 
     // sort type
-    EquipmentSortType levelSortType = EquipmentSortType.Nothing;
-    EquipmentSortType rareSortType = EquipmentSortType.Nothing;
+    EquipmentSortType levelSortType = EquipmentSortType.None;
+    EquipmentSortType rareSortType = EquipmentSortType.None;
 
     public tk2dUIItem sortBtnLevel;
     public tk2dUIItem sortBtnRare;
@@ -274,12 +274,12 @@ public class ItemInvenWindow : MonoBehaviour {
     void init_SortBtn() {
         if (GameData.EquipItemSortType == EquipmentSortType.LevelUp || GameData.EquipItemSortType == EquipmentSortType.LevelDown) {
             levelSortType = GameData.EquipItemSortType;
-            if (rareSortType == EquipmentSortType.Nothing) {
+            if (rareSortType == EquipmentSortType.None) {
                 rareSortType = EquipmentSortType.RareUp;
             }
         }
         else {
-            if (levelSortType == EquipmentSortType.Nothing) {
+            if (levelSortType == EquipmentSortType.None) {
                 levelSortType = EquipmentSortType.LevelUp;
             }
             rareSortType = GameData.EquipItemSortType;

@@ -386,12 +386,12 @@ public class TutoManager : MonoBehaviour {
             PopUpManager.instance.addPopDialog(PopUpUI.DateConPopup, new PopupData(string.Empty));
         }
 
-        if (UserMain.instance.newUserRwd > 0 && GameData.LocaleCode == LocaleCode.KR)
+        if (UserMain.instance.newUserRwd > 0 && GameData.LocaleCode == LOCALCODE.KR)
         {
             PopUpManager.instance.addPopDialog(PopUpUI.DayDayEventPopup, new PopupData(PopupType.Notice, URLData.Day5EventURL));
         }
 
-        if (GameData.LocaleCode == LocaleCode.KR)
+        if (GameData.LocaleCode == LOCALCODE.KR)
         {
             PopUpManager.instance.addPopDialog(PopUpUI.ImgUrlPopup, new PopupData(PopupType.Notice, URLData.FirstUserURL));
         }

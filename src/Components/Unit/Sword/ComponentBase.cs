@@ -15,7 +15,7 @@ public abstract class ComponentBase  {
 	public ComponentBase(ComponentController control)
 	{
 		m_Controller = control;
-		m_nUniqueID = m_Controller.UniqueID;
+		m_nUniqueID = m_Controller.get_UniqueID();
 	}
 		
 	

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO;
-using DefineClass;
-using DataTableDefine;
+using static DefineClass;
 
 public class PartyUnitIconObj : MonoBehaviour
 {
@@ -78,7 +77,7 @@ public class PartyUnitIconObj : MonoBehaviour
 		}	
 	}
 
-	public void set_PartyUnit( UnitData _unitData, PartyUnitClickDel _del, int _index )
+	public void set_PartyUnit( UnitData _unitData, PartyUnitClickDel _del = null, int _index = 0 )
 	{
 		transform.localScale = Vector3.one; // 크기 초기화
 		

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO;
-using DefineClass;
-using DataTableDefine;
+using static DefineClass;
 
 public class UnitBookIconObj : MonoBehaviour
 {

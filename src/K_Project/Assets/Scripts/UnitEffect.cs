@@ -1,8 +1,7 @@
 using System;
 
 using UnityEngine;
-using DefineClass;
-using DataTableDefine;
+using static DefineClass;
 
 public class UnitEffect : MonoBehaviour
 {

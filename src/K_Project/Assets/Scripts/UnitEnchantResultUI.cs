@@ -1,6 +1,5 @@
 using UnityEngine;
-using DefineClass;
-using DataTableDefine;
+using static DefineClass;
 
 public class UnitEnchantResultUI : GetFreshUnitUI
 {

@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
 using System.IO;
-using DefineClass;
-using DataTableDefine;
+using static DefineClass;
 
 public class UnitIconObj : MonoBehaviour
 {

@@ -39,7 +39,7 @@ public class TNKManager : TnkAd.EventHandler
 		{
 			TNK_ON = false;
 		}
-        else if (GameData.LocaleCode == LOCALCODE.KOR
+        else if (GameData.LocaleCode == LOCALCODE.KR
             && URLData.getMarketID() == (int)MARKET_TYPE.MARKET_AMAZON)
         {
             TNK_ON = false;

@@ -241,7 +241,7 @@ public class NewWorldMapUI : UIBase {
 	
 	// Update is called once per frame
 	void Update () {
-		if( BattleManager.instance.tipPopupType != TipPopopType.None )
+		if( BattleManager.instance.tipPopupType != TipPopupType.None )
 		{
 			if( !TutoManager.instance.TutoPlayCheck() )
 			{

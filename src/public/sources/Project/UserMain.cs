@@ -357,7 +357,7 @@ public class UserMain
 			FirstBuyFlg = System.Convert.ToInt32(UserInfo["FirstBuyFlg"]) == 1;
 		}
 
-		if(GameData.LocaleCode == LOCALCODE.KR5 && _data.ContainsKey("GudInfo"))
+		if(GameData.LocaleCode == LOCALCODE.KR && _data.ContainsKey("GudInfo"))
 		{
 			GuildManager.instance.setGuildData(false,_data);
 			GuildManager.instance.requestGuildMemberData();
@@ -1672,7 +1672,7 @@ public class UserMain
 	void MarketReviewPopup()
 	{
 		string strMsg = string.Empty;
-		if(GameData.LocaleCode == LOCALCODE.KR5)
+		if(GameData.LocaleCode == LOCALCODE.KR)
 		{
 			strMsg = "까몬이는 재밌게 즐기고 계신가요?\n좋은 칭찬 한마디는\n개발진을 춤추게 합니다.\n이동하시겠습니까?\n(댓글 작성시 10금방울 선물 지급)";
 		}

@@ -194,7 +194,7 @@ public class UserBattleUI : UIBase
 
 	void speedButtonUI()
 	{
-		BattleManager.instance.gameTimeState = BattleManager.instance.gameTimeState == TimeState.Normal ? TimeState.X2 : TimeState.Normal;
+		BattleManager.instance.gameTimeState = BattleManager.instance.gameTimeState == TimeState.Normal ? TimeState.Double : TimeState.Normal;
 		TimeManager.instance.set_TimeState(BattleManager.instance.gameTimeState);
 
 		set_SpeedBtn();

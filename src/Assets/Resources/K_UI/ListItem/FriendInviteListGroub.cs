@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using KakaoFriends;
+using Friend = KakaoFriends.Friend;
 
 public class FriendInviteListGroub : MonoBehaviour
 {

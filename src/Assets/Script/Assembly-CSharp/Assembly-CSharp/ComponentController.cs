@@ -958,10 +958,10 @@ public class ComponentController
 
     public void setNormalAttack(int damage)
     {
-        if (get_TeamType() == TeamType.Mon && get_TargetUnit() == null)
+        if (get_TeamType() == TeamType.Monster && get_TargetUnit() == null)
         {
             BattleManager.instance.set_DamageCastle(damage);
-            EffectManager.instance.playMonsterHitEffect(null, new Vector3(get_Pos().x, 8, CastleManager.instance.ATTACK_POSITION_Z()), Quaternion.identity, true, 0, Att.Max);
+            EffectManager.instance.playMonsterHitEffect(null, new Vector3(get_Pos().x, 8, CastleManager.instance.ATTACK_POSITION_Z()), Quaternion.identity, true, 0, Att.Max, DamageEffType.Normal, false);
         }
         else if(get_TargetUnit() != null)
         {
@@ -1110,7 +1110,7 @@ public class ComponentController
                 CameraManager.instance.SetShakeCameara();
             }
             //레이드중 영웅- > 보스 일때 
-            if (BattleManager.instance.bRaidBattle && get_TeamType() == TeamType.Mon && damage.con != null && damage.con.raidIndex == RaidManager.instance.MyUnitIndex)
+            if (BattleManager.instance.bRaidBattle && get_TeamType() == TeamType.Monster && damage.con != null && damage.con.raidIndex == RaidManager.instance.MyUnitIndex)
             {
 
                 BattleManager.instance.myDamage += setDamage;
@@ -1197,7 +1197,7 @@ public class ComponentController
                 EffectManager.instance.make_FriendDieEffect(get_UnitEventHandler().damageTrnas.position);
             }
         }
-        else if (teamType == TeamType.Mon)
+        else if (teamType == TeamType.Monster)
         {
             if (unitOwnerType != UNIT_OWNER.UnitCopy)
             {
@@ -1551,11 +1551,11 @@ public class ComponentController
 
         if (get_TeamType() == TeamType.Hero)
         {
-            getType = (skillTargetType == SkillCondiTargetType.MyTeam ? TeamType.Hero : TeamType.Mon);
+            getType = (skillTargetType == SkillCondiTargetType.MyTeam ? TeamType.Hero : TeamType.Monster);
         }
-        else if (get_TeamType() == TeamType.Mon)
+        else if (get_TeamType() == TeamType.Monster)
         {
-            getType = (skillTargetType == SkillCondiTargetType.MyTeam ? TeamType.Mon : TeamType.Hero);
+            getType = (skillTargetType == SkillCondiTargetType.MyTeam ? TeamType.Monster : TeamType.Hero);
         }
 
         return getType;

@@ -453,7 +453,7 @@ public class Main : MonoBehaviour
 	
 	public void NetErrorReLogin(PopResult _result, object o)
 	{
-		if(_result == PopResult.Ok || _result == PopResult.Yes)
+		if(_result == PopResult.OK || _result == PopResult.Yes)
 		{
 			restartGame();
 		}
@@ -461,7 +461,7 @@ public class Main : MonoBehaviour
 	
 	public void NetErrorServerDie(PopResult _result, object o)
 	{
-		if(_result == PopResult.Ok || _result == PopResult.Yes)
+		if(_result == PopResult.OK || _result == PopResult.Yes)
 		{
 			ApplicationQuit();
 		}
@@ -495,16 +495,16 @@ public class Main : MonoBehaviour
 		else if (MissionManager.instance.DateConCount > 0)
 		{
 			PopUpManager.instance.addPopDialog(PopUpUI.DateConPopup, new PopupData(string.Empty));
-			if (UserMain.instance.isDay20RwdUser && GameData.LocaleCode == LOCALCODE.KOR)
+			if (UserMain.instance.isDay20RwdUser && GameData.LocaleCode == LOCALCODE.KR)
 			{
 				PopUpManager.instance.addPopDialog(PopUpUI.ImgUrlPopup, new PopupData(PopupType.Notice, URLData.Day20RwdUserURL));
 			}
-			if (UserMain.instance.newUserRwd > 0 && GameData.LocaleCode == LOCALCODE.KOR)
+			if (UserMain.instance.newUserRwd > 0 && GameData.LocaleCode == LOCALCODE.KR)
 			{
 				PopUpManager.instance.addPopDialog(PopUpUI.DayDayEventPopup, new PopupData(PopupType.Notice, URLData.Day5EventURL));
 			}
 		}
-		else if (UserMain.instance.EventShopIndex > 0 && GameData.LocaleCode == LOCALCODE.KOR)
+		else if (UserMain.instance.EventShopIndex > 0 && GameData.LocaleCode == LOCALCODE.KR)
 		{
 			PopUpManager.instance.addPopDialog (PopUpUI.EventShopPopup, new PopupData (PopupType.Notice, string.Empty));
 		}
@@ -574,7 +574,7 @@ public class Main : MonoBehaviour
 		yield return new WaitForSeconds(1.0f);
 		
 		string _msg = string.Empty;
-		if(GameData.LocaleCode == LOCALCODE.KOR)
+		if(GameData.LocaleCode == LOCALCODE.KR)
 		{ 
 			_msg = "군주님들의 칭찬 한마디에\n아주 그냥 좋아서 난리입니다.\n다시 한번 감사드리며" +
 										"\n선물은 우편함에서 받으실 수 있습니다.\n좋은 게임성으로 보답하겠습니다.";

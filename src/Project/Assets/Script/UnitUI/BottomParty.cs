@@ -152,7 +152,7 @@ public class BottomParty : BottomUIBase
         SelecIndex = _index;
         SetPartyList();
         Vector3 pos = new Vector3(100 * _index - 1, 2, -0.1f);
-        this.TransAni.position(SelectBackImg.gameObject).set(pos, 0.1f);
+        TransAni.position(SelectBackImg.gameObject).set(pos, 0.1f);
         SetState(this.state);
 
     }

@@ -163,7 +163,7 @@ public class GuildMainUI : UIBase
 		if( _data != null )
 		{
 			GuildManager.instance.NetRankTimer = DateTime.Now.AddMinutes(30);
-	        GuildManager.instance.GuildRankingData = _data;
+	        GuildManager.instance.set_GuildRankingData(_data);
 		}
         SetSubUI(selectTap);
     }

@@ -90,7 +90,7 @@ public class HeroMissionListItem : MonoBehaviour {
 
 		ReceiveButton.gameObject.SetActive (ResultCheck && buttonOn );
 
-		if(GameData.LocaleCode == LocaleCode.JPN)
+		if(GameData.LocaleCode == LOCALCODE.JPN)
 		{
 			set_DogamBuffBtn();
 
@@ -215,7 +215,7 @@ public class HeroMissionListItem : MonoBehaviour {
 
 		UIMissionList.instance.ResetMissionCnt ();
 
-		if(GameData.LocaleCode == LocaleCode.JPN)set_DogamBuffBtn();
+		if(GameData.LocaleCode == LOCALCODE.JPN)set_DogamBuffBtn();
 	}
 
 }

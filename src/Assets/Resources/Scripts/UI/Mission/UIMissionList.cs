@@ -238,7 +238,7 @@ public class UIMissionList : UIBase {
 
 		ListCount = 0;
 
-		if (GameData.LocaleCode == LocaleCode.JPN) {
+		if (GameData.LocaleCode == LOCALCODE.JPN) {
 			if ((int)Kind == (int)MissionUIKind.DateMissionUi) {
 				DateMissionBannerAdd();
 				ListCount ++;

@@ -123,7 +123,7 @@ public class PrologueUI : MonoBehaviour {
 			case PrologeState.TalkEnd:
 				if( string.IsNullOrEmpty(userName)) {
 					userName = TextData.GlovalText[72];
-				} else if( GameData.LocaleCode == LocaleCode.KOR ) { 
+				} else if( GameData.LocaleCode == LOCALCODE.KR ) { 
 					userName += TextData.GlovalText[73];
 				}
 					
@@ -303,7 +303,7 @@ public class PrologueUI : MonoBehaviour {
         if (resultCode == 0 || resultCode == 213)
         {
             UserMain.instance.UserID = JsonDecode.toLong("UserID", data);
-            Debug.Log(UserMain.instance.UserID.ToString().Red());
+            Debug.Log(TextData.Red(UserMain.instance.UserID.ToString()));
             JsonDecode.Decode(ref URLData.SessionID, "SessionID", data);
             if (data.ContainsKey("Day20Rwd"))
             {

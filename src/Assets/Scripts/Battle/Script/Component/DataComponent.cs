@@ -73,7 +73,7 @@ public class DataComponent : ComponentBase
 
     public void set_UnitData(UnitData unit, UnitTableData table, TeamType _teamType)
     {
-		if( BattleManager.instance.bUserBattle == false && _teamType == TeamType.Mons
+		if( BattleManager.instance.bUserBattle == false && _teamType == TeamType.Monster
            && unit.unitType == UnitType.Boss
 			&& GameData.SelectStageMode == (int)StageMode.TRIAL_OF_TOWER
 			)
@@ -318,7 +318,7 @@ public class DataComponent : ComponentBase
         {
             return unitData.rankSkillCondiValue;
         }
-        else if (this.get_TeamType() == TeamType.Mons)
+        else if (this.get_TeamType() == TeamType.Monster)
         {
             if ( unitData.unitType == UnitType.Boss || unitData.unitType == UnitType.Special)
             {

@@ -72,7 +72,7 @@ public class OptionMain : UIBase
         for (int i = 0; i < ButtonText.Length; i++)
             ButtonText[i].text = TextData.GlovalText[44 + i];
 
-        int nSum = (int)GameData.LocaleCode == (int)LOCALCODE.KO ? (UserMain.instance.GuestUser ? 57 : 56) : 57;
+        int nSum = (int)GameData.LocaleCode == (int)LOCALCODE.KR ? (UserMain.instance.GuestUser ? 57 : 56) : 57;
 		
         kakaoIDText.text = string.Format(TextData.GlovalText[nSum], UserMain.instance.PlatformUserID );
 	}
@@ -199,7 +199,7 @@ public class OptionMain : UIBase
 	// 고객센터 이메일!!
 	void TouchHelpEmail()
 	{
-        if((int)GameData.LocaleCode == (int)LOCALCODE.KO)
+        if((int)GameData.LocaleCode == (int)LOCALCODE.KR)
         {
             string url = string.Format("mailto:help@support.example?subject=까불지마 몬스터 문의[UserID:{0}]", UserMain.instance.PlatformUserID);
 
@@ -212,7 +212,7 @@ public class OptionMain : UIBase
 	#region **********홈페이지, 카페 이동.
 	void TouchCafemove()
 	{
-        if((int)GameData.LocaleCode == (int)LOCALCODE.KO)
+        if((int)GameData.LocaleCode == (int)LOCALCODE.KR)
         {
             NativeBinding.StartWebView(TextData.CafeURL, Screen.width, Screen.height, "btn_close", 80, 80, false);
         }else if (GameData.LocaleCode == LOCALCODE.GALDAVIA)
@@ -236,7 +236,7 @@ public class OptionMain : UIBase
 		if( _result == PopResult.Yes)
 		{
 			//카카오 언링크 한 다음 회원 탈퇴.
-            if((int)GameData.LocaleCode == (int)LOCALCODE.KO)
+            if((int)GameData.LocaleCode == (int)LOCALCODE.KR)
             {
                 KakaoManager.instance.KakaoUnRegist(KakaoUnregistCallBack);
             }else
@@ -263,7 +263,7 @@ public class OptionMain : UIBase
 	
 	public void Resultpopup( PopResult _result, object _data)
 	{
-        if((int)GameData.LocaleCode == (int)LOCALCODE.KO)
+        if((int)GameData.LocaleCode == (int)LOCALCODE.KR)
         {
 		    PlayerPrefs.SetInt("GA", 0); //제거
         }else if (GameData.LocaleCode == LOCALCODE.GALDAVIA)
@@ -339,7 +339,7 @@ public class OptionMain : UIBase
 	{
 		if(_result == PopResult.Yes)
 		{
-            if ((int)GameData.LocaleCode == (int)LOCALCODE.KO)
+            if ((int)GameData.LocaleCode == (int)LOCALCODE.KR)
             {
 
 			KakaoManager.instance.KakaoLogOut(KakaoLogOutResult);
@@ -354,7 +354,7 @@ public class OptionMain : UIBase
 	{
 		if(sucess)
 		{
-            if ((int)GameData.LocaleCode == (int)LOCALCODE.KO)
+            if ((int)GameData.LocaleCode == (int)LOCALCODE.KR)
             {
 			    //멤버 정보 초기화
 			    PlayerPrefs.SetInt("GA", 0); //제거

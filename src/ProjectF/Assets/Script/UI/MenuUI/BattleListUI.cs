@@ -56,7 +56,7 @@ public class BattleListUI : UIBase {
 		if(!TutoManager.instance.TutoPlayCheck())
 		MissionManager.instance.CheckMissionSuccess();
 
-		if(!TutoManager.instance.TutoPlayCheck() && UserMain.instance.EventShopIndex > 0 && GameData.LocaleCode.Equals(LOCALCODE.KOR) )
+		if(!TutoManager.instance.TutoPlayCheck() && UserMain.instance.EventShopIndex > 0 && GameData.LocaleCode.Equals(LOCALCODE.KR) )
 		{
 			PopUpManager.instance.addPopDialog(PopUpUI.EventShopPopup, new PopupData(PopupType.Notice, string.Empty));
 
@@ -74,8 +74,8 @@ public class BattleListUI : UIBase {
 		WinResetFlag = false;
 		if(WinFlg && Victories > 0)
 		{
-			StartText.gameObject.SetActive(GameData.LocaleCode.Equals(LOCALCODE.KOR));
-			if(GameData.LocaleCode.Equals(LOCALCODE.KOR))
+			StartText.gameObject.SetActive(GameData.LocaleCode.Equals(LOCALCODE.KR));
+			if(GameData.LocaleCode.Equals(LOCALCODE.KR))
 			{
 				StartText.SetSprite("RankBattle_Text_10");
 				VictoriesText.anchor = TextAnchor.MiddleRight;

@@ -31,7 +31,7 @@ public class UnitUiObjData {
 	
 	public Transform pos {
 		get {
-			if (type == UnitListType.Type_3D) {
+			if (type == UnitListType.ModelList) {
 				return ModelUiData.transform;
 			} else {
 				return IconUiData.transform;
@@ -41,7 +41,7 @@ public class UnitUiObjData {
 	
 	public GameObject gameobject {
 		get {
-			if (type == UnitListType.Type_3D) {
+			if (type == UnitListType.ModelList) {
 				return ModelUiData.gameObject;
 			} else {
 				return IconUiData.gameObject;
@@ -50,7 +50,7 @@ public class UnitUiObjData {
 	}
 	public Transform transform {
 		get {
-			if (type == UnitListType.Type_3D) {
+			if (type == UnitListType.ModelList) {
 				return ModelUiData.transform;
 			} else {
 				return IconUiData.transform;
@@ -60,7 +60,7 @@ public class UnitUiObjData {
 	
 	public Transform Mark_Parent {
 		get {
-			if (type == UnitListType.Type_3D) {
+			if (type == UnitListType.ModelList) {
 				return ModelUiData.Name_Trans;
 			} else {
 				return IconUiData.transform;
@@ -107,7 +107,7 @@ public class UnitUiObjData {
 	}
 	
 	public void SetMovePos(Vector3 _pos) {
-		if (type == UnitListType.Type_3D) {
+		if (type == UnitListType.ModelList) {
 			if(FirstMoveFlag) {
 				FirstMoveFlag = false;
 				pos.localPosition = _pos;
@@ -145,7 +145,7 @@ public class UnitUiObjData {
 
 	public void SetIconType(UnitListType _type) {
 		type = _type;
-		if (_type == UnitListType.Type_3D) {
+		if (_type == UnitListType.ModelList) {
 			Load3DUnitObject();
 		}else{
 			LoadUnitObject();

@@ -1,0 +1,2 @@
+// The centring steps of ScrollCenterUI's scroll list (ShopUI.cs).
+public enum CenterState { NONE, FIND, MOVE, END }

@@ -1,0 +1,28 @@
+// Item inventory and item icon kinds, sorts and delegates.
+public enum ItemInvenType
+{
+	Upgrade, Composite,
+}
+
+public enum ItemInfoType
+{
+	ItemInventoryUI, SetItemUI, FriendViewUI,
+}
+
+public enum CheckImgType
+{
+	OutLine, Check, SelectText,
+}
+
+public enum SortKind
+{
+	All, Raid, Normal,
+}
+
+public enum SortType
+{
+	Lv,
+}
+
+public delegate void ItemIconClickDel(ItemIconObj _obj);
+public delegate void ItemInvenPageChangeDel(int _prevIndex, int _index);

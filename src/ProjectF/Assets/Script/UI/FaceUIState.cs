@@ -1,0 +1,5 @@
+// Face icon of the battle HUD (GameUIControl.setFaceUIState).
+public enum FaceUIState
+{
+	Init, Bomb, Win, Lose,
+}

@@ -1,0 +1,5 @@
+// Crowd-control kind of a Madge component (ComponentController).
+public enum MadgeType
+{
+	None, Angry, Fear, Stun,
+}

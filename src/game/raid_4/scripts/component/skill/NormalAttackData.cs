@@ -1,0 +1,4 @@
+// The normal attack's motion data on a unit prefab (read by AttackComponent).
+public class NormalAttackData : AttackData
+{
+}
