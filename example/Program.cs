@@ -11,7 +11,7 @@ public static class Program
 {
 	// The title scene's root objects (views under Resources/Scene/), which the game finds rather than creates.
 	public static readonly string[] SceneRoots = { "Main", "UIManager", "PopUpManager", "CameraManager", "EffectManager", "SoundManager",
-		"AssetManager", "ImageManager", "SkillManager", "InGameItemManager", "UnitPoolManager", "ResourceManager", "TitleManager" };
+		"AssetManager", "ImageManager", "SkillManager", "InGameItemManager", "UnitPoolManager", "ResourceManager" };
 
 	public static int Main(string[] args)
 	{
