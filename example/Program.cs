@@ -10,8 +10,8 @@ namespace Example
 public static class Program
 {
 	// The title scene's root objects (views under Resources/Scene/), which the game finds rather than creates.
-	public static readonly string[] SceneRoots = { "Main", "UIManager", "PopUpManager", "CameraManager", "EffectManager", "SoundManager",
-		"AssetManager", "ImageManager", "SkillManager", "InGameItemManager", "UnitPoolManager", "ResourceManager" };
+	public static readonly string[] SceneRoots = { "ResourceManager", "Main", "UIManager", "PopUpManager", "CameraManager", "EffectManager",
+		"SoundManager", "AssetManager", "ImageManager", "SkillManager", "InGameItemManager", "UnitPoolManager", "TutoManager", "StoryManager" };
 
 	public static int Main(string[] args)
 	{
@@ -55,7 +55,7 @@ public static class Program
 		return server + new Uri(url).PathAndQuery;
 	}
 
-	// tap NAME | key NAME | show | wait N | quit
+	// tap NAME | click (a touch anywhere) | type NAME TEXT (into a text field) | key NAME | show | wait N | quit
 	public static void Command(string line, TextWriter output)
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, 2);
@@ -67,6 +67,15 @@ public static class Program
 				if (item.gameObject.name == arg) { item.SimulateTap(); EngineHost.Frame(); return; }
 			output.WriteLine("no active button " + arg);
 			break;
+		case "click":
+			Input.SetMouse(new Vector3(640f, 360f, 0f), true); EngineHost.Frame(); Input.SetMouse(new Vector3(640f, 360f, 0f), false); EngineHost.Frame();
+			break;
+		case "type":
+			string[] field = arg.Split(new[] { ' ' }, 2);
+			foreach (TextLabel label in UnityEngine.Object.FindObjectsOfType(typeof(TextLabel)))
+				if (label.gameObject.name == field[0]) { label.text = field.Length > 1 ? field[1] : ""; return; }
+			output.WriteLine("no active text field " + field[0]);
+			break;
 		case "key":
 			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg);
 			Input.SetKey(key, true); EngineHost.Frame(); Input.SetKey(key, false); EngineHost.Frame();
@@ -75,6 +84,8 @@ public static class Program
 			foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem))) output.WriteLine("button " + item.gameObject.name);
 			foreach (tk2dTextMesh text in UnityEngine.Object.FindObjectsOfType(typeof(tk2dTextMesh)))
 				if (!string.IsNullOrEmpty(text.text)) output.WriteLine("text " + text.gameObject.name + ": " + text.text);
+			foreach (TextLabel label in UnityEngine.Object.FindObjectsOfType(typeof(TextLabel)))
+				if (!string.IsNullOrEmpty(label.text)) output.WriteLine("text " + label.gameObject.name + ": " + label.text);
 			break;
 		case "wait":
 			EngineHost.Run(arg.Length > 0 ? int.Parse(arg) : 1);

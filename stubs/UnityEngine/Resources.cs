@@ -41,11 +41,11 @@ namespace UnityEngine
 			try
 			{
 				var g = new GameObject(name);
-				var lengths = new Dictionary<string, int>();
+				var lengths = new Dictionary<string, string[]>();
 				foreach (string raw in lines)
 				{
 					string[] w = raw.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-					if (w.Length == 2 && int.TryParse(w[1], out int n)) lengths[w[0]] = n;
+					if (w.Length > 1) lengths[w[0]] = w[1..];
 					else if (w.Length == 1 && !w[0].StartsWith("#"))
 					{
 						Type t = FindType(w[0]);
@@ -72,14 +72,14 @@ namespace UnityEngine
 			if (found != null) types[name] = found;
 			return found;
 		}
-		static void Fill(object target, Transform owner, Dictionary<string, int> lengths, int depth)
+		static void Fill(object target, Transform owner, Dictionary<string, string[]> lengths, int depth)
 		{
 			if (depth >= MaxDepth) return;
 			for (Type t = target.GetType(); t != null && t != typeof(object) && t.Namespace != "UnityEngine"; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(target) != null) continue;
-					lengths.TryGetValue(f.Name, out int n);
+					int n = lengths.TryGetValue(f.Name, out string[] spec) && int.TryParse(spec[0], out int len) ? len : 0;
 					object v;
 					if (f.FieldType.IsArray)
 					{
@@ -99,14 +99,25 @@ namespace UnityEngine
 					if (v != null) f.SetValue(target, v);
 				}
 		}
-		static object Make(Type t, string name, Transform owner, Dictionary<string, int> lengths, int depth)
+		static object Make(Type t, string name, Transform owner, Dictionary<string, string[]> lengths, int depth)
 		{
 			if (t == typeof(string)) return "";
 			if (t == typeof(object) || t.IsValueType || t.IsAbstract || t.IsInterface || t.IsArray || t.ContainsGenericParameters) return null;
 			if (t == typeof(GameObject) || t == typeof(Transform) || typeof(Component).IsAssignableFrom(t))
 			{
 				var g = new GameObject(name);
+				// descriptor lines "field Type" (a component on the field's child) and "field in Holder" (the child under a holder)
+				lengths.TryGetValue(name, out string[] spec);
+				if (spec != null && spec.Length == 2 && spec[0] == "in")
+				{
+					Transform holder = null;
+					foreach (Transform ch in owner.children) if (ch.gameObject.name == spec[1]) holder = ch;
+					if (holder == null) { holder = new GameObject(spec[1]).transform; holder.parent0 = owner; owner.children.Add(holder); }
+					owner = holder;
+				}
 				g.transform.parent0 = owner; owner.children.Add(g.transform);
+				Type extra = spec != null && spec.Length == 1 && !int.TryParse(spec[0], out _) ? FindType(spec[0]) : null;
+				if (extra != null && extra != t) Fill(g.AddComponent(extra), g.transform, lengths, depth + 1);
 				if (t == typeof(GameObject)) return g;
 				if (t == typeof(Transform)) return g.transform;
 				Component c = g.AddComponent(t);
