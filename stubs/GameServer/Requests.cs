@@ -37,6 +37,8 @@ public static class Requests
 			case "HeartBeat":
 				return D();
 			// sign-in and the new player
+			case "ChkPlatForm":
+				return D("uid", "PV" + p.UserID, "key", Player.Str(f, "Code"), "user_type", 1, "access_token", Guid.NewGuid().ToString("N"));
 			case "SetMemberLogin":
 			case "SetMemLogin":
 				if (!p.Joined) return D("ResultCode", NotExistUser);

@@ -44,6 +44,11 @@ namespace UnityEngine
 		public static void Quit() { EngineHost.Quit(); }
 		public static void OpenURL(string url) { OpenedURLs.Add(url); }
 		public static void LoadLevel(int index) { LoadedLevels.Add(index.ToString()); }
-		public static void LoadLevelAdditive(string name) { LoadedLevels.Add(name); }
+		// a scene's root objects: the view Scene/NAME, when there is one
+		public static void LoadLevelAdditive(string name)
+		{
+			LoadedLevels.Add(name);
+			if (File.Exists(Path.Combine(EngineHost.ResourcesRoot ?? ".", "Scene", name + ".prefab"))) Object.Instantiate(Resources.Load("Scene/" + name, typeof(GameObject))).name = name;
+		}
 	}
 }

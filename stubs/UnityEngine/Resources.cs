@@ -79,7 +79,9 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(target) != null) continue;
-					int n = lengths.TryGetValue(f.Name, out string[] spec) && int.TryParse(spec[0], out int len) ? len : 0;
+					bool listed = lengths.TryGetValue(f.Name, out string[] spec);
+					if (listed && spec[0] == "none") continue;
+					int n = listed && int.TryParse(spec[0], out int len) ? len : 0;
 					object v;
 					if (f.FieldType.IsArray)
 					{
@@ -99,28 +101,42 @@ namespace UnityEngine
 					if (v != null) f.SetValue(target, v);
 				}
 		}
+		// The owner's child of that name (a field's object placed earlier; a holder: at any depth), else a new one.
+		static Transform Child(Transform owner, string name, bool deep = false)
+		{
+			foreach (Transform ch in owner.children) if (ch.gameObject.name == name) return ch;
+			if (deep) foreach (Transform ch in owner.children) { Transform d = Find(ch, name); if (d != null) return d; }
+			Transform t = new GameObject(name).transform;
+			t.parent0 = owner; owner.children.Add(t);
+			return t;
+		}
+		static Transform Find(Transform t, string name)
+		{
+			if (t.gameObject.name == name) return t;
+			foreach (Transform ch in t.children) { Transform d = Find(ch, name); if (d != null) return d; }
+			return null;
+		}
+		static Component Has(GameObject g, Type t) { return g.components.Find(c => t.IsInstanceOfType(c)); }
 		static object Make(Type t, string name, Transform owner, Dictionary<string, string[]> lengths, int depth)
 		{
 			if (t == typeof(string)) return "";
 			if (t == typeof(object) || t.IsValueType || t.IsAbstract || t.IsInterface || t.IsArray || t.ContainsGenericParameters) return null;
 			if (t == typeof(GameObject) || t == typeof(Transform) || typeof(Component).IsAssignableFrom(t))
 			{
-				var g = new GameObject(name);
-				// descriptor lines "field Type" (a component on the field's child) and "field in Holder" (the child under a holder)
+				// descriptor words after the field's name: a component Type on the field's child, "in Holder" (the child under a
+				// holder child), "asset" (a prefab the field refers to, outside the scene); "field none" leaves the field unset
 				lengths.TryGetValue(name, out string[] spec);
-				if (spec != null && spec.Length == 2 && spec[0] == "in")
-				{
-					Transform holder = null;
-					foreach (Transform ch in owner.children) if (ch.gameObject.name == spec[1]) holder = ch;
-					if (holder == null) { holder = new GameObject(spec[1]).transform; holder.parent0 = owner; owner.children.Add(holder); }
-					owner = holder;
-				}
-				g.transform.parent0 = owner; owner.children.Add(g.transform);
-				Type extra = spec != null && spec.Length == 1 && !int.TryParse(spec[0], out _) ? FindType(spec[0]) : null;
-				if (extra != null && extra != t) Fill(g.AddComponent(extra), g.transform, lengths, depth + 1);
+				bool asset = false;
+				Type extra = null;
+				for (int i = 0; spec != null && i < spec.Length; i++)
+					if (spec[i] == "asset") asset = true;
+					else if (spec[i] == "in" && i + 1 < spec.Length) owner = Child(owner, spec[++i], true);
+					else if (!int.TryParse(spec[i], out _)) extra = FindType(spec[i]);
+				GameObject g = asset ? new GameObject(name) : Child(owner, name).gameObject;
+				if (extra != null && extra != t) Fill(Has(g, extra) ?? g.AddComponent(extra), g.transform, lengths, depth + 1);
 				if (t == typeof(GameObject)) return g;
 				if (t == typeof(Transform)) return g.transform;
-				Component c = g.AddComponent(t);
+				Component c = Has(g, t) ?? g.AddComponent(t);
 				Fill(c, g.transform, lengths, depth + 1);
 				return c;
 			}
