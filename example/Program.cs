@@ -11,7 +11,7 @@ public static class Program
 {
 	// The title scene's root objects (views under Resources/Scene/), which the game finds rather than creates.
 	public static readonly string[] SceneRoots = { "ResourceManager", "Main", "UIManager", "PopUpManager", "CameraManager", "EffectManager",
-		"SoundManager", "AssetManager", "ImageManager", "SkillManager", "InGameItemManager", "UnitPoolManager", "TutoManager", "StoryManager" };
+		"SoundManager", "AssetManager", "ImageManager", "SkillManager", "InGameItemManager", "UnitPoolManager", "TutoManager", "StoryManager", "NetSockets" };
 
 	public static int Main(string[] args)
 	{
@@ -43,6 +43,7 @@ public static class Program
 		URLData.m_BaseURLTWD = Rehost(URLData.m_BaseURLTWD, server);
 		URLData.m_BaseURLDevGALDAVIA = Rehost(URLData.m_BaseURLDevGALDAVIA, server);
 		URLData.m_EmergencyURLTWD = Rehost(URLData.m_EmergencyURLTWD, server);
+		SocketData.ServerIp = SocketData.TestServerIp = new Uri(server).Host;
 		foreach (string root in SceneRoots)
 		{
 			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scene/" + root));

@@ -311,6 +311,7 @@ public class NetSockets : SocketBase
 			case NETKIND.CHANEL_MESSAGE: ReciveChattingMessage(_NetRecMsg.Kind, _NetRecMsg.Message); break;	//채널 채팅
 			case NETKIND.GUILD_MESSAGE: ReciveChattingMessage(_NetRecMsg.Kind, _NetRecMsg.Message); break; //길드 채팅
 			case NETKIND.USER_SECRET_TALK: ReciveChattingMessage(_NetRecMsg.Kind, _NetRecMsg.Message); break; //귓속말
+			case NETKIND.BUYCARD_MESSAGE: ReciveChattingMessage(_NetRecMsg.Kind, _NetRecMsg.Message); break; //카드 구매 방송
 			
 			//네트워크 생존 채크 
 			case NETKIND.CON_CHECK: break;

@@ -6,7 +6,7 @@ namespace GameServer
 {
 public static class Requests
 {
-	const int NotExistUser = 106;
+	const int OK_Create = 213;
 	const long CashItTp = 1;
 	const int GuildInvitePost = 100, GuildOutPost = 101;
 
@@ -41,9 +41,13 @@ public static class Requests
 				return D("uid", "PV" + p.UserID, "key", Player.Str(f, "Code"), "user_type", 1, "access_token", Guid.NewGuid().ToString("N"));
 			case "SetMemberLogin":
 			case "SetMemLogin":
-				if (!p.Joined) return D("ResultCode", NotExistUser);
+			{
+				// a player this server doesn't know yet is created here (NetErr.OK_Create)
+				int result = p.Joined ? 0 : OK_Create;
+				p.Joined = true;
 				p.SessionID = Guid.NewGuid().ToString("N");
-				return D("ResultCode", 0, "UserID", p.UserID, "SessionID", p.SessionID);
+				return D("ResultCode", result, "UserID", p.UserID, "SessionID", p.SessionID);
+			}
 			case "SetMemberJoin":
 			case "SetMemJoin":
 				info["NkNm"] = Player.Str(f, "NickName");
@@ -87,7 +91,7 @@ public static class Requests
 				long kind = Player.Num(f, "MsnTp");
 				foreach (object o in p.List("Missions"))
 					if (Player.Num((Dictionary<string, object>)o, "MsnTp") == kind) list.Add(o);
-				return D("MsnLst", list);
+				return D("ResultCode", 0, "MsnLst", list);
 			}
 			case "GetMonBookLst":
 				return D("MonBkLst", p.List("MonBkLst"));
@@ -205,7 +209,7 @@ public static class Requests
 
 	static Dictionary<string, object> NewUnit(int slot, int table)
 	{
-		return D("MonSlotIdx", (long)slot, "MonIdx", (long)table, "MonLv", 1L, "MonExp", 0L, "SkLv", 1L, "MonRefCnt", 0L, "BrkLmtCnt", 0L, "EctSellFlg", 0L, "GetFlg", 0L);
+		return D("MonSlotIdx", (long)slot, "MonIdx", (long)table, "MonLv", 1L, "MonExp", 0L, "SkLv", 1L, "MonRefCnt", 0L, "BrkLmtCnt", 0L, "AdMonRefR", 0L, "EctSellFlg", 0L, "GetFlg", 0L);
 	}
 
 	static List<object> Posts(Player p)

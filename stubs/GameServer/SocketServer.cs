@@ -1,4 +1,5 @@
-// Game server stand-in: the socket side of NetSockets (login, chat relay, channel, guild room, card-buy broadcast) on 127.0.0.1,
+// Game server stand-in: the socket side of NetSockets (login, chat relay, channel, guild room, card-buy broadcast, raid rooms
+// with their game-data relay) on 127.0.0.1,
 // in the packet format of the game's NETPACKET: int32 kind, int32 error code, int32 body length, body (little-endian;
 // string = int32 byte count + UTF-8). The client reads one packet per receive, so packets to one client go out one at a time.
 using System;
@@ -27,8 +28,23 @@ public class SocketServer
 		public TcpClient Client;
 		public NetworkStream Stream;
 		public string UserID = string.Empty, Nick = string.Empty, Guild = string.Empty;
-		public int Channel;
+		public int Channel, RaidID;
+		public Room Room, Invited;
+		public byte[] Unit = new byte[0], GameData;
+		public int Damage;
+		public bool Loaded;
 	}
+
+	// A raid room: members in their slots, the room state (RoomState: 0 open, 1 secret, 2 playing) and the boss it fights.
+	class Room
+	{
+		public int Stage;
+		public byte Level, State;
+		public Session[] Slots = new Session[RoomMax];
+	}
+	const int RoomMax = 2, BossTableID = 42, BossMaxHp = 100000, MapTableID = 105;
+	const byte OpenRoom = 0, SecretRoom = 1, Playing = 2;
+	readonly List<Room> rooms = new List<Room>();
 
 	readonly TcpListener listener;
 	readonly List<Session> sessions = new List<Session>();
@@ -86,6 +102,7 @@ public class SocketServer
 			}
 		}
 		catch (Exception) { }
+		lock (rooms) Leave(s);
 		lock (sessions) sessions.Remove(s);
 		s.Client.Close();
 	}
@@ -101,6 +118,8 @@ public class SocketServer
 				s.Nick = Str(body, ref at);
 				s.Guild = Str(body, ref at);
 				s.Channel = Math.Max(1, Int(body, ref at));
+				Int(body, ref at);
+				s.RaidID = Int(body, ref at);
 				Send(s, Kind.LOGIN, 0, Body(s.Channel, string.Format("Channel {0}", s.Channel)));
 				break;
 			case Kind.CON_CHECK:
@@ -131,7 +150,7 @@ public class SocketServer
 			case Kind.BUYCARD_MESSAGE:
 				Int(body, ref at);
 				Int(body, ref at);
-				Broadcast(x => true, Kind.CHANEL_MESSAGE, Body(1, Str(body, ref at)));
+				Broadcast(x => true, Kind.BUYCARD_MESSAGE, Body(1, s.Nick + " : " + Str(body, ref at)));
 				break;
 			case Kind.GUILD_JOIN:
 				s.Guild = Str(body, ref at);
@@ -148,14 +167,161 @@ public class SocketServer
 				Send(s, kind, 0, Body(values.ToArray()));
 				break;
 			}
+			default:
+				lock (rooms) Raid(s, kind, body);
+				break;
 		}
 	}
 
-	void Broadcast(Predicate<Session> to, Kind kind, byte[] body)
+	void Raid(Session s, Kind kind, byte[] body)
+	{
+		int at = 0;
+		Room r = s.Room;
+		switch (kind)
+		{
+			case Kind.RAID_ROOMJOIN:
+			case Kind.RAID_SCERET_ROOMCREATE:
+			{
+				int stage = Int(body, ref at);
+				byte level = body[at++];
+				Leave(s);
+				r = null;
+				if (kind == Kind.RAID_ROOMJOIN)
+					r = rooms.Find(x => x.State == OpenRoom && x.Stage == stage && x.Level == level && Array.IndexOf(x.Slots, null) >= 0);
+				if (r == null)
+				{
+					r = new Room { Stage = stage, Level = level, State = kind == Kind.RAID_ROOMJOIN ? OpenRoom : SecretRoom };
+					rooms.Add(r);
+				}
+				Join(s, r, body, at);
+				break;
+			}
+			case Kind.ROOM_STATE_RECRUIT:
+				if (r == null) break;
+				r.State = OpenRoom;
+				SendRoom(r);
+				break;
+			case Kind.ROOM_INVITE_FRIEND:
+			{
+				if (r == null) break;
+				string nick = Str(body, ref at);
+				Session to;
+				lock (sessions) to = sessions.Find(x => x.Nick == nick && x.Room == null);
+				if (to == null) { Send(s, Kind.NONE, 101, Body(nick)); break; }
+				to.Invited = r;
+				Send(to, kind, 0, Body((byte)r.Level, r.Stage, s.Nick, s.Nick + " : raid " + r.Stage));
+				break;
+			}
+			case Kind.RAID_INVITE_RESULT:
+			{
+				Room invited = s.Invited;
+				s.Invited = null;
+				if (body[at++] != 0)
+				{
+					if (invited != null && rooms.Contains(invited) && Array.IndexOf(invited.Slots, null) >= 0) Join(s, invited, body, at);
+					break;
+				}
+				string nick = Str(body, ref at);
+				byte[] msg = Body(Str(body, ref at));
+				Broadcast(x => x.Nick == nick, Kind.NONE, msg, 101);
+				break;
+			}
+			case Kind.ROOM_OUT:
+				Leave(s);
+				Send(s, kind, 0, new byte[0]);
+				break;
+			case Kind.RAID_CON_USERCOUNT:
+			{
+				int stage = Int(body, ref at);
+				int[] count = new int[3];
+				foreach (Room x in rooms)
+					if (x.Stage == stage && x.Level < count.Length) foreach (Session m in x.Slots) if (m != null) count[x.Level]++;
+				Send(s, kind, 0, Body(count[0], count[1], count[2]));
+				break;
+			}
+			case Kind.RAID_LOADEND:
+				if (r == null) break;
+				s.Loaded = true;
+				if (Array.TrueForAll(r.Slots, m => m == null || m.Loaded))
+				{
+					r.State = Playing;
+					foreach (Session m in r.Slots) if (m != null) Send(m, Kind.GAME_START, 0, new byte[0]);
+				}
+				break;
+			case Kind.GAME_DATA:
+			{
+				if (r == null) break;
+				// the client's body: int32 length + hero packet, int32 its damage, float, int32 length + boss packet; relayed to each
+				// member as RaidManager.ReceiveGameData reads it: room size, master flag, target, boss hp (its max less the members'
+				// damage), 5 skill counts, the master's boss packet, each slot's last hero packet
+				int heroLength = Int(body, ref at);
+				s.GameData = Part(body, at - 4, 4 + heroLength);
+				at += heroLength;
+				s.Damage = Int(body, ref at);
+				at += 4;
+				int master = Array.FindIndex(r.Slots, m => m != null);
+				int damage = 0;
+				foreach (Session m in r.Slots) if (m != null) damage += m.Damage;
+				byte[] boss = r.Slots[master] == s ? Part(body, at, body.Length - at) : new byte[4];
+				foreach (Session to in r.Slots)
+				{
+					if (to == null) continue;
+					MemoryStream m = new MemoryStream();
+					m.Write(Body(RoomMax, to == r.Slots[master] ? (byte)1 : (byte)0, (byte)0, Math.Max(0, BossMaxHp - damage), new byte[5]));
+					m.Write(boss);
+					foreach (Session x in r.Slots) m.Write(x == null || x.GameData == null ? new byte[] { 0 } : Body((byte)1, x.GameData));
+					Send(to, kind, 0, m.ToArray());
+				}
+				break;
+			}
+		}
+	}
+
+	void Join(Session s, Room r, byte[] body, int at)
+	{
+		at++;	// the leader's job
+		s.Unit = Part(body, at, body.Length - at);
+		s.Room = r;
+		s.Loaded = false;
+		s.GameData = null;
+		s.Damage = 0;
+		r.Slots[Array.IndexOf(r.Slots, null)] = s;
+		SendRoom(r);
+	}
+
+	void Leave(Session s)
+	{
+		Room r = s.Room;
+		if (r == null) return;
+		s.Room = null;
+		r.Slots[Array.IndexOf(r.Slots, s)] = null;
+		if (Array.TrueForAll(r.Slots, m => m == null)) rooms.Remove(r);
+		else SendRoom(r);
+	}
+
+	// MATCH_SET_USER as RaidManager.SetRoomUser reads it: room size, state, boss, map, 5 boss skills, the slots
+	void SendRoom(Room r)
+	{
+		MemoryStream m = new MemoryStream();
+		int count = Array.FindAll(r.Slots, x => x != null).Length;
+		m.Write(Body(RoomMax, r.State, BossTableID, BossMaxHp, MapTableID, 0, 0, 0, 0, 0, RoomMax, count));
+		foreach (Session x in r.Slots) m.Write(x == null ? new byte[] { 0 } : Body((byte)1, x.RaidID, x.Nick, x.Unit));
+		byte[] data = m.ToArray();
+		foreach (Session x in r.Slots) if (x != null) Send(x, Kind.MATCH_SET_USER, 0, data);
+	}
+
+	static byte[] Part(byte[] d, int at, int length)
+	{
+		byte[] v = new byte[Math.Max(0, Math.Min(length, d.Length - at))];
+		Array.Copy(d, at, v, 0, v.Length);
+		return v;
+	}
+
+	void Broadcast(Predicate<Session> to, Kind kind, byte[] body, int error = 0)
 	{
 		List<Session> list;
 		lock (sessions) list = sessions.FindAll(to);
-		foreach (Session x in list) Send(x, kind, 0, body);
+		foreach (Session x in list) Send(x, kind, error, body);
 	}
 
 	static void Send(Session s, Kind kind, int error, byte[] body)
@@ -179,9 +345,10 @@ public class SocketServer
 		MemoryStream m = new MemoryStream();
 		foreach (object v in values)
 		{
-			byte[] b = v is string ? Encoding.UTF8.GetBytes((string)v) : null;
-			if (b != null) m.Write(BitConverter.GetBytes(b.Length), 0, 4);
-			else b = BitConverter.GetBytes(Convert.ToInt32(v));
+			byte[] b = v is string ? Encoding.UTF8.GetBytes((string)v) : v as byte[];
+			if (v is string) m.Write(BitConverter.GetBytes(b.Length), 0, 4);
+			else if (v is byte) b = new byte[] { (byte)v };
+			else if (b == null) b = BitConverter.GetBytes(Convert.ToInt32(v));
 			m.Write(b, 0, b.Length);
 		}
 		return m.ToArray();

@@ -164,7 +164,7 @@ public class SocketBase : MonoBehaviour {
         if(ConnectCheck() == false)
             return;
 
-        NetConnectInit();
+        ConnectTimer = 0;
 
         if(ClientSorket != null) {
             NETPACKET packet	= new NETPACKET();
