@@ -17,13 +17,11 @@ public class ServiceTests : IDisposable
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "service-tests-" + Guid.NewGuid().ToString("N"));
 	}
 
-	// The program's end; TitleManager (a plain singleton that keeps the NetManager it met first) is let go as at quit.
+	// The program's end, as Play.Quit ends it.
 	public void Dispose()
 	{
 		if (server != null) server.Stop();
-		EngineHost.Quit();
-		TitleManager.instance.OnApplicationQuit();
-		EngineHost.Reset();
+		Play.Quit();
 	}
 
 	// The server in-process (again on the same port after a stop), with URLData's fixed addresses on it as the program sets them.

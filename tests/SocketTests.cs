@@ -14,6 +14,7 @@ public class SocketTests : IDisposable
 	public SocketTests()
 	{
 		EngineHost.Reset();
+		EngineHost.DataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "socket-tests-" + Guid.NewGuid().ToString("N"));
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
 		int port = ((IPEndPoint)l.LocalEndpoint).Port;

@@ -98,6 +98,7 @@ public class RaidManager
 
 		if (result == false)
 		{
+			if (_popupOpen)
 			PopUpManager.instance.addAlertPopDialog(string.Format(TextData.RaidText[11], limitLv, leader.level, leader.unitUIName));
 			return false;
 		}

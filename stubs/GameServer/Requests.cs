@@ -7,8 +7,13 @@ namespace GameServer
 public static class Requests
 {
 	const int OK_Create = 213;
-	const long CashItTp = 1;
+	const long ActPwItTp = 4, BlkCoItTp = 14;
+	const long CashItTp = 1, FriendItTp = 5, UnitTicketItTp = 6, SilverTicketItTp = 21;
 	const int GuildInvitePost = 100, GuildOutPost = 101;
+	const long BossTicketItTp = 17, ContinuePrice = 10;
+	const int NoUser = 105;
+	const long GoldItTp = 3;
+	const int NoUnit = 1;
 
 	static Dictionary<string, object> D(params object[] kv)
 	{
@@ -125,8 +130,24 @@ public static class Requests
 			case "SetUserInfo":
 				info["PFlg"] = (Player.Num(f, "SPushFlg") != 0 ? 1 : 0) | (Player.Num(f, "UserURLFlg") != 0 ? 4 : 0) | (Player.Num(f, "APushFlg") != 0 ? 8 : 0) | (Player.Num(f, "KakaoMsgFlg") != 0 ? 0x20 : 0);
 				return D("ResultCode", 0);
+			// the item list of a kind (ItTp 128: the rewards of the daily date cards)
+			case "GetItLst":
+				return D("ItLst", Rows(p.List("ItLst" + Player.Num(f, "ItTp"))));
 			case "GetBanner":
-				return D("ResultCode", 0, "BannerCnt", 0, "BannerLst", new List<object>());
+			{
+				// the lobby's event banners: image (a download of this server) and link
+				List<object> banners = new List<object>();
+				foreach (object o in p.List("Banners"))
+					banners.Add(D("ImgURL", server.BaseUrl + "/CDN/" + Player.Str((Dictionary<string, object>)o, "Img"), "Link", Player.Str((Dictionary<string, object>)o, "Link")));
+				return D("ResultCode", 0, "BannerCnt", banners.Count, "BannerLst", banners);
+			}
+			// a guild-invite post answered (Accept 0 yes, 1 no): the post leaves; declining joins no guild
+			case "InviteAccept":
+			{
+				Dictionary<string, object> post = p.FindIn("Posts", "GbPstIdx", Player.Num(f, "GbPstIdx"));
+				if (post != null) p.List("Posts").Remove(post);
+				return D("ResultCode", 0, "GudInfo", null);
+			}
 			// heroes
 			case "SetParties":
 				info["MonPtIdx"] = Player.Num(f, "ChMonPtIdx");
@@ -139,12 +160,123 @@ public static class Requests
 					for (int m = 1; m < set.Count && m <= 5; m++) party["Mon" + m + "Idx"] = set[m];
 				}
 				return D("ResultCode", 0);
+			case "BuyMonExp":
+			{
+				// exp bought for a unit with cash: the price the client shows is paid, a fixed amount of exp added, the level the exp table gives
+				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
+				const long price = 30, bought = 250;
+				p.AddGoods(CashItTp, -price);
+				unit["MonExp"] = Player.Num(unit, "MonExp") + bought;
+				long gift = MaxLevelGift(p, unit, LevelOf(p, Player.Num(unit, "MonIdx"), Player.Num(unit, "MonExp")));
+				return D("ResultCode", 0, "GoBell", Player.Num(info, "GoBell") - gift, "MonLv", unit["MonLv"], "MonExp", unit["MonExp"], "AdGoBell", gift, "AdMonExp", bought);
+			}
+			case "MonExpUp":
+			{
+				// exp for a unit from material units: the materials used up, the exp and price their stars give (star table) added and paid
+				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
+				foreach (object id in (List<object>)f["MtrMonSlotLst"])
+				{
+					Dictionary<string, object> mat = p.FindIn("Units", "MonSlotIdx", Convert.ToInt64(id));
+					List<object> star = TableRow(p, 5, Star(p, Player.Num(mat, "MonIdx")));
+					unit["MonExp"] = Player.Num(unit, "MonExp") + Convert.ToInt64(star[9]);
+					p.AddGoods(GoldItTp, -Convert.ToInt64(star[10]));
+					p.List("Units").Remove(mat);
+				}
+				long gift = MaxLevelGift(p, unit, LevelOf(p, Player.Num(unit, "MonIdx"), Player.Num(unit, "MonExp")));
+				return D("ResultCode", 0, "GoBell", Player.Num(info, "GoBell") - gift, "Gold", info["Gold"], "AdGoBell", gift, "MonLv", unit["MonLv"], "MonExp", unit["MonExp"], "DbFlg", 0);
+			}
+			case "MonRef":
+			{
+				// enchant: the material unit is used up and the unit's enchant count goes up (this stand-in's enchants succeed)
+				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
+				p.List("Units").Remove(p.FindIn("Units", "MonSlotIdx", Player.Num(f, "RefMtrMonSlotIdx")));
+				unit["MonRefCnt"] = Player.Num(unit, "MonRefCnt") + 1;
+				return D("ResultCode", 0, "ItNum", info["Gold"], "RefFlg", 1, "AdMonRefR", unit["AdMonRefR"], "ArtLst", Rows(new List<object>()));
+			}
+			case "BrkLmt":
+			{
+				// break limit: the material unit is used up and the unit's break-limit count goes up
+				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
+				p.List("Units").Remove(p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MtrMonSlotIdx")));
+				unit["BrkLmtCnt"] = Player.Num(unit, "BrkLmtCnt") + 1;
+				return D("ResultCode", 0, "Gold", info["Gold"], "BrkLmtCnt", unit["BrkLmtCnt"], "ArtLst", Rows(new List<object>()));
+			}
 			case "MonSft":
 			{
 				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
 				if (unit != null) unit["EctSellFlg"] = Player.Num(f, "EctSellFlg");
 				return D("ResultCode", 0);
 			}
+			// hero growth: skill up, merge, evolution (priced from the tables as the client shows them), book rewards
+			case "MonSkLvUp":
+			{
+				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
+				if (unit == null) return D("ResultCode", NoUnit);
+				long sk = Player.Num(unit, "SkLv");
+				p.AddGoods(GoldItTp, -Convert.ToInt64(((List<object>)p.Table(8)[(int)sk])[(int)Star(p, Player.Num(unit, "MonIdx"))]));
+				unit["SkLv"] = sk + 1;
+				return D("ResultCode", 0, "Gold", info["Gold"]);
+			}
+			case "MonSnts":
+			{
+				// the three units go; one unit of the lowest star above theirs (else of theirs) comes
+				List<object> slots = f["MonSlotLst"] as List<object>;
+				long star = 0, price = 0;
+				foreach (object s in slots)
+				{
+					Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Convert.ToInt64(s));
+					if (unit == null) return D("ResultCode", NoUnit);
+					star = Star(p, Player.Num(unit, "MonIdx"));
+					price += Convert.ToInt64(((List<object>)TableRow(p, 1, Convert.ToInt64(UnitRow(p, Player.Num(unit, "MonIdx"))[1])))[7]);
+				}
+				long made = 0, madeStar = long.MaxValue;
+				foreach (object o in p.Table(2))
+				{
+					List<object> row = (List<object>)o;
+					long id = Convert.ToInt64(row[0]), st = Convert.ToInt64(row[5]);
+					if ((id >> 11) == 0 && st > star && st < madeStar) { made = id; madeStar = st; }
+				}
+				if (made == 0) made = Convert.ToInt64(((List<object>)p.Table(2).Find(o => Convert.ToInt64(((List<object>)o)[5]) == star))[0]);
+				foreach (object s in slots) p.List("Units").Remove(p.FindIn("Units", "MonSlotIdx", Convert.ToInt64(s)));
+				p.AddGoods(GoldItTp, -price);
+				int slot = p.NextId("Units", "MonSlotIdx");
+				p.List("Units").Add(NewUnit(slot, (int)made));
+				if (!p.List("MonLst").Contains(made)) p.List("MonLst").Add(made);
+				return D("ResultCode", 0, "Gold", info["Gold"], "MonSlotIdx", slot, "MonIdx", made, "ArtLst", Rows(new List<object>()));
+			}
+			case "MonEv":
+			{
+				// the unit becomes its table's evolution; the star's evolution rows name the units used up (one of each, not in a party)
+				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
+				if (unit == null) return D("ResultCode", NoUnit);
+				List<object> row = UnitRow(p, Player.Num(unit, "MonIdx")), starRow = TableRow(p, 5, Convert.ToInt64(row[5])), used = new List<object>();
+				for (int i = 3; i < 8; i++)
+				{
+					if (Convert.ToInt64(starRow[i]) <= 0) continue;
+					long need = Convert.ToInt64(TableRow(p, 15, Convert.ToInt64(starRow[i]))[Convert.ToInt32(row[6])]);
+					Dictionary<string, object> m = p.List("Units").Find(o => Player.Num((Dictionary<string, object>)o, "MonIdx") == need && o != unit
+						&& !used.Contains(Player.Num((Dictionary<string, object>)o, "MonSlotIdx")) && !InParty(p, Player.Num((Dictionary<string, object>)o, "MonSlotIdx"))) as Dictionary<string, object>;
+					if (m == null) return D("ResultCode", NoUnit);
+					used.Add(Player.Num(m, "MonSlotIdx"));
+				}
+				foreach (object s in used) p.List("Units").Remove(p.FindIn("Units", "MonSlotIdx", (long)s));
+				p.AddGoods(GoldItTp, -Convert.ToInt64(starRow[2]));
+				long next = Convert.ToInt64(row[14]);
+				unit["MonIdx"] = next; unit["MonLv"] = 1L; unit["MonExp"] = 0L;
+				if (!p.List("MonLst").Contains(next)) p.List("MonLst").Add(next);
+				return D("ResultCode", 0, "ItTp", GoldItTp, "ItNum", info["Gold"], "MonIdx", next, "MonLv", 1, "MonExp", 0, "MtrMonLst", used);
+			}
+			case "GetMonBookReward":
+			{
+				List<object> set = TableRow(p, 13, Player.Num(f, "MonBkIdx"));
+				if (set == null || p.List("MonBkLst").Contains(Player.Num(f, "MonBkIdx"))) return D("ResultCode", NoUnit);
+				p.List("MonBkLst").Add(Player.Num(f, "MonBkIdx"));
+				p.AddGoods(Convert.ToInt64(set[6]), Convert.ToInt64(set[7]));
+				return D("ResultCode", 0);
+			}
+			case "ChgMonBkIdx":
+				info["MonBkIdx"] = Player.Num(f, "MonBkIdx");
+				return D("ResultCode", 0);
 			case "ExtBag":
 			{
 				bool units = Player.Num(f, "Item") == 1;
@@ -157,19 +289,47 @@ public static class Requests
 			// items
 			case "ChgMonArtLst":
 			{
-				List<object> slots = f.ContainsKey("ArtSlotLst") ? f["ArtSlotLst"] as List<object> : null;
-				List<object> arts = f.ContainsKey("ArtLst") ? f["ArtLst"] as List<object> : null;
-				List<object> rows = new List<object>();
-				for (int i = 0; slots != null && arts != null && i < slots.Count && i < arts.Count; i++) rows.Add(new List<object> { slots[i], arts[i] });
+				// the unit's six slots as sent (ArtSlotLst: a bag art's idx, 0 for one it wears; ArtLst: table ids): bag arts move onto
+				// the unit, worn arts not kept go back to the bag under their idx, listed in the answer as (idx, table id)
+				List<object> idxs = (List<object>)f["ArtSlotLst"], tables = (List<object>)f["ArtLst"];
 				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
-				if (unit != null) unit["ArtLst"] = rows;
-				return D("ResultCode", 0, "ArtLst", Rows(rows));
+				List<object> worn = unit.ContainsKey("ArtLst") ? new List<object>((List<object>)unit["ArtLst"]) : new List<object>(), wearing = new List<object>();
+				for (int i = 0; i < 6 && i < idxs.Count; i++)
+				{
+					long idx = Convert.ToInt64(idxs[i]), table = Convert.ToInt64(tables[i]);
+					object art = idx > 0 ? p.List("Arts").Find(o => Convert.ToInt64(((List<object>)o)[0]) == idx) : worn.Find(o => Player.Num((Dictionary<string, object>)o, "ArtIdx") == table && table != 0);
+					if (art == null) continue;
+					if (idx > 0) { p.List("Arts").Remove(art); art = WornArt((List<object>)art); } else worn.Remove(art);
+					wearing.Add(art);
+				}
+				List<object> back = new List<object>();
+				foreach (Dictionary<string, object> art in worn)
+				{
+					List<object> row = new List<object> { art["ArtSlotIdx"], art["ArtIdx"], art["ArtCls"], art["ArtOptNum"], art["ArtRef"], art["AdAbt"] };
+					for (int o = 0; o < 5; o++) row.Add(art["ArtOpt" + o + "Val"]);
+					p.List("Arts").Add(row);
+					back.Add(new List<object> { art["ArtSlotIdx"], art["ArtIdx"] });
+				}
+				unit["ArtLst"] = wearing;
+				return D("ResultCode", 0, "ArtLst", Rows(back));
 			}
 			// missions
 			case "GetMissionReward":
 			{
 				Dictionary<string, object> m = p.FindIn("Missions", "MsnIdx", Player.Num(f, "MsnIdx"));
 				if (m != null) m["Complete"] = 1L;
+				// the daily date cards (MsnTp 2): as many card rewards as the mission's count go to the mailbox, listed "ItTp_ItNum,..."
+				if (m != null && Player.Num(m, "MsnTp") == 2)
+				{
+					List<string> items = new List<string>();
+					foreach (object o in p.List("ItLst128").GetRange(0, (int)Math.Min(Player.Num(m, "ExeCnt"), p.List("ItLst128").Count)))
+					{
+						List<object> row = (List<object>)o;
+						p.List("Posts").Add(D("GbPstIdx", (long)p.NextId("Posts", "GbPstIdx"), "SndNkNm", "GM", "GudNm", string.Empty, "PstPasIdx", 1L, "ItTp", row[0], "ItNum", row[1], "ctime", string.Empty));
+						items.Add(row[0] + "_" + row[1]);
+					}
+					return D("ResultCode", 0, "ItInfoLst", string.Join(",", items));
+				}
 				foreach (object o in p.Table(12))
 				{
 					List<object> row = (List<object>)o;
@@ -181,32 +341,256 @@ public static class Requests
 			// stages
 			case "Adv":
 				return D("ResultCode", 0, "ComStgLst", Rows(p.List("StageStars")));
+			case "StgStart":
+			{
+				// the stage's entry cost in the good the player entered with (a boss ticket, or the stage's stamina), and its waves
+				long stage = Player.Num(f, "StgIdx"), itTp = Player.Num(f, "ItTp");
+				List<object> row = p.Table(11).Find(r => Convert.ToInt64(((List<object>)r)[0]) == stage) as List<object>;
+				if (row != null) p.AddGoods(itTp, itTp == BossTicketItTp ? -1 : -(Convert.ToInt64(row[2]) + (stage >> 13 == 0 ? Player.Num(f, "StgMd") - 1 : 0)));
+				p.State["PlayStage"] = stage;
+				p.State["PlayMode"] = Player.Num(f, "StgMd");
+				Dictionary<string, object> waves = p.Dict("StageWaves");
+				return D("ResultCode", 0, "Status", 0, "UserInfo", info, "BossMon", D("MonIdx", 0), "GoMon", 0,
+					"WvLst", Rows(waves.ContainsKey(stage.ToString()) ? (List<object>)waves[stage.ToString()] : new List<object>()));
+			}
+			case "StgEnd":
+			{
+				// a cleared stage: the player's progress, its stars (the mode it was played in), the stage's exp
+				long stage = Player.Num(f, "StgIdx");
+				List<object> row = p.Table(11).Find(r => Convert.ToInt64(((List<object>)r)[0]) == stage) as List<object>;
+				if (Player.Num(f, "StgClr") == 1)
+				{
+					if (stage >> 13 == 0 && stage > Player.Num(info, "StgIdx")) info["StgIdx"] = stage;
+					if (!p.List("StageStars").Exists(o => Convert.ToInt64(((List<object>)o)[0]) == stage)) p.List("StageStars").Add(new List<object> { stage, Player.Num(p.State, "PlayMode") });
+					if (row != null) info["UserExp"] = Player.Num(info, "UserExp") + Convert.ToInt64(row[5]);
+				}
+				p.State.Remove("PlayStage");
+				return D("ResultCode", 0, "UserInfo", info);
+			}
+			case "StgCtn":
+				p.AddGoods(CashItTp, -ContinuePrice);
+				return D("ResultCode", 0, "GoBell", info["GoBell"]);
+			case "ComStgRwd":
+				return D("ResultCode", 0, "UserInfo", info);
 			case "GetDgnLst":
-				return D("ResultCode", 0, "BoDgnTk", info["BoDgnTk"], "ComStgLst", Rows(new List<object>()));
+				return D("ResultCode", 0, "BoDgnTk", info["BoDgnTk"], "ComStgLst", Rows(p.List("Dungeons")));
 			// shop
+			case "DrawItem":
+			{
+				// a draw: the price in the kind paid (a ticket 1, else 30), a hero from the server's draw list
+				long tp = Player.Num(f, "ItTp");
+				p.AddGoods(tp, tp == SilverTicketItTp || tp == UnitTicketItTp ? -1 : -30);
+				List<object> pool = p.List("DrawMons");
+				int slot = p.NextId("Units", "MonSlotIdx");
+				long table = Convert.ToInt64(pool[slot % pool.Count]);
+				Dictionary<string, object> unit = NewUnit(slot, (int)table);
+				p.List("Units").Add(unit);
+				if (!p.List("MonLst").Contains(table)) p.List("MonLst").Add(table);
+				return D("ResultCode", 0, "ItTp", tp, "ItNum", p.Goods(tp), "DwMonCnt", info["DwMonCnt"], "GetItem", unit);
+			}
+			case "Draw10Mon":
+			{
+				// the premium draw: 300 cash for 11 heroes from the draw list (MonLst rows: slot, table id, level, skill level)
+				p.AddGoods(CashItTp, -300);
+				List<object> pool = p.List("DrawMons"), rows = new List<object>();
+				for (int i = 0; i < 11; i++)
+				{
+					int slot = p.NextId("Units", "MonSlotIdx");
+					long table = Convert.ToInt64(pool[slot % pool.Count]);
+					p.List("Units").Add(NewUnit(slot, (int)table));
+					if (!p.List("MonLst").Contains(table)) p.List("MonLst").Add(table);
+					rows.Add(new List<object> { (long)slot, table, 1L, 1L });
+				}
+				return D("ResultCode", 0, "GoBell", info["GoBell"], "DwMonCnt", info["DwMonCnt"], "MonLst", Rows(rows));
+			}
+			case "BuyItem":
+			{
+				// a shop row (SHOP table: Index, type, num, Cash, GoldBell, BaseCount, BonusCount, Count, ...): its GoldBell paid, its Count of its type given
+				List<object> row = p.Table(10).Find(o => Convert.ToInt64(((List<object>)o)[0]) == Player.Num(f, "ItTp_ItIdx")) as List<object>;
+				if (row == null) return D("ResultCode", 1);
+				long type = Convert.ToInt64(row[1]), count = Convert.ToInt64(row[7]);
+				p.AddGoods(CashItTp, -Convert.ToInt64(row[4]));
+				p.AddGoods(type, count);
+				return D("ResultCode", 0, "ItTp", type, "Charge", count, "GoBell", info["GoBell"], "SwBell", info["SwBell"], "Gold", info["Gold"], "ActPw", info["ActPw"],
+					"MonTk", info["MonTk"], "ArtTk", info["ArtTk"], "BlkCo", info["BlkCo"]);
+			}
+			case "BuySwBell":
+			{
+				// stamina bought for 10 cash (the client's price): filled to the level's most (USERLV: level, exp, most stamina, ...)
+				List<object> lv = p.Table(9).Find(o => Convert.ToInt64(((List<object>)o)[0]) == Player.Num(info, "UserLv")) as List<object>;
+				p.AddGoods(CashItTp, -10);
+				info["SwBell"] = Math.Max(Player.Num(info, "SwBell"), Convert.ToInt64(lv[2]));
+				return D("ResultCode", 0, "GoBell", info["GoBell"], "SwBell", info["SwBell"]);
+			}
 			case "MonBuyLst":
-				return D("ResultCode", 0, "Event_Etime", Player.Time(DateTime.Now.AddDays(1)), "MonBuyLst", Rows(new List<object>()));
+				return D("ResultCode", 0, "Event_Etime", Player.Time(DateTime.Now.AddDays(1)), "MonBuyLst", Rows(p.List("MonBuyLst")));
+			case "MonBuy":
+			{
+				// a hero of the sale list (MonIdx, Gold, GoBell, SwBell, BlkCo prices) for its price in the kind paid
+				long tp = Player.Num(f, "ItTp"), table = Player.Num(f, "MonIdx");
+				List<object> row = p.List("MonBuyLst").Find(o => Convert.ToInt64(((List<object>)o)[0]) == table) as List<object>;
+				if (row == null) return D("ResultCode", 1);
+				int column = tp == BlkCoItTp ? 4 : tp == CashItTp ? 2 : tp == FriendItTp ? 3 : 1;
+				p.AddGoods(tp, -Convert.ToInt64(row[column]));
+				Dictionary<string, object> unit = NewUnit(p.NextId("Units", "MonSlotIdx"), (int)table);
+				p.List("Units").Add(unit);
+				if (!p.List("MonLst").Contains(table)) p.List("MonLst").Add(table);
+				return D("ResultCode", 0, "ItTp", tp, "ItNum", p.Goods(tp), "GetItem", unit);
+			}
 			// friends, guild, ranking: this server has one player, so the other players' lists are empty
 			case "RecmFrnLst":
-				return D("RecmFrnLst", Rows(new List<object>()));
+			{
+				// the other players (data rows) who are not friends yet: [FrnID, NkNm, FrnLv, MonIdx, MonLv, SkLv, MonFP]
+				List<object> rows = new List<object>();
+				foreach (object o in p.List("Players"))
+				{
+					Dictionary<string, object> u = (Dictionary<string, object>)o;
+					if (FriendRow(p, Player.Num(u, "UserID")) == null) rows.Add(PlayerRow(u));
+				}
+				return D("RecmFrnLst", Rows(rows));
+			}
+			case "FrnSearch":
+			{
+				Dictionary<string, object> u = p.List("Players").Find(o => Player.Str((Dictionary<string, object>)o, "NkNm") == Player.Str(f, "NkNm")) as Dictionary<string, object>;
+				if (u == null) return D("Status", NoUser);
+				return D("Status", 0, "FrnID", u["UserID"], "FrnNkNm", u["NkNm"], "FrnLv", u["UserLv"], "MonIdx", u["MonIdx"], "MonLv", u["MonLv"], "SkLv", u["SkLv"], "MonFP", u["MonFP"]);
+			}
+			case "IvtFrnMem":
+				p.List("SentInvites").Add(Player.Num(f, "FrnID"));
+				return D("Status", 0);
+			case "GetMonParties":
+			{
+				// another player's parties: rows [MonPtIdx, MonIdx, MonLv, SkLv, MonRefCnt, BrkLmtCnt, -, -, leader, MonFP]
+				Dictionary<string, object> u = p.List("Players").Find(o => Player.Num((Dictionary<string, object>)o, "UserID") == Player.Num(f, "PtnID")) as Dictionary<string, object>;
+				if (u == null) return D("ResultCode", NoUser);
+				return D("ResultCode", 0, "MonMainPtIdx", Player.Num(u, "MonMainPtIdx"), "MonLst", Rows(u.ContainsKey("MonLst") ? (List<object>)u["MonLst"] : new List<object>()));
+			}
+			case "FrnPresent":
+			{
+				// a heart to a friend: the friend's next gift time is 12 hours on
+				List<object> row = p.List("Friends").Find(o => Convert.ToInt64(((List<object>)o)[0]) == Player.Num(f, "FrnIdx")) as List<object>;
+				if (row != null) row[9] = Player.Time(DateTime.Now.AddHours(12));
+				return D("Status", 0, "SwBell", info["SwBell"]);
+			}
 			case "DelFrn":
 				p.List("Friends").RemoveAll(o => o is List<object> && Convert.ToInt64(((List<object>)o)[0]) == Player.Num(f, "FrnIdx"));
 				return D("Status", 0);
 			case "IvtFrnRps":
-				p.List("FriendInvites").RemoveAll(o => o is List<object> && Convert.ToInt64(((List<object>)o)[0]) == Player.Num(f, "FrnID"));
-				return D("Status", 0);
+			{
+				// RpsFlg 1 accepts (the inviter becomes a friend), 2 declines
+				List<object> ivt = p.List("FriendInvites").Find(o => Convert.ToInt64(((List<object>)o)[0]) == Player.Num(f, "FrnID")) as List<object>;
+				if (ivt == null) return D("Status", NoUser);
+				p.List("FriendInvites").Remove(ivt);
+				if (Player.Num(f, "RpsFlg") != 1) return D("Status", 0);
+				long frnIdx = 1;
+				foreach (object o in p.List("Friends")) frnIdx = Math.Max(frnIdx, Convert.ToInt64(((List<object>)o)[0]) + 1);
+				string past = Player.Time(DateTime.Now.AddDays(-1));
+				p.List("Friends").Add(new List<object> { frnIdx, ivt[0], "", ivt[1], ivt[2], ivt[3], ivt[4], ivt[5], ivt[6], past, past, 0L, 0L, "", 0L, now });
+				return D("Status", 0, "FrnIdx", frnIdx, "KakaoID", "", "KaKaoMsgFlg", 0, "GiftAftCallTm", past, "MonAftCallTm", past, "LastTm", now);
+			}
+			// arena: the player's record ("Arena") and the rivals' rows [UserID, NkNm, UserLv, GuildName, Rn, Wins, Loses, UserURL]
 			case "Enter":
-				return D("ResultCode", 0, "ScvWin", 0, "RrtFlg", 0, "WinFlg", 0, "RkSsn", D("FinSec", 86400), "RkGr", string.Empty, "UserInfo", Rows(new List<object>()));
+			{
+				Dictionary<string, object> a = p.Dict("Arena");
+				List<object> users = new List<object>(p.List("ArenaRivals"));
+				users.Add(new List<object> { p.UserID, info["NkNm"], info["UserLv"], "", a["Rn"], a["Wins"], a["Loses"], "" });
+				return D("ResultCode", 0, "ScvWin", a["ScvWin"], "RrtFlg", a["RrtFlg"], "WinFlg", a["WinFlg"], "RkSsn", D("FinSec", a["FinSec"]), "RkGr", a["RkGr"], "UserInfo", Rows(users));
+			}
+			case "RkStart":
+			{
+				// the rival in Arena.PtnID; a battle costs one action point
+				Dictionary<string, object> a = p.Dict("Arena");
+				List<object> rival = p.List("ArenaRivals").Find(o => Convert.ToInt64(((List<object>)o)[0]) == Player.Num(a, "PtnID")) as List<object>;
+				p.AddGoods(ActPwItTp, -1);
+				return D("ResultCode", 0, "UserInfo", D("ScvWin", a["ScvWin"], "PtnID", rival[0], "PtnRn", rival[4], "PtnNkNm", rival[1], "PtnURL", rival[7], "PtnLv", rival[2],
+					"WinAdRn", a["WinAdRn"], "LoseRn", a["LoseRn"], "ActPw", info["ActPw"]), "MonLst", Rows((List<object>)p.Dict("ArenaParties")[rival[0].ToString()]));
+			}
+			case "RkEnd":
+			{
+				// WinFlg 1: the win's points, a win and black coins; else the loss's points off and the streak ended
+				Dictionary<string, object> a = p.Dict("Arena");
+				bool win = Player.Num(f, "WinFlg") == 1;
+				long add = win ? Player.Num(a, "WinAdRn") : -Player.Num(a, "LoseRn"), coins = win ? Player.Num(a, "AdBlkCo") : 0;
+				a["Rn"] = Player.Num(a, "Rn") + add;
+				a[win ? "Wins" : "Loses"] = Player.Num(a, win ? "Wins" : "Loses") + 1;
+				a["ScvWin"] = win ? Player.Num(a, "ScvWin") + 1 : 0;
+				p.AddGoods(BlkCoItTp, coins);
+				return D("ResultCode", 0, "AdRn", add, "AdScvRn", 0, "AdBlkCo", coins);
+			}
+			case "RkHIs":
+				return D("ResultCode", 0, "RkHis", Rows(p.List("ArenaHistory")));
+			case "RkNt":
+				return D("ResultCode", 0, "UserRkLst", Rows(p.List("ArenaSeasons")));
 			case "GetGudLst":
 				return D("GudLst", new List<object>());
+			// rankings: the total list's rows "Rankings", the A/B/C lists' rows "ClassRankings" of the class RkCls asks
 			case "MonFPRkLst":
+				return D("UpTm", Player.Time(DateTime.Now.AddMinutes(10)), "MyRank", p.Dict("Arena")["MyRank"], "MonFPRkLst", Rows(p.List("Rankings")));
 			case "RnRkLst":
-				return D("UpTm", Player.Time(DateTime.Now.AddMinutes(10)), "MyRank", 0, "MonFPRkLst", Rows(new List<object>()));
+				return D("UpTm", Player.Time(DateTime.Now.AddMinutes(10)), "MyRank", 0,
+					"MonFPRkLst", Rows(p.List("ClassRankings").FindAll(o => Convert.ToInt64(((List<object>)o)[0]) == Player.Num(f, "RkCls"))));
 			default:
 				return D();
 		}
 	}
 
+	static List<object> FriendRow(Player p, long userID)
+	{
+		return p.List("Friends").Find(o => Convert.ToInt64(((List<object>)o)[1]) == userID) as List<object>;
+	}
+	static List<object> PlayerRow(Dictionary<string, object> u)
+	{
+		return new List<object> { u["UserID"], u["NkNm"], u["UserLv"], u["MonIdx"], u["MonLv"], u["SkLv"], u["MonFP"] };
+	}
+
+	// a table's row by its first column (unit table 2, group 1, star 5, evolution 15, set 13)
+	static List<object> TableRow(Player p, int table, long id)
+	{
+		return p.Table(table).Find(o => Convert.ToInt64(((List<object>)o)[0]) == id) as List<object>;
+	}
+	static List<object> UnitRow(Player p, long table) { return TableRow(p, 2, table); }
+	static long Star(Player p, long table) { return Convert.ToInt64(UnitRow(p, table)[5]); }
+	static bool InParty(Player p, long slot)
+	{
+		foreach (object o in p.List("Parties"))
+			for (int m = 1; m <= 5; m++) if (Player.Num((Dictionary<string, object>)o, "Mon" + m + "Idx") == slot) return true;
+		return false;
+	}
+	// the highest level of the exp table (rows: rare-high flag, level, total exp per star) whose total exp the unit has
+	static long LevelOf(Player p, long table, long exp)
+	{
+		long star = Star(p, table), level = 1;
+		foreach (object o in p.Table(4))
+		{
+			List<object> row = (List<object>)o;
+			bool high = Convert.ToInt64(row[0]) != 0;
+			int col = (int)(high ? star - 5 : star - 1) + 2;
+			if (high == star >= 5 && col < row.Count && Convert.ToInt64(row[col]) <= exp) level = Math.Max(level, Convert.ToInt64(row[1]));
+		}
+		return level;
+	}
+
+	// a bag art row (idx, table id, grade, option count, upgrade, added ability, 5 option values) as the unit's ArtLst entry
+	static Dictionary<string, object> WornArt(List<object> r)
+	{
+		Dictionary<string, object> art = D("ArtSlotIdx", r[0], "ArtIdx", r[1], "ArtCls", r[2], "ArtOptNum", r[3], "ArtRef", r[4], "AdAbt", r[5]);
+		for (int o = 0; o < 5; o++) art["ArtOpt" + o + "Val"] = r[6 + o];
+		return art;
+	}
+
+	// a unit's new level; reaching its max level (star table, +10 a break limit) the first time for its table pays the max-level gift
+	// (gems, RwdMonLst): the reply's GoBell is the balance before it, as the client adds the gift itself (UnitMaxLevelGiftUI)
+	const long MaxLevelGiftGems = 10;
+	static long MaxLevelGift(Player p, Dictionary<string, object> unit, long level)
+	{
+		long table = Player.Num(unit, "MonIdx"), max = Convert.ToInt64(TableRow(p, 5, Star(p, table))[1]) + Player.Num(unit, "BrkLmtCnt") * 10;
+		bool reached = Player.Num(unit, "MonLv") < max && level >= max && !p.List("RwdMonLst").Contains(table);
+		unit["MonLv"] = level;
+		if (!reached) return 0;
+		p.List("RwdMonLst").Add(table);
+		p.AddGoods(CashItTp, MaxLevelGiftGems);
+		return MaxLevelGiftGems;
+	}
 	static Dictionary<string, object> NewUnit(int slot, int table)
 	{
 		return D("MonSlotIdx", (long)slot, "MonIdx", (long)table, "MonLv", 1L, "MonExp", 0L, "SkLv", 1L, "MonRefCnt", 0L, "BrkLmtCnt", 0L, "AdMonRefR", 0L, "EctSellFlg", 0L, "GetFlg", 0L);

@@ -36,9 +36,13 @@ public static class NativeBinding
 	public static string PaymentAnswerMethod = "onPaymentCanceled", PaymentAnswerParam = "{}";
 	public static void initUIBinding(bool show) { }
 	public static void AndroidGCMADD() { }
+	// The web views opened (their addresses), and how the person closes one: "True" ticks its "not today" mark.
+	public static readonly List<string> WebViews = new List<string>();
+	public static string WebViewCloseAnswer = "False";
 	public static void StartWebView(string url, int width, int height, string closeButton, int buttonWidth, int buttonHeight, bool todayMark)
 	{
-		NativeAnswers.Send("NativeListener", "setWebViewClose", "False");
+		WebViews.Add(url);
+		NativeAnswers.Send("NativeListener", "setWebViewClose", todayMark ? WebViewCloseAnswer : "False");
 	}
 	public static void NstoreInappInit() { }
 	public static void NStoreInappPayment(string code, int price) { NativeAnswers.Send("NativeListener", PaymentAnswerMethod, PaymentAnswerParam); }

@@ -67,7 +67,8 @@ public class tk2dUIToggleButton : MonoBehaviour
 			if (OnToggle != null) OnToggle(this);
 		}
 	}
-	void OnEnable() { if (uiItem != null) uiItem.OnClick += ButtonToggle; }
+	// the toggle's item is the one on its own object unless the view names another
+	void OnEnable() { if (uiItem == null) uiItem = GetComponent<tk2dUIItem>(); if (uiItem != null) uiItem.OnClick += ButtonToggle; }
 	void OnDisable() { if (uiItem != null) uiItem.OnClick -= ButtonToggle; }
 	void ButtonToggle() { IsOn = !IsOn; }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: legacy Animation (clips made on first use, playing for their length), particles and audio.
+// Stand-in for the Unity engine: legacy Animation (the body's clips as its view names them, others made on first use, playing for their length), particles and audio.
 using System.Collections;
 using System.Collections.Generic;
 namespace UnityEngine
@@ -20,7 +20,10 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		// the clips the body was made with (its view's "clips" line); kept by copies
+		internal AnimationClip[] clips = new AnimationClip[0];
 		AnimationState current;
+		void Known() { foreach (AnimationClip c in clips) if (!states.ContainsKey(c.name)) states[c.name] = new AnimationState { clip = c, wrapMode = wrapMode }; }
 		float start;
 		public WrapMode wrapMode;
 		public AnimationCullingType cullingType;
@@ -28,6 +31,7 @@ namespace UnityEngine
 		{
 			get
 			{
+				Known();
 				if (!states.TryGetValue(name, out AnimationState s))
 					states[name] = s = new AnimationState { clip = new AnimationClip { name = name }, wrapMode = wrapMode };
 				return s;
@@ -47,7 +51,7 @@ namespace UnityEngine
 			Play(animation);
 			start = at;
 		}
-		public IEnumerator GetEnumerator() { return new List<AnimationState>(states.Values).GetEnumerator(); }
+		public IEnumerator GetEnumerator() { Known(); return new List<AnimationState>(states.Values).GetEnumerator(); }
 	}
 	public class ParticleSystem : Component
 	{

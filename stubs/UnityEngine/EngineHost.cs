@@ -33,6 +33,8 @@ namespace UnityEngine
 			Time.frameCount++;
 			RunStarts();
 			foreach (MonoBehaviour m in behaviours.ToArray()) if (m.started && m.onEnabled) Call(m, "Update");
+			foreach (GameObject g in live.ToArray())
+				if (g.activeInHierarchy) foreach (Component c in g.components.ToArray()) if (c is NavMeshAgent agent) agent.Walk();
 			foreach (Coroutine co in coroutines.ToArray()) if (!co.done && Ready(co)) Step(co);
 			coroutines.RemoveAll(co => co.done);
 			foreach (var inv in invokes.ToArray())

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: physics (raycasts hit nothing), colliders, collisions and NavMeshAgent.
+// Stand-in for the Unity engine: physics (raycasts hit nothing), colliders, collisions and NavMeshAgent (walks straight to its destination).
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -47,5 +47,17 @@ namespace UnityEngine
 		public bool SetDestination(Vector3 target) { destination = target; isStopped = false; return true; }
 		public void Stop() { isStopped = true; }
 		public void Resume() { isStopped = false; }
+		// a frame of the agent: straight to its destination at its speed (no mesh, no obstacles)
+		internal void Walk()
+		{
+			if (!enabled || isStopped || !updatePosition || speed <= 0f) return;
+			Vector3 to = destination - transform.position;
+			to.y = 0f;
+			float step = speed * Time.deltaTime;
+			if (to.magnitude <= step) { velocity = Vector3.zero; transform.position = new Vector3(destination.x, transform.position.y, destination.z); return; }
+			velocity = to.normalized * speed;
+			transform.position += velocity * Time.deltaTime;
+			if (updateRotation) transform.rotation = Quaternion.LookRotation(to, Vector3.up);
+		}
 	}
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
 		internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static readonly string[] textExts = { ".txt", ".json", ".bytes", ".csv", ".xml", "" };
-		const int MaxDepth = 4;
+		const int MaxDepth = 5;
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -54,6 +54,9 @@ namespace UnityEngine
 					}
 				}
 				foreach (Component c in g.components.ToArray()) Fill(c, g.transform, lengths, 0);
+				// "clips A B ...": the animation clips of the view's Animation components
+				if (lengths.TryGetValue("clips", out string[] clips))
+					foreach (Animation a in g.GetComponentsInChildren<Animation>()) a.clips = Array.ConvertAll(clips, n => new AnimationClip { name = n });
 				return g;
 			}
 			finally { building--; }
@@ -78,8 +81,12 @@ namespace UnityEngine
 			for (Type t = target.GetType(); t != null && t != typeof(object) && t.Namespace != "UnityEngine"; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(target) != null) continue;
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+					// a field the descriptor lists is set from it even over the field's initial value, as the engine's saved data is
 					bool listed = lengths.TryGetValue(f.Name, out string[] spec);
+					// "field N" on a number field: its saved value
+					if (listed && f.FieldType == typeof(int) && int.TryParse(spec[0], out int num)) { f.SetValue(target, num); continue; }
+					if (f.GetValue(target) != null && !listed) continue;
 					if (listed && spec[0] == "none") continue;
 					int n = listed && int.TryParse(spec[0], out int len) ? len : 0;
 					object v;
@@ -120,20 +127,23 @@ namespace UnityEngine
 		static object Make(Type t, string name, Transform owner, Dictionary<string, string[]> lengths, int depth)
 		{
 			if (t == typeof(string)) return "";
+			if (t == typeof(Object) && lengths.ContainsKey(name)) t = typeof(GameObject); // a prefab the view refers to
 			if (t == typeof(object) || t.IsValueType || t.IsAbstract || t.IsInterface || t.IsArray || t.ContainsGenericParameters) return null;
 			if (t == typeof(GameObject) || t == typeof(Transform) || typeof(Component).IsAssignableFrom(t))
 			{
-				// descriptor words after the field's name: a component Type on the field's child, "in Holder" (the child under a
-				// holder child), "asset" (a prefab the field refers to, outside the scene); "field none" leaves the field unset
+				// descriptor words after the field's name: component Types on the field's child, "in Holder" (the child under a
+				// holder child), "asset" (a prefab the field refers to, outside the scene), "off" (starts inactive); "field none" leaves the field unset
 				lengths.TryGetValue(name, out string[] spec);
-				bool asset = false;
-				Type extra = null;
+				bool asset = false, off = false;
+				List<Type> extras = new List<Type>();
 				for (int i = 0; spec != null && i < spec.Length; i++)
 					if (spec[i] == "asset") asset = true;
+					else if (spec[i] == "off") off = true;
 					else if (spec[i] == "in" && i + 1 < spec.Length) owner = Child(owner, spec[++i], true);
-					else if (!int.TryParse(spec[i], out _)) extra = FindType(spec[i]);
+					else if (!int.TryParse(spec[i], out _) && FindType(spec[i]) != null) extras.Add(FindType(spec[i]));
 				GameObject g = asset ? new GameObject(name) : Child(owner, name).gameObject;
-				if (extra != null && extra != t) Fill(Has(g, extra) ?? g.AddComponent(extra), g.transform, lengths, depth + 1);
+				if (off) g.SetActive(false);
+				foreach (Type extra in extras) if (extra != t) Fill(Has(g, extra) ?? g.AddComponent(extra), g.transform, lengths, depth + 1);
 				if (t == typeof(GameObject)) return g;
 				if (t == typeof(Transform)) return g.transform;
 				Component c = Has(g, t) ?? g.AddComponent(t);

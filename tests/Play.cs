@@ -1,0 +1,79 @@
+// A run of the program as a person plays it, for the tests: the example's scene, typed commands, bounded frames.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public static class Play
+{
+	public static readonly StringWriter shown = new StringWriter();
+
+	public static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	public static void Boot(string server)
+	{
+		Quit();
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "boot-test-" + Guid.NewGuid().ToString("N"));
+		// what the game's own restart (Main.restartGame) releases
+		TableDataManager.instance.releaseTableData();
+		UserMain.instance.releasePlayerData();
+		Example.Program.Start(server);
+	}
+
+	public static void Do(params string[] lines) { foreach (string line in lines) Example.Program.Command(line, shown); }
+
+	public static bool Active(string name)
+	{
+		foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem))) if (item.gameObject.name == name) return true;
+		return false;
+	}
+
+	// runs frames (bounded) until the button is there, and a few more as a person takes to see it
+	public static void WaitFor(string name, int frames = 300)
+	{
+		for (int i = 0; i < frames && !Active(name); i++) EngineHost.Frame();
+		Assert.True(Active(name), name + " never showed");
+		EngineHost.Run(10);
+	}
+
+	// the game's own quit handlers (the engine's, and the title's, which is no behaviour); then what the process's end
+	// drops and the game has no member for: MissionManager's counts, which only go up (reflection, its one static field)
+	public static void Quit()
+	{
+		EngineHost.Quit();
+		TitleManager.instance.OnApplicationQuit();
+		EngineHost.Reset();
+		typeof(MissionManager).GetField("m_pData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// public statics that a new process starts with
+		UnitUiManager.listType = UnitListType.ModelList;
+		ShopCashBuyListUI.OpenFlag = false;
+	}
+
+	// boot, terms, download notice, sign-in as a new player, prologue and hero select, to the lobby
+	public static void ToLobby(string server)
+	{
+		Boot(server);
+		WaitFor("SeviceCheckBox");
+		Do("tap SeviceCheckBox", "tap PrivacyCheckBox");
+		WaitFor("btn_OK");
+		Do("tap btn_OK", "wait 30");
+		WaitFor("LoginButton");
+		Do("tap LoginButton");
+		for (int i = 0; i < 20 && !Active("unitSelectBtn[0]"); i++) Do("wait 10", "click");
+		WaitFor("unitSelectBtn[0]");
+		Do("tap unitSelectBtn[0]", "wait 30", "tap selectButton");
+		WaitFor("btn_Yes");
+		Do("tap btn_Yes");
+		for (int i = 0; i < 20 && Main.instance.mainState != MainState.Menu; i++) Do("wait 10", "click");
+	}
+}

@@ -1,0 +1,195 @@
+// Stages from the lobby: the world map and stage entry (StgStart), daily dungeons (GetDgnLst), a story battle to its end, its clear (StgEnd, ComStgRwd) or defeat (StgCtn).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class StageTests
+{
+	static T Find<T>(Func<T, bool> pick = null) where T : Component
+	{
+		foreach (T c in UnityEngine.Object.FindObjectsOfType(typeof(T))) if (pick == null || pick(c)) return c;
+		return null;
+	}
+
+	static bool WaitFor(Func<bool> done, int frames = 300)
+	{
+		for (int i = 0; i < frames && !done(); i++) EngineHost.Frame();
+		return done();
+	}
+
+	// a fresh program's stage mode (raid tests leave theirs behind), and at the end what the game's own restart
+	// (Main.restartGame) also releases: the world map flags
+	static GameServer.Server Start()
+	{
+		GameData.SelectStageMode = 1;
+		return GameServer.GameServerHost.Start(Play.FreePort());
+	}
+
+	static void Leave()
+	{
+		Play.Quit();
+		GameData.bWorldMap = GameData.bMoveWorld = false;
+	}
+
+	// the lobby's help button, then the help row whose "go" button leads where its title says
+	static void GoFromHelp(string title)
+	{
+		Play.WaitFor("btnHelp");
+		Play.Do("tap btnHelp");
+		Assert.True(WaitFor(() => Find<HelpListItem>(h => h.tipTitleText.text == title) != null), "help row " + title);
+		Find<HelpListItem>(h => h.tipTitleText.text == title).btnGoUI.SimulateTap();
+	}
+
+	[Fact]
+	public void AStageFromTheWorldMapIsEnteredWithAFriendsHelpFoughtToItsEndAndCleared()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			Play.ToLobby(server.BaseUrl);
+			GoFromHelp("Story");
+			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "1") != null), "world map");
+			EngineHost.Run(5);
+			Find<StageObj>(s => s.stageIndex.text == "1").selectItem.SimulateTap();
+			Play.WaitFor("enterBtn");
+			DungeonEnterUI enter = Find<DungeonEnterUI>();
+			Assert.Equal(65, GameData.SelectStage);
+			Assert.Equal(string.Format(TextData.GlovalText[27], 1, 1, "1-1"), enter.stageName.text);
+			Assert.Equal("5", enter.enterStaminaText.text);
+			long stamina = GameServer.Player.Num(server.player.Info, "SwBell");
+			Play.Do("tap enterBtn");
+			Play.WaitFor("startBtn");
+			Assert.StartsWith("Rudolf", Find<SelectHelpUnitUI>().helpText[0].text);
+			Play.Do("tap helpBtn[0]", "tap startBtn");
+			Assert.True(WaitFor(() => Main.instance.mainState != MainState.Menu), "stage start");
+			Assert.Equal(stamina - 5, GameServer.Player.Num(server.player.Info, "SwBell"));
+			Assert.Equal(65L, server.player.State["PlayStage"]);
+			Assert.Equal(stamina - 5, UserMain.instance.playerPoint(MoneyType.Stamina));
+			Assert.Equal(2, StageManager.instance.get_WaveList().Count);
+			Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle), "battle");
+			// the friend's knight is called into the battle from its button
+			int heroes = UnitManager.instance.heroUnitList.Count;
+			Play.Do("tap friendButton");
+			Assert.True(WaitFor(() => UnitManager.instance.heroUnitList.Count == heroes + 1), "friend called");
+			// the battle: the goblins come, the hero fights them, the last falls; the clear screen sends StgEnd and ComStgRwd
+			Play.WaitFor("m_OkBtn", 3000);
+			Assert.Equal(BattleResult.Win, BattleManager.instance.battleResult);
+			Assert.Equal(65L, GameServer.Player.Num(server.player.Info, "StgIdx"));
+			Assert.Contains(server.player.List("StageStars"), o => Convert.ToInt64(((List<object>)o)[0]) == 65);
+			Assert.Equal(50L, GameServer.Player.Num(server.player.Info, "UserExp"));
+			Assert.Equal(65, UserMain.instance.currentStage);
+			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
+			Play.Do("tap m_OkBtn");
+			Assert.True(WaitFor(() => Find<NewWorldMapUI>() != null), "back to the world map");
+			Assert.Equal(MainState.Menu, Main.instance.mainState);
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheOpenDailyDungeonIsEnteredFromTheListAndTheClosedOneSaysSo()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			Play.ToLobby(server.BaseUrl);
+			GoFromHelp("Dungeons");
+			Assert.True(WaitFor(() => Find<DayDungeonListItem>() != null), "dungeon list");
+			Assert.Equal(1, UserMain.instance.FreeDayDungeonJoin);
+			// the closed one (no weekday) answers with the closed notice
+			Find<DayDungeonListItem>(d => d.stageNameText.text == "Night Cave").itemBtn.SimulateTap();
+			Play.WaitFor("btn_OK");
+			Assert.Equal(TextData.PopUpText[32], Find<NormalPopControl>().infoText.text);
+			Play.Do("tap btn_OK");
+			// the open one: its enter popup, then the start charges the dungeon's stamina
+			Find<DayDungeonListItem>(d => d.stageNameText.text == "Gold Cave").itemBtn.SimulateTap();
+			Play.WaitFor("enterBtn");
+			Assert.Equal(8257, GameData.SelectStage);
+			Assert.Equal(DungeonType.Daily, GameData.SelectDungeonType);
+			long stamina = GameServer.Player.Num(server.player.Info, "SwBell");
+			Play.Do("tap enterBtn");
+			Play.WaitFor("startBtn");
+			Play.Do("tap startBtn");
+			Assert.True(WaitFor(() => Main.instance.mainState != MainState.Menu), "dungeon start");
+			Assert.Equal(8257L, server.player.State["PlayStage"]);
+			Assert.Equal(stamina - 6, GameServer.Player.Num(server.player.Info, "SwBell"));
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ALostStageIsContinuedForCashOnceThenEndsUnclearedOnTheMap()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			Play.ToLobby(server.BaseUrl);
+			GoFromHelp("Story");
+			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "2") != null), "world map");
+			EngineHost.Run(5);
+			Find<StageObj>(s => s.stageIndex.text == "2").selectItem.SimulateTap();
+			Play.WaitFor("enterBtn");
+			Play.Do("tap enterBtn");
+			Play.WaitFor("startBtn");
+			Play.Do("tap startBtn");
+			// the goblins of this stage are too strong: the hero falls, the defeat offers one continue for cash
+			Play.WaitFor("noBtn", 3000);
+			Assert.Equal(BattleResult.Lose, BattleManager.instance.battleResult);
+			long cash = GameServer.Player.Num(server.player.Info, "GoBell");
+			Play.Do("tap okBtn");
+			Assert.True(WaitFor(() => Find<BattleContinuePopUp>() == null), "continued");
+			Assert.Equal(cash - 10, GameServer.Player.Num(server.player.Info, "GoBell"));
+			Assert.Equal(cash - 10, UserMain.instance.playerPoint(MoneyType.Cash));
+			// the second defeat ends the stage uncleared (StgEnd) and goes back to the world map
+			Assert.True(WaitFor(() => Find<NewWorldMapUI>() != null, 3000), "back to the world map");
+			Assert.False(server.player.State.ContainsKey("PlayStage"));
+			Assert.Equal(0L, GameServer.Player.Num(server.player.Info, "StgIdx"));
+			Assert.Empty(server.player.List("StageStars"));
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheWorldMapIgnoresAStagePastTheNextOneAndTooLittleStaminaStartsNothing()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			server.player.Info["SwBell"] = 3L;
+			Play.ToLobby(server.BaseUrl);
+			GoFromHelp("Story");
+			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "3") != null), "world map");
+			EngineHost.Run(5);
+			// a new player may play the first two stages only
+			Find<StageObj>(s => s.stageIndex.text == "3").selectItem.SimulateTap();
+			EngineHost.Run(10);
+			Assert.Null(Find<DungeonEnterUI>());
+			// the first stage costs 5 stamina: with 3 the enter button opens the point popup, not the help-unit choice
+			Find<StageObj>(s => s.stageIndex.text == "1").selectItem.SimulateTap();
+			Play.WaitFor("enterBtn");
+			Play.Do("tap enterBtn", "wait 10");
+			Assert.EndsWith("(2 more)", Find<NormalPopControl>().infoText.text);
+			Assert.Null(Find<SelectHelpUnitUI>());
+			Assert.False(server.player.State.ContainsKey("PlayStage"));
+			Assert.Equal(3L, GameServer.Player.Num(server.player.Info, "SwBell"));
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+}
