@@ -43,6 +43,9 @@ public static class Program
 		URLData.m_BaseURLTWD = Rehost(URLData.m_BaseURLTWD, server);
 		URLData.m_BaseURLDevGALDAVIA = Rehost(URLData.m_BaseURLDevGALDAVIA, server);
 		URLData.m_EmergencyURLTWD = Rehost(URLData.m_EmergencyURLTWD, server);
+		URLData.Day20RwdUserURL = Rehost(URLData.Day20RwdUserURL, server);
+		URLData.FirstUserURL = Rehost(URLData.FirstUserURL, server);
+		URLData.Day5EventURL = Rehost(URLData.Day5EventURL, server);
 		SocketData.ServerIp = SocketData.TestServerIp = new Uri(server).Host;
 		foreach (string root in SceneRoots)
 		{

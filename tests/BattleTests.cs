@@ -23,8 +23,8 @@ public class BattleTests
 		var server = new GameServer.Player(Path.Combine(EngineHost.ResourcesRoot, "../../../stubs/GameServer/data"));
 		foreach (var table in server.Tables.OrderBy(t => t.Key))
 			TableDataManager.instance.loadData(table.Key, new Dictionary<string, object> { { "Value", table.Value } });
-		foreach (string root in Example.Program.SceneRoots)
-			Object.Instantiate(Resources.Load("Scene/" + root)).name = root;
+		// the program's scene, pointed at this machine (no server listens there: the battle needs none)
+		Example.Program.Start("http://127.0.0.1:" + Play.FreePort());
 		UserMain.instance.set_IntroUserData();
 		UserMain.instance.optionData.LowOption = true;
 		EngineHost.Frame();

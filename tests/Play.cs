@@ -57,6 +57,12 @@ public static class Play
 		// public statics that a new process starts with
 		UnitUiManager.listType = UnitListType.ModelList;
 		ShopCashBuyListUI.OpenFlag = false;
+		// the raid's (a room once joined keeps its NotBackKey, which holds the back key)
+		RaidManager.instance = new RaidManager();
+		// GuildManager (not a MonoBehaviour) has its own quit method that nothing calls: the guild, its members and lists
+		GuildManager.instance.OnApplicationQuit();
+		// FriendManager (not a MonoBehaviour) likewise: its friends and the Kakao invite list it asks the server for only once
+		FriendManager.instance.OnApplicationQuit();
 	}
 
 	// boot, terms, download notice, sign-in as a new player, prologue and hero select, to the lobby

@@ -31,7 +31,7 @@ public class SocketTests : IDisposable
 		server.Stop();
 	}
 
-	static bool WaitFor(Func<bool> done, int frames = 200)
+	internal static bool WaitFor(Func<bool> done, int frames = 200)
 	{
 		for (int i = 0; i < frames; i++)
 		{
@@ -42,7 +42,7 @@ public class SocketTests : IDisposable
 		return done();
 	}
 
-	static void Connect(string nick)
+	internal static void Connect(string nick)
 	{
 		NetSockets.instance.ConnectServer("id-" + nick, nick);
 		Assert.True(WaitFor(() => NetSockets.instance.ChanelData.Contains("Channel 1")), "no login answer");
@@ -50,7 +50,7 @@ public class SocketTests : IDisposable
 
 	// the title's sign-in as its reply handlers take it: tables, new player with one hero, hero list, user info
 	// (the heroes' level raised in the reply so the leader meets the raid's level cut)
-	static void SignIn(string nick, int heroLevel)
+	internal static void SignIn(string nick, int heroLevel)
 	{
 		int tables = 0, steps = 0;
 		TableDataManager.instance.releaseTableData();
@@ -73,7 +73,7 @@ public class SocketTests : IDisposable
 	}
 
 	// a second player on its own connection, writing and reading packets with the game's NETPACKET
-	class OtherPlayer : IDisposable
+	internal class OtherPlayer : IDisposable
 	{
 		TcpClient client = new TcpClient();
 		NetworkStream stream;
@@ -153,7 +153,7 @@ public class SocketTests : IDisposable
 	}
 
 	// the leader block NetSockets sends on joining (int32 length + UnitData.GetByteInfo)
-	static byte[] LeaderBlock()
+	internal static byte[] LeaderBlock()
 	{
 		byte[] data = new byte[512];
 		int size = 0;
@@ -161,7 +161,7 @@ public class SocketTests : IDisposable
 		return NETPACKET.ArrayCopyLenthAdd(data, size);
 	}
 
-	static T Find<T>() where T : Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+	internal static T Find<T>() where T : Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
 
 	[Fact]
 	public void ChatLineTypedInTheWindowComesBackIntoItsList()
@@ -201,7 +201,7 @@ public class SocketTests : IDisposable
 		Assert.NotNull(Find<RaidRoomMakerUI>());
 	}
 
-	static void OpenRaidRoomMaker()
+	internal static void OpenRaidRoomMaker()
 	{
 		UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
 		EngineHost.Frame();
@@ -211,7 +211,7 @@ public class SocketTests : IDisposable
 	}
 
 	// a hero's sync packet as RaidPacketData writes it: hp, position, rotation, animation, AI state
-	static byte[] HeroPacket(int hp, Vector3 pos)
+	internal static byte[] HeroPacket(int hp, Vector3 pos)
 	{
 		byte[] data = new byte[64];
 		int size = 4;
@@ -226,7 +226,7 @@ public class SocketTests : IDisposable
 	}
 
 	// the raid battle as BattleManager sets it up once the map is in: game UI, the members' heroes and the boss
-	static void RaidBattle()
+	internal static void RaidBattle()
 	{
 		UIManager.instance.newUIMenu(UI_Type.GameUI, UI_InfoType.InGameUI);
 		UnitManager.instance.init_UnitManager();

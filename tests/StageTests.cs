@@ -1,4 +1,4 @@
-// Stages from the lobby: the world map and stage entry (StgStart), daily dungeons (GetDgnLst), a story battle to its end, its clear (StgEnd, ComStgRwd) or defeat (StgCtn).
+// Stages from the lobby: the world map and stage entry (StgStart), daily dungeons (GetDgnLst), a story battle to its end, its clear (StgEnd, ComStgRwd) or defeat (StgCtn); a boss stage: its card pick, one more card (OneMoreRwd), the dice (RdCho), the new heroes it dropped.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -185,6 +185,156 @@ public class StageTests
 			Assert.Null(Find<SelectHelpUnitUI>());
 			Assert.False(server.player.State.ContainsKey("PlayStage"));
 			Assert.Equal(3L, GameServer.Player.Num(server.player.Info, "SwBell"));
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	// the boss stage (1-5, replayed: its first clear's tutorial is past): to the boss card pick after its goblin king falls
+	static void ToBossCards(GameServer.Server server)
+	{
+		server.player.Info["StgIdx"] = 69L;
+		Play.ToLobby(server.BaseUrl);
+		GoFromHelp("Story");
+		Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "5") != null), "world map");
+		EngineHost.Run(5);
+		Find<StageObj>(s => s.stageIndex.text == "5").selectItem.SimulateTap();
+		Play.WaitFor("enterBtn");
+		Play.Do("tap enterBtn");
+		Play.WaitFor("startBtn");
+		Play.Do("tap startBtn");
+		// the cards wait for a pick when their hint shows
+		Assert.True(WaitFor(() => Find<BattleResultBonusUI>() != null && Find<BattleResultBonusUI>().infoText.gameObject.activeSelf, 4000), "boss cards");
+	}
+
+	[Fact]
+	public void TheBossCardPickedAfterABossStageAndOneMoreForCashArePaidOnTheServer()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			ToBossCards(server);
+			// the goblin king dropped its three cards (gold, a hero, a material); the server's pick (gold) is the one opened
+			Assert.Equal(new[] { ItemType.Gold, ItemType.Unit, ItemType.Unit }, GameData.selectItemList.ConvertAll(i => i.itemType).ToArray());
+			BattleResultBonusUI ui = Find<BattleResultBonusUI>();
+			float tapped = ui.m_GiftCardItem[1].pos.x;
+			ui.m_GiftCardItem[1].m_ListItemBtn.SimulateTap();
+			Play.WaitFor("m_ComBtn", 600);
+			Assert.Equal(tapped, ui.m_GiftCardItem[0].pos.x);
+			Assert.Equal("300", ui.m_GiftCardItem[0].m_GoldNumText.text);
+			// one more for 10 cash: the gold is taken, the cards are mixed again and the server's next pick (the material) opens
+			long cash = GameServer.Player.Num(server.player.Info, "GoBell"), gold = GameServer.Player.Num(server.player.Info, "Gold");
+			Play.Do("tap m_OneMoreBtn");
+			Assert.True(WaitFor(() => ui.infoText.gameObject.activeSelf, 600), "cards again");
+			Assert.Equal(cash - 10, GameServer.Player.Num(server.player.Info, "GoBell"));
+			Assert.Equal(cash - 10, UserMain.instance.playerPoint(MoneyType.Cash));
+			ui.m_GiftCardItem[2].m_ListItemBtn.SimulateTap();
+			Play.WaitFor("m_ComBtn", 600);
+			Assert.False(Play.Active("m_OneMoreBtn"));
+			// take it: ComStgRwd pays both cards, and the clear screen follows
+			Play.Do("tap m_ComBtn");
+			Play.WaitFor("m_OkBtn", 600);
+			Assert.Equal(gold + 300, GameServer.Player.Num(server.player.Info, "Gold"));
+			Assert.Contains(server.player.List("Units"), u => GameServer.Player.Num((Dictionary<string, object>)u, "MonIdx") == 16);
+			Assert.Equal(gold + 300, UserMain.instance.playerPoint(MoneyType.Game));
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheDiceOnTheBossCardDoublesItOnAWinAndThePickIsPaidTwice()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			ToBossCards(server);
+			BattleResultBonusUI ui = Find<BattleResultBonusUI>();
+			ui.m_GiftCardItem[0].m_ListItemBtn.SimulateTap();
+			Play.WaitFor("m_DiceBtn", 600);
+			long gold = GameServer.Player.Num(server.player.Info, "Gold");
+			// the dice: the server draws blue (RdCho), the player said blue: the gold card is worth twice
+			Play.Do("tap m_DiceBtn");
+			Play.WaitFor("blueBtn");
+			Play.Do("wait 40", "tap blueBtn");
+			Assert.True(WaitFor(() => Find<BattleResultBonusDice>().currentItem.multiplyNumText.gameObject.activeSelf, 600), "won");
+			Assert.Equal(string.Format(TextData.GlovalText[10], 2), Find<BattleResultBonusDice>().currentItem.multiplyNumText.text);
+			Assert.Equal(new List<int> { 2, 3, 3, 3, 3, 3 }, GameData.recentlyCardList);
+			// enough: back to the cards, the doubled gold is taken; no second dice; ComStgRwd pays it
+			Play.Do("wait 40", "tap stopBtn");
+			Assert.True(WaitFor(() => !Play.Active("m_DiceBtn"), 600), "back to the cards");
+			Play.Do("wait 10", "tap m_ComBtn");
+			Play.WaitFor("m_OkBtn", 600);
+			Assert.Equal(gold + 600, GameServer.Player.Num(server.player.Info, "Gold"));
+			Assert.Equal(gold + 600, UserMain.instance.playerPoint(MoneyType.Game));
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ALostDiceLosesTheBossCardAndNothingOfItIsPaid()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			ToBossCards(server);
+			BattleResultBonusUI ui = Find<BattleResultBonusUI>();
+			ui.m_GiftCardItem[0].m_ListItemBtn.SimulateTap();
+			Play.WaitFor("m_DiceBtn", 600);
+			long gold = GameServer.Player.Num(server.player.Info, "Gold");
+			// red against the server's blue: the card burns on the cards screen, only the take button is left
+			Play.Do("tap m_DiceBtn");
+			Play.WaitFor("redBtn");
+			Play.Do("wait 40", "tap redBtn");
+			Assert.True(WaitFor(() => ui.m_GiftCardItem[0] == null && Play.Active("m_ComBtn") && !Play.Active("m_DiceBtn"), 600), "card lost");
+			Assert.Equal(DiceState.Lose, GameData.bDiceState);
+			Play.Do("wait 10", "tap m_ComBtn");
+			Play.WaitFor("m_OkBtn", 600);
+			Assert.Equal(gold, GameServer.Player.Num(server.player.Info, "Gold"));
+			Assert.Equal(string.Format(TextData.GlovalText[10], "50"), Find<KakaoStageClearUI>().m_getGoldNumText.text);
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void AHeroDroppedInTheStageIsShownAsNewAfterTheClearThenTheMapFollows()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			ToBossCards(server);
+			Find<BattleResultBonusUI>().m_GiftCardItem[0].m_ListItemBtn.SimulateTap();
+			Play.WaitFor("m_ComBtn", 600);
+			Play.Do("tap m_ComBtn");
+			Play.WaitFor("m_OkBtn", 600);
+			// the stage dropped a mage (StgEnd's DrMonLst): the player's first, so the clear lists it and OK shows it as new
+			Assert.Contains(server.player.List("Units"), u => GameServer.Player.Num((Dictionary<string, object>)u, "MonIdx") == 657);
+			Assert.Contains(GameData.getItemList, i => i.itemType == ItemType.Unit && i.itemValue == 657);
+			// the goblin's dropped gold and box were gathered at the battle's end (BattleResultGetItem), with the gold card
+			Assert.Equal(string.Format(TextData.GlovalText[10], "350"), Find<KakaoStageClearUI>().m_getGoldNumText.text);
+			Assert.Contains(BattleManager.instance.inGameGetItemList, i => i.itemType == ItemType.Unit && i.itemValue == 657);
+			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
+			Play.Do("tap m_OkBtn");
+			Assert.True(WaitFor(() => Find<GetFreshUnitUI>() != null), "new hero shown");
+			Assert.Equal("Lv.1 Mage", Find<GetFreshUnitUI>().unitName.text);
+			Play.Do("wait 40", "click");
+			Assert.True(WaitFor(() => Find<NewWorldMapUI>() != null), "back to the world map");
+			Assert.Null(Find<GetFreshUnitUI>());
+			Assert.Empty(BattleManager.instance.newUnitList);
 		}
 		finally
 		{

@@ -10,7 +10,7 @@ public static class Requests
 	const long ActPwItTp = 4, BlkCoItTp = 14;
 	const long CashItTp = 1, FriendItTp = 5, UnitTicketItTp = 6, SilverTicketItTp = 21;
 	const int GuildInvitePost = 100, GuildOutPost = 101;
-	const long BossTicketItTp = 17, ContinuePrice = 10;
+	const long BossTicketItTp = 17, ContinuePrice = 10, OneMorePrice = 10;
 	const int NoUser = 105;
 	const long GoldItTp = 3;
 	const int NoUnit = 1;
@@ -89,7 +89,15 @@ public static class Requests
 			case "IvtFrnLst":
 				return D("IvtLst", Rows(p.List("FriendInvites")));
 			case "IvtGameLst":
-				return D("IvtGameLst", Rows(new List<object>()));
+				return D("IvtGameLst", Rows(p.List("KakaoInvites")));
+			case "InviteGame":
+			{
+				// Kakao friends invited to the game: each kept with its time; the player's invite count goes up by them
+				List<object> ids = (List<object>)f["KaKaoLst"];
+				foreach (object id in ids) p.List("KakaoInvites").Add(new List<object> { (long)p.List("KakaoInvites").Count + 1, Convert.ToString(id), now });
+				info["IvtGame"] = Player.Num(info, "IvtGame") + ids.Count;
+				return D("IvtGame", info["IvtGame"]);
+			}
 			case "GetMsnLst":
 			{
 				List<object> list = new List<object>();
@@ -350,7 +358,8 @@ public static class Requests
 				p.State["PlayStage"] = stage;
 				p.State["PlayMode"] = Player.Num(f, "StgMd");
 				Dictionary<string, object> waves = p.Dict("StageWaves");
-				return D("ResultCode", 0, "Status", 0, "UserInfo", info, "BossMon", D("MonIdx", 0), "GoMon", 0,
+				Dictionary<string, object> bosses = p.Dict("StageBosses");
+				return D("ResultCode", 0, "Status", 0, "UserInfo", info, "BossMon", bosses.ContainsKey(stage.ToString()) ? bosses[stage.ToString()] : D("MonIdx", 0), "GoMon", 0,
 					"WvLst", Rows(waves.ContainsKey(stage.ToString()) ? (List<object>)waves[stage.ToString()] : new List<object>()));
 			}
 			case "StgEnd":
@@ -365,13 +374,52 @@ public static class Requests
 					if (row != null) info["UserExp"] = Player.Num(info, "UserExp") + Convert.ToInt64(row[5]);
 				}
 				p.State.Remove("PlayStage");
-				return D("ResultCode", 0, "UserInfo", info);
+				p.State["BossRwds"] = new List<object>();
+				if (Player.Num(f, "StgClr") != 1) return D("ResultCode", 0, "UserInfo", info);
+				// a cleared stage's dropped heroes (data), and a boss stage's card: the first of its boss drops, paid at ComStgRwd
+				Dictionary<string, object> end = D("ResultCode", 0, "UserInfo", info, "DrMonLst", Rows(DropUnits(p, StageData(p, "StageUnitDrops", stage))));
+				if (StageData(p, "BossDrops", stage).Count > 0) p.List("BossRwds").Add(end["BossDr"] = new Dictionary<string, object>((Dictionary<string, object>)StageData(p, "BossDrops", stage)[0]));
+				return end;
 			}
 			case "StgCtn":
 				p.AddGoods(CashItTp, -ContinuePrice);
 				return D("ResultCode", 0, "GoBell", info["GoBell"]);
 			case "ComStgRwd":
-				return D("ResultCode", 0, "UserInfo", info);
+			{
+				// the boss cards the player kept, times the dice's multiple: gold, or heroes listed as dropped
+				List<object> heroes = new List<object>();
+				foreach (Dictionary<string, object> card in p.List("BossRwds"))
+				{
+					long mul = card.ContainsKey("Mul") ? Player.Num(card, "Mul") : 1;
+					info["Gold"] = Player.Num(info, "Gold") + Player.Num(card, "DrGo") * mul;
+					foreach (string key in new[] { "DrMonIdx", "DrMonMtrIdx" })
+						for (long i = 0; Player.Num(card, key) > 0 && i < mul; i++) heroes.Add(card[key]);
+				}
+				p.State.Remove("BossRwds");
+				return D("ResultCode", 0, "UserInfo", info, "DrMonLst", Rows(DropUnits(p, heroes)));
+			}
+			case "RdCho":
+			{
+				// the dice: the next colour of the server's draw list; the last boss card doubles on the player's colour, else is lost
+				List<object> draws = p.List("RdChoDraws"), cards = p.List("BossRwds");
+				string drawn = Convert.ToString(draws[0]);
+				draws.RemoveAt(0);
+				info["RdChoList"] = drawn + "_" + Player.Str(info, "RdChoList");
+				Dictionary<string, object> card = (Dictionary<string, object>)cards[cards.Count - 1];
+				bool win = Player.Str(f, "BlueORRead") == drawn;
+				card["Mul"] = win ? (card.ContainsKey("Mul") ? Player.Num(card, "Mul") : 1) * 2 : 0;
+				return D("ResultCode", 0, "UserInfo", info, "BossMon", D("DrGo", win ? Player.Num(card, "DrGo") : 0, "DrArt", "0",
+					"DrMonIdx", (win ? Player.Num(card, "DrMonIdx") : 0).ToString(), "DrMonMtrIdx", (win ? Player.Num(card, "DrMonMtrIdx") : 0).ToString()));
+			}
+			case "OneMoreRwd":
+			{
+				// one more boss card for cash: the stage's next boss drop, paid with the others at ComStgRwd
+				p.AddGoods(CashItTp, -OneMorePrice);
+				List<object> cards = p.List("BossRwds");
+				Dictionary<string, object> card = new Dictionary<string, object>((Dictionary<string, object>)StageData(p, "BossDrops", Player.Num(f, "StgIdx"))[cards.Count]);
+				cards.Add(card);
+				return D("ResultCode", 0, "UserInfo", info, "BossDr", card);
+			}
 			case "GetDgnLst":
 				return D("ResultCode", 0, "BoDgnTk", info["BoDgnTk"], "ComStgLst", Rows(p.List("Dungeons")));
 			// shop
@@ -521,8 +569,83 @@ public static class Requests
 				return D("ResultCode", 0, "RkHis", Rows(p.List("ArenaHistory")));
 			case "RkNt":
 				return D("ResultCode", 0, "UserRkLst", Rows(p.List("ArenaSeasons")));
+			// guilds ("Guilds": each with its "Members" rows); the player's guild is the one listing the player
 			case "GetGudLst":
-				return D("GudLst", new List<object>());
+				return D("GudLst", p.List("Guilds").FindAll(o => Player.Num((Dictionary<string, object>)o, "SctFlg") == 0).ConvertAll(o => (object)GudInfo((Dictionary<string, object>)o)));
+			case "GudMemJoin":
+			{
+				Dictionary<string, object> g = p.FindIn("Guilds", "GudIdx", Player.Num(f, "GudIdx"));
+				if (g == null) return D("ResultCode", NoGuild);
+				Members(g).Add(NewMember(p));
+				return D("ResultCode", 0, "GudInfo", GudInfo(g));
+			}
+			case "CreateGud":
+			{
+				Dictionary<string, object> g = D("GudIdx", (long)p.NextId("Guilds", "GudIdx"), "GudNm", Player.Str(f, "GudNm"), "GudDec", Player.Str(f, "GudDec"),
+					"GudURL", Player.Str(f, "GudURL"), "UserID", p.UserID, "SctFlg", 0L, "Members", new List<object> { NewMember(p) });
+				p.List("Guilds").Add(g);
+				p.AddGoods(GoldItTp, -GuildMakeGold);
+				return D("ResultCode", 0, "GudInfo", GudInfo(g), "Gold", p.Goods(GoldItTp));
+			}
+			case "GetGudMembers":
+				return D("ResultCode", 0, "GudMemLst", MyGuild(p) == null ? new List<object>() : Members(MyGuild(p)));
+			case "ChkGudLogin":
+			case "GudLogin":
+			{
+				// attendance (GudLogin): the player's row marked and its activity points; the check answers whether it's done
+				Dictionary<string, object> g = MyGuild(p), me = g == null ? null : Member(g, "UserID", p.UserID);
+				if (me == null) return D("ResultCode", NoGuild);
+				if (name == "GudLogin" && Player.Num(me, "GudLogin") == 0) { me["GudLogin"] = 1L; me["GudAP"] = Player.Num(me, "GudAP") + GuildLoginPoint; }
+				Dictionary<string, object> r = D("ResultCode", 0, "GudLoginCnt", Members(g).FindAll(o => Player.Num((Dictionary<string, object>)o, "GudLogin") == 1).Count, "RwdMsnIdx", 0, "NextRwdSwBell", 0);
+				if (name == "ChkGudLogin") r["LoginFlg"] = Player.Num(me, "GudLogin");
+				return r;
+			}
+			case "Present":
+			{
+				Dictionary<string, object> m = MyGuild(p) == null ? null : Member(MyGuild(p), "GudMemIdx", Player.Num(f, "GudMemIdx"));
+				if (m == null) return D("ResultCode", NoUser);
+				if (DateTime.Parse(Player.Str(m, "ActPwGiftAftCallTm")) > DateTime.Now) return D("ResultCode", GiftNotYet);
+				m["ActPwGiftAftCallTm"] = Player.Time(DateTime.Now.AddHours(GuildGiftCoolHour));
+				return D("ResultCode", 0);
+			}
+			case "SetGud":
+			{
+				Dictionary<string, object> g = MyGuild(p);
+				if (g == null) return D("ResultCode", NoGuild);
+				g["GudDec"] = Player.Str(f, "GudDec");
+				g["SctFlg"] = Player.Num(f, "SctFlg");
+				g["GudURL"] = Player.Str(f, "GudURL");
+				return D("ResultCode", 0);
+			}
+			case "InviteGudMem":
+			{
+				Dictionary<string, object> u = p.List("Players").Find(o => Player.Str((Dictionary<string, object>)o, "NkNm") == Player.Str(f, "NkNm")) as Dictionary<string, object>;
+				if (u == null) return D("ResultCode", NoNick);
+				if (p.List("Guilds").Exists(o => Member((Dictionary<string, object>)o, "UserID", Player.Num(u, "UserID")) != null)) return D("ResultCode", InGuild);
+				p.List("SentGuildInvites").Add(Player.Num(u, "UserID"));
+				return D("ResultCode", 0);
+			}
+			case "GudForceMemOut":
+			case "GudMemOut":
+			{
+				Dictionary<string, object> g = MyGuild(p);
+				Dictionary<string, object> m = g == null ? null : name == "GudMemOut" ? Member(g, "UserID", p.UserID) : Member(g, "GudMemIdx", Player.Num(f, "GudMemIdx"));
+				if (m == null) return D("ResultCode", NoUser);
+				Members(g).Remove(m);
+				return D("ResultCode", 0);
+			}
+			case "GetGudRkLst":
+			{
+				// rows: rank, guild, points, last week's rank, name, mark, best rank, most members; the player's guild's own row
+				List<object> rows = p.List("Guilds").ConvertAll(o =>
+				{
+					Dictionary<string, object> g = (Dictionary<string, object>)o;
+					return (object)new List<object> { Player.Num(g, "GudAPRk"), g["GudIdx"], Player.Num(g, "Rn"), Player.Num(g, "OldGudAPRk"), g["GudNm"], Player.Str(g, "GudURL"), Player.Num(g, "BtGudAPRk"), Player.Num(g, "MaxMemNum") };
+				});
+				Dictionary<string, object> mine = MyGuild(p);
+				List<object> my = mine == null ? new List<object>() : new List<object> { new List<object> { mine["GudIdx"], Player.Num(mine, "GudAPRk"), Player.Num(mine, "Rn"), Player.Num(mine, "OldGudAPRk") } };
+				return D("ResultCode", 0, "GudRkLst", Rows(rows), "GudRkInfo", Rows(my), "RwdTm", p.State["GuildRwdTm"]);
+			}
 			// rankings: the total list's rows "Rankings", the A/B/C lists' rows "ClassRankings" of the class RkCls asks
 			case "MonFPRkLst":
 				return D("UpTm", Player.Time(DateTime.Now.AddMinutes(10)), "MyRank", p.Dict("Arena")["MyRank"], "MonFPRkLst", Rows(p.List("Rankings")));
@@ -532,6 +655,56 @@ public static class Requests
 			default:
 				return D();
 		}
+	}
+
+	// a stage's row in a player-data map keyed by stage (boss drops, dropped heroes)
+	static List<object> StageData(Player p, string key, long stage)
+	{
+		object v;
+		return p.State.TryGetValue(key, out v) && ((Dictionary<string, object>)v).TryGetValue(stage.ToString(), out v) ? (List<object>)v : new List<object>();
+	}
+	// heroes the player gets from a stage: new units, as the answer's rows (slot, table id)
+	static List<object> DropUnits(Player p, List<object> tables)
+	{
+		List<object> rows = new List<object>();
+		foreach (object t in tables)
+		{
+			int slot = p.NextId("Units", "MonSlotIdx");
+			p.List("Units").Add(NewUnit(slot, Convert.ToInt32(t)));
+			if (!p.List("MonLst").Contains(Convert.ToInt64(t))) p.List("MonLst").Add(Convert.ToInt64(t));
+			rows.Add(new List<object> { (long)slot, Convert.ToInt64(t) });
+		}
+		return rows;
+	}
+	const long GuildMakeGold = 50000, GuildLoginPoint = 50, GuildGiftCoolHour = 24;
+	const int NoGuild = 105, NoNick = 107, InGuild = 801, GiftNotYet = 813;
+	static List<object> Members(Dictionary<string, object> g) { return (List<object>)g["Members"]; }
+	static Dictionary<string, object> Member(Dictionary<string, object> g, string key, long v)
+	{
+		return Members(g).Find(o => Player.Num((Dictionary<string, object>)o, key) == v) as Dictionary<string, object>;
+	}
+	static Dictionary<string, object> MyGuild(Player p)
+	{
+		return p.List("Guilds").Find(o => Member((Dictionary<string, object>)o, "UserID", p.UserID) != null) as Dictionary<string, object>;
+	}
+	// a guild as the client reads it (GuildData): its fields and member count
+	static Dictionary<string, object> GudInfo(Dictionary<string, object> g)
+	{
+		Dictionary<string, object> d = new Dictionary<string, object>(g);
+		d.Remove("Members");
+		d["GudMemNum"] = Members(g).Count;
+		return d;
+	}
+	// the player as a new member row (GuildMemberData): level, leading hero, no points, gifts and attendance open
+	static Dictionary<string, object> NewMember(Player p)
+	{
+		long idx = 0;
+		foreach (object g in p.List("Guilds")) foreach (object m in Members((Dictionary<string, object>)g)) idx = Math.Max(idx, Player.Num((Dictionary<string, object>)m, "GudMemIdx"));
+		List<object> units = p.List("Units");
+		Dictionary<string, object> lead = units.Count > 0 ? (Dictionary<string, object>)units[0] : null;
+		string now = Player.Time(DateTime.Now);
+		return D("GudMemIdx", idx + 1, "UserID", p.UserID, "NkNm", Player.Str(p.Info, "NkNm"), "GudAP", 0L, "MemLv", Player.Num(p.Info, "UserLv"), "MonIdx", Player.Num(lead, "MonIdx"),
+			"MonLv", Player.Num(lead, "MonLv"), "MonFP", 0L, "MemURL", string.Empty, "ActPwGiftAftCallTm", now, "PlayTm", now, "GudLogin", 0L);
 	}
 
 	static List<object> FriendRow(Player p, long userID)

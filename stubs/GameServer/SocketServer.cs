@@ -1,5 +1,5 @@
 // Game server stand-in: the socket side of NetSockets (login, chat relay, channel, guild room, card-buy broadcast, raid rooms
-// with their game-data relay) on 127.0.0.1,
+// with their game-data relay, result and item pick) on 127.0.0.1,
 // in the packet format of the game's NETPACKET: int32 kind, int32 error code, int32 body length, body (little-endian;
 // string = int32 byte count + UTF-8). The client reads one packet per receive, so packets to one client go out one at a time.
 using System;
@@ -31,19 +31,22 @@ public class SocketServer
 		public int Channel, RaidID;
 		public Room Room, Invited;
 		public byte[] Unit = new byte[0], GameData;
-		public int Damage;
+		public int Damage, Card = -1;
 		public bool Loaded;
+		public byte[] Item;
 	}
 
-	// A raid room: members in their slots, the room state (RoomState: 0 open, 1 secret, 2 playing) and the boss it fights.
+	// A raid room: members in their slots, the room state (RoomState: 0 open, 1 secret, 2 playing, 3 ended), the boss it fights
+	// and, after it, the reward cards (RaidManager.ChoiceArray: each card's picker, slot + 1, or 0).
 	class Room
 	{
 		public int Stage;
 		public byte Level, State;
 		public Session[] Slots = new Session[RoomMax];
+		public byte[] Cards = new byte[5];
 	}
 	const int RoomMax = 2, BossTableID = 42, BossMaxHp = 100000, MapTableID = 105;
-	const byte OpenRoom = 0, SecretRoom = 1, Playing = 2;
+	const byte OpenRoom = 0, SecretRoom = 1, Playing = 2, Ended = 3;
 	readonly List<Room> rooms = new List<Room>();
 
 	readonly TcpListener listener;
@@ -250,7 +253,7 @@ public class SocketServer
 				break;
 			case Kind.GAME_DATA:
 			{
-				if (r == null) break;
+				if (r == null || r.State == Ended) break;
 				// the client's body: int32 length + hero packet, int32 its damage, float, int32 length + boss packet; relayed to each
 				// member as RaidManager.ReceiveGameData reads it: room size, master flag, target, boss hp (its max less the members'
 				// damage), 5 skill counts, the master's boss packet, each slot's last hero packet
@@ -272,6 +275,37 @@ public class SocketServer
 					foreach (Session x in r.Slots) m.Write(x == null || x.GameData == null ? new byte[] { 0 } : Body((byte)1, x.GameData));
 					Send(to, kind, 0, m.ToArray());
 				}
+				// the raid ends won when the members' damage takes the boss's hp to 0, lost when every member's hero is down (its
+				// packet's hp, after the length, at 0): RAID_RESULT as NetSockets.ReceiveRaidResult reads it: won, room size, each slot's damage
+				bool down = Array.TrueForAll(r.Slots, m => m == null || (m.GameData != null && BitConverter.ToInt32(m.GameData, 4) <= 0));
+				if (damage < BossMaxHp && !down) break;
+				r.State = Ended;
+				MemoryStream result = new MemoryStream();
+				result.Write(Body(damage >= BossMaxHp ? (byte)1 : (byte)0, RoomMax));
+				foreach (Session x in r.Slots) result.Write(x == null ? new byte[] { 0 } : Body((byte)1, x.Damage));
+				foreach (Session to in r.Slots) if (to != null) Send(to, Kind.RAID_RESULT, 0, result.ToArray());
+				break;
+			}
+			case Kind.RAID_GETITEM:
+			{
+				// the member's boss item (int32 length + item type byte, int32 value) and the card it picks (-1 none): a free card
+				// becomes its; answered to the room as NetSockets.ReceiveGetItem reads it: room size, each slot's card and item, the cards
+				if (r == null) break;
+				int length = Int(body, ref at);
+				s.Item = Part(body, at, length);
+				at += length;
+				int card = Int(body, ref at);
+				if (s.Card < 0 && card >= 0 && card < r.Cards.Length && r.Cards[card] == 0)
+				{
+					s.Card = card;
+					r.Cards[card] = (byte)(Array.IndexOf(r.Slots, s) + 1);
+				}
+				MemoryStream m = new MemoryStream();
+				m.Write(Body(RoomMax));
+				foreach (Session x in r.Slots)
+					m.Write(x == null ? new byte[] { 0 } : x.Item == null ? Body((byte)1, (byte)x.Card, 0) : Body((byte)1, (byte)x.Card, 1, x.Item));
+				m.Write(r.Cards);
+				foreach (Session to in r.Slots) if (to != null) Send(to, kind, 0, m.ToArray());
 				break;
 			}
 		}
@@ -285,6 +319,8 @@ public class SocketServer
 		s.Loaded = false;
 		s.GameData = null;
 		s.Damage = 0;
+		s.Card = -1;
+		s.Item = null;
 		r.Slots[Array.IndexOf(r.Slots, null)] = s;
 		SendRoom(r);
 	}

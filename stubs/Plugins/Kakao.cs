@@ -1,4 +1,4 @@
-// Stand-in for the Kakao SDK and its manager (sign-in, profile, friends, messages): answers at once with success; the friend list comes from the JSON file the host may give.
+// Stand-in for the Kakao SDK (sign-in, local user, friends, messages): answers on the next frame with success; the user and friends come from the JSON file the host may give.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,10 +30,12 @@ public class KakaoFriends
 			return d != null && d.TryGetValue(key, out v) && v is T ? (T)v : def;
 		}
 	}
-	public static string FriendsFile = Environment.GetEnvironmentVariable("KAKAO_FRIENDS_FILE");
+	static string friendsFile = Environment.GetEnvironmentVariable("KAKAO_FRIENDS_FILE");
 	static KakaoFriends instance;
+	// another file: its lists are read on the next use
+	public static string FriendsFile { get { return friendsFile; } set { friendsFile = value; instance = null; } }
 	public List<Friend> friends = new List<Friend>(), appFriends = new List<Friend>();
-	internal Friend me = new Friend(null);
+	public Friend me = new Friend(null);
 	public static KakaoFriends Instance
 	{
 		get
@@ -74,48 +76,29 @@ public class KakaoMessageSendData
 	}
 }
 
-public class KakaoManager
+// Sending a message: every message is reported sent.
+public class KakaoMessageSender
 {
-	public delegate void ResultDel(bool sucess, string param);
-	public class MyData
+	public void SendImageKakaoMessage(List<KakaoMessageSendData> list, int templateId, KakaoMessageSendResultDel del) { Sent(list, del); }
+	public void SendInviteKakaoMessage(List<KakaoMessageSendData> list, KakaoMessageSendResultDel del) { Sent(list, del); }
+	public void SendInviteMultiKakaoMessage(List<KakaoMessageSendData> list, KakaoMessageSendResultDel del) { Sent(list, del); }
+	static void Sent(List<KakaoMessageSendData> list, KakaoMessageSendResultDel del)
 	{
-		public string userId, profileImageUrl, nickName;
-		public bool messageBlocked;
+		foreach (KakaoMessageSendData d in list) d.sendSucess = true;
+		if (del != null) NativeAnswers.Later(() => del(list));
 	}
-	// Sending a message: every message is reported sent.
-	public class MessageSender
-	{
-		public void SendImageKakaoMessage(List<KakaoMessageSendData> list, int templateId, KakaoMessageSendResultDel del) { Sent(list, del); }
-		public void SendInviteKakaoMessage(List<KakaoMessageSendData> list, KakaoMessageSendResultDel del) { Sent(list, del); }
-		public void SendInviteMultiKakaoMessage(List<KakaoMessageSendData> list, KakaoMessageSendResultDel del) { Sent(list, del); }
-		static void Sent(List<KakaoMessageSendData> list, KakaoMessageSendResultDel del)
-		{
-			foreach (KakaoMessageSendData d in list) d.sendSucess = true;
-			if (del != null) del(list);
-		}
-	}
-	public const string ChangeKey = "KakaoChangeKey";
-	public static readonly KakaoManager instance = new KakaoManager();
-	public MessageSender m_pMessageSender = new MessageSender();
-	public MyData myData = new MyData();
-	public Texture myThumnail;
-	public bool GuestUser;
-	bool loggedIn;
-	public void initKakao(ResultDel del) { Answer(del); }
-	public void initGuest(ResultDel del) { GuestUser = true; Answer(del); }
-	public bool IskakaoValid() { return loggedIn; }
-	public void KakaoLogin(ResultDel del) { loggedIn = true; Answer(del); }
-	public void KakaoLogOut(ResultDel del) { loggedIn = false; Answer(del); }
-	public void KakaoUnRegist(ResultDel del) { loggedIn = false; Answer(del); }
-	public void GetMyInfo(ResultDel del)
-	{
-		KakaoFriends.Friend me = KakaoFriends.Instance.me;
-		myData.userId = me.userid;
-		myData.nickName = me.nickname;
-		myData.profileImageUrl = me.profileImageUrl;
-		myData.messageBlocked = me.messageBlocked;
-		Answer(del);
-	}
-	public void GetFriendList(ResultDel del) { Answer(del); }
-	static void Answer(ResultDel del) { if (del != null) del(true, ""); }
+}
+
+// The SDK's requests: each succeeds (a person who signs in and allows all); the local user is KakaoFriends.Instance.me.
+public static class KakaoSDK
+{
+	public static void Init(Action<bool, string> answer) { Answer(answer); }
+	// the answer to Login: success unless a test sets an error (a person who cancels the sign-in)
+	public static string LoginError;
+	public static void Login(Action<bool, string> answer) { string error = LoginError; NativeAnswers.Later(() => answer(error == null, error ?? string.Empty)); }
+	public static void Logout(Action<bool, string> answer) { Answer(answer); }
+	public static void Unlink(Action<bool, string> answer) { Answer(answer); }
+	public static void LocalUser(Action<bool, string> answer) { Answer(answer); }
+	public static void Friends(Action<bool, string> answer) { Answer(answer); }
+	static void Answer(Action<bool, string> answer) { NativeAnswers.Later(() => answer(true, string.Empty)); }
 }

@@ -23,7 +23,16 @@ namespace UnityEngine
 		public static void UnloadUnusedAssets() { }
 		static Object Build(string path, Type type)
 		{
-			string file = Path.Combine(EngineHost.ResourcesRoot ?? ".", path);
+			// Unity's resource paths are case-insensitive: a folder named in another case is the same folder
+			string file = EngineHost.ResourcesRoot ?? ".";
+			string[] parts = path.Split('/');
+			for (int i = 0; i < parts.Length - 1; i++)
+			{
+				string dir = Path.Combine(file, parts[i]);
+				if (!Directory.Exists(dir) && Directory.Exists(file)) dir = Array.Find(Directory.GetDirectories(file), d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase)) ?? dir;
+				file = dir;
+			}
+			file = Path.Combine(file, parts[parts.Length - 1]);
 			bool textWanted = type == typeof(Object) || type == typeof(TextAsset);
 			if (File.Exists(file + ".prefab") && type.IsAssignableFrom(typeof(GameObject))) return BuildView(File.ReadAllLines(file + ".prefab"), Path.GetFileName(path));
 			foreach (string ext in textExts)
@@ -83,7 +92,9 @@ namespace UnityEngine
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					// a field the descriptor lists is set from it even over the field's initial value, as the engine's saved data is
-					bool listed = lengths.TryGetValue(f.Name, out string[] spec);
+					// "Type.field" lines: that component type's field only (two views' fields of one name)
+					string key = lengths.ContainsKey(t.Name + "." + f.Name) ? t.Name + "." + f.Name : f.Name;
+					bool listed = lengths.TryGetValue(key, out string[] spec);
 					// "field N" on a number field: its saved value
 					if (listed && f.FieldType == typeof(int) && int.TryParse(spec[0], out int num)) { f.SetValue(target, num); continue; }
 					if (f.GetValue(target) != null && !listed) continue;
@@ -104,7 +115,7 @@ namespace UnityEngine
 						for (int i = 0; i < n; i++) l.Add(Make(et, f.Name + "[" + i + "]", owner, lengths, depth));
 						v = l;
 					}
-					else v = Make(f.FieldType, f.Name, owner, lengths, depth);
+					else v = Make(f.FieldType, f.Name, owner, lengths, depth, key);
 					if (v != null) f.SetValue(target, v);
 				}
 		}
@@ -124,7 +135,7 @@ namespace UnityEngine
 			return null;
 		}
 		static Component Has(GameObject g, Type t) { return g.components.Find(c => t.IsInstanceOfType(c)); }
-		static object Make(Type t, string name, Transform owner, Dictionary<string, string[]> lengths, int depth)
+		static object Make(Type t, string name, Transform owner, Dictionary<string, string[]> lengths, int depth, string key = null)
 		{
 			if (t == typeof(string)) return "";
 			if (t == typeof(Object) && lengths.ContainsKey(name)) t = typeof(GameObject); // a prefab the view refers to
@@ -133,7 +144,7 @@ namespace UnityEngine
 			{
 				// descriptor words after the field's name: component Types on the field's child, "in Holder" (the child under a
 				// holder child), "asset" (a prefab the field refers to, outside the scene), "off" (starts inactive); "field none" leaves the field unset
-				lengths.TryGetValue(name, out string[] spec);
+				lengths.TryGetValue(key ?? name, out string[] spec);
 				bool asset = false, off = false;
 				List<Type> extras = new List<Type>();
 				for (int i = 0; spec != null && i < spec.Length; i++)
