@@ -90,6 +90,8 @@ public static class Program
 				if (!string.IsNullOrEmpty(text.text)) output.WriteLine("text " + text.gameObject.name + ": " + text.text);
 			foreach (TextLabel label in UnityEngine.Object.FindObjectsOfType(typeof(TextLabel)))
 				if (!string.IsNullOrEmpty(label.text)) output.WriteLine("text " + label.gameObject.name + ": " + label.text);
+			foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
+				if (!string.IsNullOrEmpty(text.text) && text.GetComponent<TextLabel>() == null) output.WriteLine("text " + text.gameObject.name + ": " + text.text);
 			break;
 		case "wait":
 			EngineHost.Run(arg.Length > 0 ? int.Parse(arg) : 1);

@@ -10,7 +10,7 @@ using Xunit;
 public class BootTests
 {
 	[Fact]
-	public void ANewPlayerSignsInAndReachesTheLobbyWithTheServersGoldAndLevel()
+	public void ANewPlayerSignsInAndReachesTheLobbyWithTheServersGoldLevelAndTheirNickname()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -24,6 +24,9 @@ public class BootTests
 			long gold = GameServer.Player.Num(server.player.Info, "Gold"), level = GameServer.Player.Num(server.player.Info, "UserLv");
 			Assert.Equal(gold.ToString("#,0", CultureInfo.InvariantCulture), top.GamePoint.text);
 			Assert.Equal(string.Format(TextData.GlovalText[1], level), top.LvText.text);
+			// the nickname typed in the prologue, on the server and on the top bar
+			Assert.Equal(Play.Nickname, server.player.Info["NkNm"]);
+			Assert.Equal(Play.Nickname, top.NameText.text);
 		}
 		finally
 		{

@@ -142,12 +142,7 @@ public class KakaoTests
 			Play.Do("tap btn_OK", "wait 30");
 			Play.WaitFor("GuestButton");
 			Play.Do("tap GuestButton");
-			for (int i = 0; i < 20 && !Play.Active("unitSelectBtn[0]"); i++) Play.Do("wait 10", "click");
-			Play.WaitFor("unitSelectBtn[0]");
-			Play.Do("tap unitSelectBtn[0]", "wait 30", "tap selectButton");
-			Play.WaitFor("btn_Yes");
-			Play.Do("tap btn_Yes");
-			for (int i = 0; i < 20 && Main.instance.mainState != MainState.Menu; i++) Play.Do("wait 10", "click");
+			Play.Prologue();
 			Assert.Equal(UI_InfoType.Lobby_Menu, UIManager.instance.GetNowUiBaseInfo());
 			Assert.True(UserMain.instance.GuestUser);
 			Assert.Equal(SystemInfo.deviceUniqueIdentifier, UserMain.instance.PlatformUserID);

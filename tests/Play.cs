@@ -57,6 +57,10 @@ public static class Play
 		// public statics that a new process starts with
 		UnitUiManager.listType = UnitListType.ModelList;
 		ShopCashBuyListUI.OpenFlag = false;
+		// the session the server gave (a new process has none: the prologue starts from its intro battle without one)
+		URLData.SessionID = string.Empty;
+		// the prologue's intro battle flag (left set when a run stops inside it; it turns the back key off)
+		GameData.IntroBattle = false;
 		// the raid's (a room once joined keeps its NotBackKey, which holds the back key)
 		RaidManager.instance = new RaidManager();
 		// GuildManager (not a MonoBehaviour) has its own quit method that nothing calls: the guild, its members and lists
@@ -65,7 +69,10 @@ public static class Play
 		FriendManager.instance.OnApplicationQuit();
 	}
 
-	// boot, terms, download notice, sign-in as a new player, prologue and hero select, to the lobby
+	// the nickname ToLobby's new player types
+	public const string Nickname = "Hana";
+
+	// boot, terms, download notice, sign-in as a new player (the server doesn't know them), the prologue, to the lobby
 	public static void ToLobby(string server)
 	{
 		Boot(server);
@@ -75,11 +82,27 @@ public static class Play
 		Do("tap btn_OK", "wait 30");
 		WaitFor("LoginButton");
 		Do("tap LoginButton");
+		Prologue();
+	}
+
+	// a new player's prologue after the sign-in: talk over the intro battle, talk, the nickname (Nickname), no referrer,
+	// talk, the first of the three heroes, talk; back a few frames after the lobby opens
+	public static void Prologue()
+	{
+		for (int i = 0; i < 100 && !Active("YesNoButton[0]"); i++) Do("wait 10", "click");
+		WaitFor("YesNoButton[0]");
+		Do("type InputText " + Nickname, "tap YesNoButton[0]");
+		WaitFor("YesNoButton[2]");
+		Do("tap YesNoButton[2]");
 		for (int i = 0; i < 20 && !Active("unitSelectBtn[0]"); i++) Do("wait 10", "click");
 		WaitFor("unitSelectBtn[0]");
-		Do("tap unitSelectBtn[0]", "wait 30", "tap selectButton");
+		Do("tap unitSelectBtn[0]");
+		WaitFor("selectButton");
+		Do("tap selectButton");
 		WaitFor("btn_Yes");
 		Do("tap btn_Yes");
-		for (int i = 0; i < 20 && Main.instance.mainState != MainState.Menu; i++) Do("wait 10", "click");
+		for (int i = 0; i < 20 && UnityEngine.Object.FindObjectOfType(typeof(PrologueUI)) != null; i++) Do("wait 10", "click");
+		for (int i = 0; i < 300 && Main.instance.mainState != MainState.Menu; i++) EngineHost.Frame();
+		EngineHost.Run(10);
 	}
 }

@@ -6,7 +6,7 @@ namespace GameServer
 {
 public static class Requests
 {
-	const int OK_Create = 213;
+	const int NotExistUser = 106;
 	const long ActPwItTp = 4, BlkCoItTp = 14;
 	const long CashItTp = 1, FriendItTp = 5, UnitTicketItTp = 6, SilverTicketItTp = 21;
 	const int GuildInvitePost = 100, GuildOutPost = 101;
@@ -47,11 +47,10 @@ public static class Requests
 			case "SetMemberLogin":
 			case "SetMemLogin":
 			{
-				// a player this server doesn't know yet is created here (NetErr.OK_Create)
-				int result = p.Joined ? 0 : OK_Create;
-				p.Joined = true;
+				// a player this server doesn't know yet joins first (NetErr.NotExistUser: the prologue's SetMemberJoin)
+				if (!p.Joined) return D("ResultCode", NotExistUser);
 				p.SessionID = Guid.NewGuid().ToString("N");
-				return D("ResultCode", result, "UserID", p.UserID, "SessionID", p.SessionID);
+				return D("ResultCode", 0, "UserID", p.UserID, "SessionID", p.SessionID);
 			}
 			case "SetMemberJoin":
 			case "SetMemJoin":
