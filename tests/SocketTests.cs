@@ -245,51 +245,64 @@ public class SocketTests : IDisposable
 		BattleManager.instance.set_BattleState(BattleState.RaidBattle);
 	}
 
+	// a player from the lobby: the raid screens by taps, a quick join the second member fills, the room's countdown, the map
+	// and the units loaded by the game; then the battle runs: boss and heroes made, game data relayed through the room
 	[Fact]
 	public void RaidGameDataIsRelayedThroughTheRoomInBattle()
 	{
-		SignIn("Tester", 20);
-		Connect("Tester");
-		OpenRaidRoomMaker();
-		Find<RaidRoomMakerUI>().FastJoinBtn.SimulateTap();
-		Assert.True(WaitFor(() => RaidRoomUI.instance != null && RaidRoomUI.instance.NickName_Text[0].text == "Tester"), "room");
-		using OtherPlayer other = new OtherPlayer("Friend");
-		other.Send(NETKIND.RAID_ROOMJOIN, RaidManager.instance.stgData.idx, (byte)LEVEL.EASY, (byte)UnitJob.NORMAL, LeaderBlock());
-		Assert.True(WaitFor(() => RaidManager.instance.ConnectCount == 2), "second member");
-		RaidBattle();
-		NetSockets.instance.SendLoadingEnd();
-		other.Send(NETKIND.RAID_LOADEND, new byte[128]);
-		Assert.True(WaitFor(() => RaidManager.instance.roomState == RoomState.GAME_PLAY), "start");
+		try
+		{
+			Play.ToLobby(server.BaseUrl);
+			// the leader grown past the easy level's cut, on the server and as a level-up answer sets it in the game
+			foreach (Dictionary<string, object> u in server.player.List("Units")) u["MonLv"] = 20L;
+			UserMain.instance.GetLeaderData().set_UnitExp(20, 0);
+			Assert.True(WaitFor(() => NetSockets.instance.ChanelData.Count > 0), "socket");
+			UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
+			Play.WaitFor("SelectItem");
+			Play.Do("tap SelectItem");
+			Play.WaitFor("TouchLevel[0]");
+			Play.Do("tap TouchLevel[0]", "tap FastJoinBtn");
+			Assert.True(WaitFor(() => RaidRoomUI.instance != null && RaidRoomUI.instance.NickName_Text[0].text == Play.Nickname), "room");
+			using OtherPlayer other = new OtherPlayer("Friend");
+			other.Send(NETKIND.RAID_ROOMJOIN, RaidManager.instance.stgData.idx, (byte)LEVEL.EASY, (byte)UnitJob.NORMAL, LeaderBlock());
+			Assert.True(WaitFor(() => RaidManager.instance.ConnectCount == 2), "second member");
+			Assert.True(WaitFor(() => UnitManager.instance.monUnitList.Count == 1, 600), "battle loaded");
+			Assert.Equal(2, UnitManager.instance.heroUnitList.Count);
+			Assert.Equal(RaidManager.instance.BossTableID, UnitManager.instance.monUnitList[0].get_UnitTable().tableID);
+			other.Send(NETKIND.RAID_LOADEND, new byte[128]);
+			Assert.True(WaitFor(() => RaidManager.instance.roomState == RoomState.GAME_PLAY && BattleManager.instance.battleState == BattleState.RaidBattle), "start");
 
-		// Tester's hero as the room gets it, Tester (first in the room) being the room master
-		NETPACKET got = null;
-		Assert.True(WaitFor(() => (got = other.Take(NETKIND.GAME_DATA)) != null), "game data");
-		int count = 0, at = 0;
-		bool master = true;
-		got.OutPutVariable(ref count);
-		got.OutPutVariable(ref master);
-		Assert.Equal(2, count);
-		Assert.False(master);
-		byte[] skip = new byte[1 + 4 + 5];
-		got.OutPutVariable(ref skip);
-		int bossLength = 0, heroLength = 0;
-		got.OutPutVariable(ref bossLength);
-		byte[] boss = new byte[bossLength];
-		got.OutPutVariable(ref boss);
-		bool exist = false;
-		got.OutPutVariable(ref exist);
-		Assert.True(exist);
-		got.OutPutVariable(ref heroLength);
-		byte[] hero = new byte[heroLength];
-		got.OutPutVariable(ref hero);
-		RaidPacketData mine = new RaidPacketData(hero, ref at);
-		Assert.Equal(UnitManager.instance.get_RaidHero(0).get_UnitData(UnitDataType.Hp), (float)mine.currentHp);
+			// the player's hero as the room gets it, the player (first in the room) being the room master
+			NETPACKET got = null;
+			Assert.True(WaitFor(() => (got = other.Take(NETKIND.GAME_DATA)) != null), "game data");
+			int count = 0, at = 0;
+			bool master = true;
+			got.OutPutVariable(ref count);
+			got.OutPutVariable(ref master);
+			Assert.Equal(2, count);
+			Assert.False(master);
+			byte[] skip = new byte[1 + 4 + 5];
+			got.OutPutVariable(ref skip);
+			int bossLength = 0, heroLength = 0;
+			got.OutPutVariable(ref bossLength);
+			byte[] boss = new byte[bossLength];
+			got.OutPutVariable(ref boss);
+			bool exist = false;
+			got.OutPutVariable(ref exist);
+			Assert.True(exist);
+			got.OutPutVariable(ref heroLength);
+			byte[] hero = new byte[heroLength];
+			got.OutPutVariable(ref hero);
+			RaidPacketData mine = new RaidPacketData(hero, ref at);
+			Assert.Equal(UnitManager.instance.get_RaidHero(0).get_UnitData(UnitDataType.Hp), (float)mine.currentHp);
 
-		// the other's hero and damage come back through the room into this battle
-		other.Send(NETKIND.GAME_DATA, HeroPacket(321, new Vector3(50f, 0f, 0f)), 500, 0, 0);
-		Assert.True(WaitFor(() => UnitManager.instance.get_RaidHero(1).get_UnitData(UnitDataType.Hp) == 321f), "hero sync");
-		Assert.True(WaitFor(() => UnitManager.instance.monUnitList[0].get_UnitData(UnitDataType.Hp) == RaidManager.instance.BossMaxHp - 500), "boss hp");
-		BattleManager.instance.set_BattleState(BattleState.ReleaseBattle);
+			// the other's hero and damage come back through the room into this battle
+			other.Send(NETKIND.GAME_DATA, HeroPacket(321, new Vector3(50f, 0f, 0f)), 500, 0, 0);
+			Assert.True(WaitFor(() => UnitManager.instance.get_RaidHero(1).get_UnitData(UnitDataType.Hp) == 321f), "hero sync");
+			Assert.True(WaitFor(() => UnitManager.instance.monUnitList[0].get_UnitData(UnitDataType.Hp) == RaidManager.instance.BossMaxHp - 500), "boss hp");
+			BattleManager.instance.set_BattleState(BattleState.ReleaseBattle);
+		}
+		finally { Play.Quit(); }
 	}
 
 	// each chat kind lands in its own list: whispers and guild lines in the channel list too, the notice in the notice line,
