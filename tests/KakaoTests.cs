@@ -178,4 +178,37 @@ public class KakaoTests
 		}
 		finally { Finish(server); }
 	}
+
+	[Fact]
+	public void B4_ADay20RewardPlayerGetsTheBannerThenTheEventShopOfferWhoseUnpaidPurchaseGivesNothing()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			GameServer.Player p = server.player;
+			p.Info["StgIdx"] = 65L;
+			p.List("Missions").Add(new Dictionary<string, object> { { "MsnTp", 2L }, { "MsnIdx", (2L << 14) | (1L << 7) }, { "Complete", 0L }, { "ExeCnt", 1L } });
+			p.State["Day20Rwd"] = 1L;
+			p.State["EventShop"] = 1L;
+			p.List("EvtShopImgs").Add(new List<object> { 1L, server.BaseUrl + "/CDN/FileList.txt" });
+			long cash = GameServer.Player.Num(p.Info, "GoBell");
+			Play.ToLobby(server.BaseUrl);
+			Play.WaitFor("OkButton");
+			// the day-20 banner over the date cards; the event shop's offer comes when they close
+			Assert.NotNull(Find<ImgURLPopUp>());
+			Assert.NotNull(Find<DateConControl>());
+			Play.Do("tap OkButton", "wait 2");
+			Assert.Null(Find<ImgURLPopUp>());
+			Play.Do("tap PopupClose", "wait 5");
+			Assert.Null(Find<DateConControl>());
+			Assert.True(Play.Active("Buy_Button") && Play.Active("NoButton"));
+			// the store answers unpaid: nothing is bought, the offer stays
+			Play.Do("tap Buy_Button", "wait 10");
+			Assert.Equal(cash, GameServer.Player.Num(p.Info, "GoBell"));
+			Assert.Equal(cash, UserMain.instance.playerPoint(MoneyType.Cash));
+			Assert.True(Play.Active("btn_OK") && Find<EventBuyPopup>() != null);
+			Assert.Equal(1, UserMain.instance.EventShopIndex);
+		}
+		finally { Finish(server); }
+	}
 }

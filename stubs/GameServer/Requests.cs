@@ -50,7 +50,7 @@ public static class Requests
 				// a player this server doesn't know yet joins first (NetErr.NotExistUser: the prologue's SetMemberJoin)
 				if (!p.Joined) return D("ResultCode", NotExistUser);
 				p.SessionID = Guid.NewGuid().ToString("N");
-				return D("ResultCode", 0, "UserID", p.UserID, "SessionID", p.SessionID);
+				return D("ResultCode", 0, "UserID", p.UserID, "SessionID", p.SessionID, "Day20Rwd", p.State["Day20Rwd"]);
 			}
 			case "SetMemberJoin":
 			case "SetMemJoin":
@@ -81,8 +81,10 @@ public static class Requests
 				Dictionary<string, object> parties = new Dictionary<string, object>();
 				foreach (object o in p.List("Parties")) parties[Player.Num((Dictionary<string, object>)o, "MonPtIdx").ToString()] = o;
 				return D("UserInfo", info, "PartyLst", parties, "MonLst", p.List("MonLst"), "RwdMonLst", p.List("RwdMonLst"),
-					"EventShop", 0, "NewUserRwd", p.State["NewUserRwd"], "RwdMsnLst", p.List("RwdMsnLst"));
+					"EventShop", p.State["EventShop"], "NewUserRwd", p.State["NewUserRwd"], "RwdMsnLst", p.List("RwdMsnLst"));
 			}
+			case "GetEvtShopImg":
+				return D("EvtShopImgLst", Rows(p.List("EvtShopImgs")));
 			case "FrnLst":
 				return D("FrnLst", Rows(p.List("Friends")));
 			case "IvtFrnLst":
