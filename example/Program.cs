@@ -33,8 +33,19 @@ public static class Program
 	}
 	static readonly System.Collections.Generic.Queue<string> lines = new System.Collections.Generic.Queue<string>();
 
-	// Points every fixed address of URLData at the server (keeping each path), then loads the scene.
+	// Points the game at the server, then loads the scene.
 	public static void Start(string server)
+	{
+		PointAt(server);
+		foreach (string root in SceneRoots)
+		{
+			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scene/" + root));
+			go.name = root;
+		}
+	}
+
+	// Every fixed address of URLData at the server (keeping each path), and the socket's host.
+	public static void PointAt(string server)
 	{
 		server = server.TrimEnd('/');
 		URLData.m_BaseURL = Rehost(URLData.m_BaseURL, server);
@@ -47,11 +58,6 @@ public static class Program
 		URLData.FirstUserURL = Rehost(URLData.FirstUserURL, server);
 		URLData.Day5EventURL = Rehost(URLData.Day5EventURL, server);
 		SocketData.ServerIp = SocketData.TestServerIp = new Uri(server).Host;
-		foreach (string root in SceneRoots)
-		{
-			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scene/" + root));
-			go.name = root;
-		}
 	}
 
 	static string Rehost(string url, string server)

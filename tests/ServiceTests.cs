@@ -1,8 +1,6 @@
 // Services (M1 download and image cache, M2 sound, M3 session and network errors) and missions (H1), each through the game's own code.
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -27,21 +25,9 @@ public class ServiceTests : IDisposable
 	// The server in-process (again on the same port after a stop), with URLData's fixed addresses on it as the program sets them.
 	void StartServer()
 	{
-		if (port == 0)
-		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
-		}
+		if (port == 0) port = Play.FreePort();
 		server = GameServer.GameServerHost.Start(port);
-		Func<string, string> rehost = url => server.BaseUrl + new Uri(url).PathAndQuery;
-		URLData.m_BaseURL = rehost(URLData.m_BaseURL);
-		URLData.m_BaseURLDev = rehost(URLData.m_BaseURLDev);
-		URLData.m_EmergencyURL = rehost(URLData.m_EmergencyURL);
-		URLData.m_BaseURLTWD = rehost(URLData.m_BaseURLTWD);
-		URLData.m_BaseURLDevGALDAVIA = rehost(URLData.m_BaseURLDevGALDAVIA);
-		URLData.m_EmergencyURLTWD = rehost(URLData.m_EmergencyURLTWD);
+		Example.Program.PointAt(server.BaseUrl);
 	}
 
 	// Only the scene roots a job needs, with the texts Main.Awake loads.

@@ -15,12 +15,7 @@ public class SocketTests : IDisposable
 	{
 		EngineHost.Reset();
 		EngineHost.DataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "socket-tests-" + Guid.NewGuid().ToString("N"));
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		server = GameServer.GameServerHost.Start(port);
-		SocketData.ServerIp = "127.0.0.1";
+		server = GameServer.GameServerHost.Start(Play.FreePort());
 		RaidManager.instance = new RaidManager();
 		Example.Program.Start(server.BaseUrl);
 	}
