@@ -248,19 +248,25 @@ public class StageTests
 		}
 	}
 
+	// the first boss card picked, then the dice opened on it; the server's gold before the bet
+	static long ToDice(GameServer.Server server)
+	{
+		ToBossCards(server);
+		Find<BattleResultBonusUI>().m_GiftCardItem[0].m_ListItemBtn.SimulateTap();
+		Play.WaitFor("m_DiceBtn", 600);
+		long gold = GameServer.Player.Num(server.player.Info, "Gold");
+		Play.Do("tap m_DiceBtn");
+		return gold;
+	}
+
 	[Fact]
 	public void TheDiceOnTheBossCardDoublesItOnAWinAndThePickIsPaidTwice()
 	{
 		GameServer.Server server = Start();
 		try
 		{
-			ToBossCards(server);
-			BattleResultBonusUI ui = Find<BattleResultBonusUI>();
-			ui.m_GiftCardItem[0].m_ListItemBtn.SimulateTap();
-			Play.WaitFor("m_DiceBtn", 600);
-			long gold = GameServer.Player.Num(server.player.Info, "Gold");
 			// the dice: the server draws blue (RdCho), the player said blue: the gold card is worth twice
-			Play.Do("tap m_DiceBtn");
+			long gold = ToDice(server);
 			Play.WaitFor("blueBtn");
 			Play.Do("wait 40", "tap blueBtn");
 			Assert.True(WaitFor(() => Find<BattleResultBonusDice>().currentItem.multiplyNumText.gameObject.activeSelf, 600), "won");
@@ -287,13 +293,9 @@ public class StageTests
 		GameServer.Server server = Start();
 		try
 		{
-			ToBossCards(server);
-			BattleResultBonusUI ui = Find<BattleResultBonusUI>();
-			ui.m_GiftCardItem[0].m_ListItemBtn.SimulateTap();
-			Play.WaitFor("m_DiceBtn", 600);
-			long gold = GameServer.Player.Num(server.player.Info, "Gold");
 			// red against the server's blue: the card burns on the cards screen, only the take button is left
-			Play.Do("tap m_DiceBtn");
+			long gold = ToDice(server);
+			BattleResultBonusUI ui = Find<BattleResultBonusUI>();
 			Play.WaitFor("redBtn");
 			Play.Do("wait 40", "tap redBtn");
 			Assert.True(WaitFor(() => ui.m_GiftCardItem[0] == null && Play.Active("m_ComBtn") && !Play.Active("m_DiceBtn"), 600), "card lost");
