@@ -65,7 +65,7 @@ public static class Program
 		return server + new Uri(url).PathAndQuery;
 	}
 
-	// tap NAME | click (a touch anywhere) | type NAME TEXT (into a text field) | key NAME | show | wait N | quit
+	// tap NAME[#N] | click (a touch anywhere) | type NAME TEXT (into a text field) | key NAME | show | wait N | quit
 	public static void Command(string line, TextWriter output)
 	{
 		string[] words = line.Trim().Split(new[] { ' ' }, 2);
@@ -73,8 +73,16 @@ public static class Program
 		switch (words[0])
 		{
 		case "tap":
+			// NAME#N: the Nth active button of that name (0 is the first)
+			int hash = arg.LastIndexOf('#'), nth = 0;
+			if (hash > 0 && int.TryParse(arg.Substring(hash + 1), out nth)) arg = arg.Substring(0, hash); else nth = 0;
 			foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem)))
-				if (item.gameObject.name == arg) { item.SimulateTap(); EngineHost.Frame(); return; }
+				if (item.gameObject.name == arg && nth-- == 0)
+				{
+					// as Unity does, an exception in an event handler is logged and the next frame goes on
+					try { item.SimulateTap(); } catch (Exception e) { Console.WriteLine(e); }
+					EngineHost.Frame(); return;
+				}
 			output.WriteLine("no active button " + arg);
 			break;
 		case "click":
