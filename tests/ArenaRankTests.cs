@@ -40,7 +40,7 @@ public class ArenaRankTests
 			Assert.Equal(new[] { "Rudolf", "Sven", server.player.Info["NkNm"], "Mira" }, rows.Select(r => r.data.NkNm));
 			Assert.Equal(new[] { "1,350", "1,100", "1,000", "900" }, rows.Select(r => r.Score_Text.text));
 			Assert.Equal(2, BattleManager.instance.MyRanking);
-			Assert.Equal(string.Format(TextData.BattleText[25], 3, 2), rows[2].WinLose_Text.text);
+			Assert.Equal("3 wins 2 losses", rows[2].WinLose_Text.text);
 			Assert.Equal("10 / 10", BattleListUI.instance.ActionPoint.text);
 
 			// my row's record button: the battle log, then the seasons' ranks
@@ -89,7 +89,8 @@ public class ArenaRankTests
 			Assert.Equal(1030L, GameServer.Player.Num(arena, "Rn"));
 			Assert.Equal(4L, GameServer.Player.Num(arena, "Wins"));
 			Assert.Equal(5L, GameServer.Player.Num(server.player.Info, "BlkCo"));
-			Assert.Equal(string.Format(TextData.BattleText[2], 30), Find<UserBattleWinUI>().totalAddScoreText.text);
+			Assert.Equal("30 points", Find<UserBattleWinUI>().totalAddScoreText.text);
+			Assert.Equal("x5", Find<UserBattleWinUI>().addBlackCoinNumText.text);
 
 			Play.Do("tap outBtn");
 			Play.WaitFor("BattleStart_Btn");

@@ -187,7 +187,7 @@ public class LobbyTests
 			Assert.Equal("Parties", titles());
 			Assert.False(Play.Active("btnGoUI"));
 			Play.Do("tap btn_Tip", "wait 2", "tap btnGoUI", "wait 5");
-			Assert.Equal(string.Format(TextData.BattleText[3], 10), PopupText());
+			Assert.Equal("The arena opens at level 10.", PopupText());
 			Assert.Equal(2, UIManager.instance.GetBaseLitCount());
 			Assert.IsType<HelpMain>(UIManager.instance.NowUiBase());
 		});

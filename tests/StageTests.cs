@@ -55,7 +55,7 @@ public class StageTests
 			Play.WaitFor("enterBtn");
 			DungeonEnterUI enter = Find<DungeonEnterUI>();
 			Assert.Equal(65, GameData.SelectStage);
-			Assert.Equal(string.Format(TextData.GlovalText[27], 1, 1, "1-1"), enter.stageName.text);
+			Assert.Equal("1-1 1-1", enter.stageName.text);
 			Assert.Equal("5", enter.enterStaminaText.text);
 			long stamina = GameServer.Player.Num(server.player.Info, "SwBell");
 			Play.Do("tap enterBtn");
@@ -303,7 +303,7 @@ public class StageTests
 			Play.Do("wait 10", "tap m_ComBtn");
 			Play.WaitFor("m_OkBtn", 600);
 			Assert.Equal(gold, GameServer.Player.Num(server.player.Info, "Gold"));
-			Assert.Equal(string.Format(TextData.GlovalText[10], "50"), Find<KakaoStageClearUI>().m_getGoldNumText.text);
+			Assert.Equal("x50", Find<KakaoStageClearUI>().m_getGoldNumText.text);
 		}
 		finally
 		{
@@ -327,7 +327,7 @@ public class StageTests
 			Assert.Contains(server.player.List("Units"), u => GameServer.Player.Num((Dictionary<string, object>)u, "MonIdx") == 657);
 			Assert.Contains(GameData.getItemList, i => i.itemType == ItemType.Unit && i.itemValue == 657);
 			// the goblin's dropped gold and box were gathered at the battle's end (BattleResultGetItem), with the gold card
-			Assert.Equal(string.Format(TextData.GlovalText[10], "350"), Find<KakaoStageClearUI>().m_getGoldNumText.text);
+			Assert.Equal("x350", Find<KakaoStageClearUI>().m_getGoldNumText.text);
 			Assert.Contains(BattleManager.instance.inGameGetItemList, i => i.itemType == ItemType.Unit && i.itemValue == 657);
 			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
 			Play.Do("tap m_OkBtn");
