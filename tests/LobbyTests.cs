@@ -15,8 +15,8 @@ public class LobbyTests
 		{
 			if (setup != null) setup(server.player);
 			Play.ToLobby(server.BaseUrl);
-			// the first tutorial's talk starts a moment after the lobby; a tap ends it
-			if (endTutorial) Play.Do("wait 60", "click", "wait 2");
+			// the first tutorial's talk starts a moment after the lobby; a tap shows its line whole, the next ends it
+			if (endTutorial) Play.Do("wait 60", "click", "wait 2", "click", "wait 2");
 			test(server);
 		}
 		finally
@@ -77,9 +77,11 @@ public class LobbyTests
 			TutoUi talk = TutoManager.instance.tutoui;
 			Play.Do("wait 3");
 			// the line types out; a first tap shows it whole, the next one goes on
-			Assert.NotEqual("Tutorial 1", talk.TalkText.text);
+			const string line = "Welcome, Lord! Tap Heroes, then Party, to choose who fights.";
+			Assert.NotEqual(line, talk.TalkText.text);
 			Play.Do("click");
-			Assert.Equal("Tutorial 1", talk.TalkText.text);
+			Assert.Equal(line, talk.TalkText.text);
+			Assert.Equal(TextData.GlovalText[15], talk.NickNameText.text);
 			Assert.True(TutoManager.instance.TutoPlayCheck());
 			Play.Do("key Escape", "wait 5");
 			Assert.Equal(0, PopUpManager.instance.get_PopNum());
