@@ -79,6 +79,13 @@ public static class Program
 			foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem)))
 				if (item.gameObject.name == arg && nth-- == 0)
 				{
+					// the tutorial's touch cover lies in front of every button: the touch lands on the cover, and the
+					// tutorial's arrow takes it when the button under it is the one it points at
+					if (TutoManager.instance != null && TutoManager.instance.TouchColider != null && TutoManager.instance.TouchColider.activeInHierarchy)
+					{
+						Input.SetMouse(item.transform.position, true, item.gameObject); EngineHost.Frame();
+						Input.SetMouse(item.transform.position, false); EngineHost.Frame(); return;
+					}
 					// as Unity does, an exception in an event handler is logged and the next frame goes on
 					try { item.SimulateTap(); } catch (Exception e) { Console.WriteLine(e); }
 					EngineHost.Frame(); return;

@@ -21,9 +21,12 @@ namespace UnityEngine
 		{
 			if (!keys.TryGetValue(key, out var k) || k.down != down) keys[key] = (down, Time.frameCount);
 		}
-		public static void SetMouse(Vector3 position, bool down)
+		internal static GameObject touchedObject;
+		// a press or release at position; on: the object the touch is on (Physics.RaycastAll hits it)
+		public static void SetMouse(Vector3 position, bool down, GameObject on = null)
 		{
 			mousePosition = position;
+			touchedObject = on;
 			if (mouse.down != down) mouse = (down, Time.frameCount);
 		}
 		public static void SetTouches(params Touch[] current) { touches = current; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: physics (raycasts hit nothing), colliders, collisions and NavMeshAgent (walks straight to its destination).
+// Stand-in for the Unity engine: physics (raycasts hit nothing, but RaycastAll hits the object the host's touch is on, as the host has no geometry), colliders, collisions and NavMeshAgent (walks straight to its destination).
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -10,7 +10,12 @@ namespace UnityEngine
 	{
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
+		// the object under the host's touch (Input.SetMouse's), while it is active
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
+		{
+			GameObject on = Input.touchedObject;
+			return on != null && on.activeInHierarchy ? new[] { new RaycastHit { point = on.transform.position, transform = on.transform } } : new RaycastHit[0];
+		}
 	}
 	public class Collider : Component
 	{
