@@ -285,4 +285,76 @@ public class ItemShopTests
 			Assert.Equal(33, ring.tableID);
 		}, player => player.Info["StgIdx"] = 1L);
 	}
+
+	// the item screen on a bag of seven arts (idx 1-7: table 33, star 1, sell price 100), past the first stage: no tutorial over it
+	static void ItemScreen(Action<GameServer.Server> steps)
+	{
+		FromLobby(server =>
+		{
+			Play.Do("tap botBtn_Main");
+			Play.WaitFor("modeBtn[0]");
+			steps(server);
+		}, player =>
+		{
+			player.Info["StgIdx"] = 1L;
+			player.List("Arts").Clear();
+			for (long i = 1; i <= 7; i++) player.List("Arts").Add(new List<object> { i, 33L, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L });
+		});
+	}
+
+	// the bag's icon of that art, tapped
+	static void TapArt(params int[] idxs)
+	{
+		ItemUI ui = UnityEngine.Object.FindObjectOfType(typeof(ItemUI)) as ItemUI;
+		foreach (int idx in idxs) ui.itemInvenWindow.get_ItemIcon(UserMain.instance.get_EquipmentData(idx)).m_ListItemBtn.SimulateTap();
+		Play.Do("wait 2");
+	}
+
+	static List<long> Arts(GameServer.Server server) { return server.player.List("Arts").ConvertAll(a => Convert.ToInt64(((List<object>)a)[0])); }
+
+	[Fact]
+	public void TheItemScreenUpgradesCompositesAndSellsThroughTheServer()
+	{
+		ItemScreen(server =>
+		{
+			Play.Do("tap modeBtn[0]");	// upgrade: art 1 with art 2 (a sure +1: star 1, level 1 at 100%), 100 gold
+			TapArt(1, 2);
+			Play.Do("tap upgradeBtn", "wait 5");
+			Assert.Equal(1L, Convert.ToInt64(((List<object>)server.player.List("Arts")[0])[4]));
+			Assert.Equal(1, UserMain.instance.get_EquipmentData(1).RefCnt);
+
+			Play.Do("tap modeBtn[1]");	// composite: arts 3-5 for 300 gold make art 8, shown on the result screen
+			TapArt(3, 4, 5);
+			Play.Do("tap compositeBtn", "wait 5");
+			Assert.Equal(UI_InfoType.Item_GetResultUI, UIManager.instance.NowUiBase().uiInfoType);
+			Assert.Equal(8, GameData.selectEquipment.idx);
+			Play.Do("tap okBtn", "wait 5");
+
+			Play.Do("tap modeBtn[3]");	// sale: arts 6 and 7 for 30% of their price each, rounded up as the client's float makes it (31)
+			TapArt(6, 7);
+			Play.Do("tap sellBtn");
+			Play.WaitFor("btn_Yes");
+			Assert.Equal("62", (UnityEngine.Object.FindObjectOfType(typeof(NormalPopControl)) as NormalPopControl).pointText.text);
+			Play.Do("tap btn_Yes", "wait 5");
+
+			Assert.Equal(new List<long> { 1, 8 }, Arts(server));
+			Assert.Equal(new[] { 1, 8 }, UserMain.instance.get_EquipmentDataList().ConvertAll(e => e.idx));
+			Assert.Equal(5000 - 100 - 300 + 62, Info(server, "Gold"));
+			Assert.Equal(4662L.ToString("#,0", CultureInfo.InvariantCulture), UIManager.instance.topUI.GetComponent<TopUIControl>().GamePoint.text);
+			Assert.Equal("2/50", (UnityEngine.Object.FindObjectOfType(typeof(ItemUI)) as ItemUI).itemInvenWindow.itemSlotNumText.text);
+		});
+	}
+
+	[Fact]
+	public void AnUpgradeWithNothingChosenAlertsAndSendsNothing()
+	{
+		ItemScreen(server =>
+		{
+			Play.Do("tap modeBtn[0]", "tap upgradeBtn");
+			Play.WaitFor("btn_OK");
+			Assert.Equal(TextData.EquipmentText[0], PopupText());
+			Assert.Equal(5000, Info(server, "Gold"));
+			Assert.Equal(7, Arts(server).Count);
+		});
+	}
 }

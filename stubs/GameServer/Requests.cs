@@ -322,6 +322,75 @@ public static class Requests
 				unit["ArtLst"] = wearing;
 				return D("ResultCode", 0, "ArtLst", Rows(back));
 			}
+			case "ArtRef":
+			{
+				// an upgrade of a bag art (MonSlotIdx 0): the price the client shows is paid (sell price x the next level) and the
+				// material used up; it succeeds at the chance the client shows (upgrade table: star, next level; the material's star,
+				// grade and level), the art's level going up
+				List<object> art = BagArt(p, Player.Num(f, "ArtSlotIdx")), mat = BagArt(p, Player.Num(f, "MtrArtSlotIdx"));
+				if (art == null || mat == null || art == mat) return D("ResultCode", NoArt);
+				long level = Convert.ToInt64(art[4]), price = ArtPrice(p, art) * (level + 1), star = Convert.ToInt64(art[1]) % 16;
+				if (p.Goods(GoldItTp) < price) return D("ResultCode", NoGold);
+				List<object> rate = p.Table(18).Find(o => Convert.ToInt64(((List<object>)o)[0]) == star && Convert.ToInt64(((List<object>)o)[1]) == level + 1) as List<object>;
+				long chance = ((rate == null ? 0 : Convert.ToInt64(rate[2])) + (Convert.ToInt64(mat[1]) % 16 - star) * 800 + Convert.ToInt64(mat[2]) * 200 + Convert.ToInt64(mat[4]) * 100) / 100;
+				bool success = Random.Shared.Next(100) < chance;
+				p.List("Arts").Remove(mat);
+				p.AddGoods(GoldItTp, -price);
+				if (success) art[4] = level + 1;
+				return D("ResultCode", 0, "ItTp", GoldItTp, "ItNum", p.Goods(GoldItTp), "ArtRefFlg", success ? 1 : 0, "ArtRef", art[4]);
+			}
+			case "ArtSnts":
+			{
+				// a composite: the three bag arts go and their sell prices are paid; one art comes, of their kind (raid or not), the first
+				// table row of the lowest star above theirs (else of theirs), of their best grade
+				List<object> used = new List<object>();
+				long price = 0, star = 0, grade = 0;
+				foreach (object s in (List<object>)f["ArtSlotLst"])
+				{
+					List<object> art = BagArt(p, Convert.ToInt64(s));
+					if (art == null || used.Contains(art)) return D("ResultCode", NoArt);
+					used.Add(art);
+					price += ArtPrice(p, art);
+					star = Math.Max(star, Convert.ToInt64(art[1]) % 16);
+					grade = Math.Max(grade, Convert.ToInt64(art[2]));
+				}
+				if (p.Goods(GoldItTp) < price) return D("ResultCode", NoGold);
+				bool raid = Convert.ToInt64(((List<object>)used[0])[1]) % 32 > 16;
+				long made = 0, madeRank = long.MaxValue;
+				foreach (object o in p.Table(17))
+				{
+					long id = Convert.ToInt64(((List<object>)o)[0]), rank = id % 16 > star ? id % 16 : long.MaxValue;
+					if ((id % 32 > 16) == raid && id % 16 >= star && (made == 0 || rank < madeRank)) { made = id; madeRank = rank; }
+				}
+				foreach (object art in used) p.List("Arts").Remove(art);
+				p.AddGoods(GoldItTp, -price);
+				List<object> row = new List<object> { NextArtIdx(p), made, grade, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L };
+				p.List("Arts").Add(row);
+				return D("ResultCode", 0, "ItTp", GoldItTp, "ItNum", p.Goods(GoldItTp), "ArtLst", Rows(new List<object> { row }));
+			}
+			case "SaleItem":
+			{
+				// a sale (Item 1: units, 2: bag arts; ItemIdx "idx,idx"): each pays 30% of its sell price as the client shows it (a unit's
+				// +5% a level of enchant and of break limit); a sold unit's worn arts go back to the bag, listed as ArtLst rows
+				bool units = Player.Num(f, "Item") == 1;
+				List<object> sold = new List<object>(), back = new List<object>();
+				long gold = 0;
+				foreach (string s in Player.Str(f, "ItemIdx").Split(','))
+				{
+					object item = units ? p.FindIn("Units", "MonSlotIdx", Convert.ToInt64(s)) : BagArt(p, Convert.ToInt64(s));
+					if (item == null) return D("ResultCode", units ? NoUnit : NoArt);
+					sold.Add(item);
+					if (!units) { gold += (long)Math.Ceiling(ArtPrice(p, (List<object>)item) * 0.3f); continue; }
+					Dictionary<string, object> unit = (Dictionary<string, object>)item;
+					float sell = Convert.ToInt64(TableRow(p, 1, Convert.ToInt64(UnitRow(p, Player.Num(unit, "MonIdx"))[1]))[7]);
+					gold += (long)((sell + sell / 20f * Player.Num(unit, "MonRefCnt") + sell / 20f * Player.Num(unit, "BrkLmtCnt")) * 0.30f);
+					if (unit.ContainsKey("ArtLst")) foreach (object worn in (List<object>)unit["ArtLst"]) back.Add(BagRow((Dictionary<string, object>)worn));
+				}
+				foreach (object item in sold) p.List(units ? "Units" : "Arts").Remove(item);
+				p.List("Arts").AddRange(back);
+				p.AddGoods(GoldItTp, gold);
+				return D("ResultCode", 0, "ItTp", GoldItTp, "ItNum", p.Goods(GoldItTp), "ArtLst", Rows(back));
+			}
 			// missions
 			case "GetMissionReward":
 			{
@@ -742,6 +811,30 @@ public static class Requests
 			if (high == star >= 5 && col < row.Count && Convert.ToInt64(row[col]) <= exp) level = Math.Max(level, Convert.ToInt64(row[1]));
 		}
 		return level;
+	}
+
+	// the bag's arts (rows as WornArt reads them): one by its idx, its table's sell price, the next idx (over the bag and the worn)
+	const int NoArt = 1, NoGold = 2;
+	static List<object> BagArt(Player p, long idx)
+	{
+		return p.List("Arts").Find(o => Convert.ToInt64(((List<object>)o)[0]) == idx) as List<object>;
+	}
+	static long ArtPrice(Player p, List<object> art) { return Convert.ToInt64(TableRow(p, 17, Convert.ToInt64(art[1]))[4]); }
+	static long NextArtIdx(Player p)
+	{
+		long idx = 0;
+		foreach (object o in p.List("Arts")) idx = Math.Max(idx, Convert.ToInt64(((List<object>)o)[0]));
+		foreach (object u in p.List("Units"))
+			if (((Dictionary<string, object>)u).ContainsKey("ArtLst"))
+				foreach (object a in (List<object>)((Dictionary<string, object>)u)["ArtLst"]) idx = Math.Max(idx, Player.Num((Dictionary<string, object>)a, "ArtSlotIdx"));
+		return idx + 1;
+	}
+	// a unit's ArtLst entry as a bag art row
+	static List<object> BagRow(Dictionary<string, object> art)
+	{
+		List<object> row = new List<object> { art["ArtSlotIdx"], art["ArtIdx"], art["ArtCls"], art["ArtOptNum"], art["ArtRef"], art["AdAbt"] };
+		for (int o = 0; o < 5; o++) row.Add(art["ArtOpt" + o + "Val"]);
+		return row;
 	}
 
 	// a bag art row (idx, table id, grade, option count, upgrade, added ability, 5 option values) as the unit's ArtLst entry

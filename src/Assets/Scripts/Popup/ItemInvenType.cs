@@ -1,7 +1,7 @@
 // Item inventory and item icon kinds, sorts and delegates.
 public enum ItemInvenType
 {
-	Upgrade, Composite,
+	Upgrade, Composite, Inventory, Sell,
 }
 
 public enum ItemInfoType
