@@ -9,15 +9,12 @@ public class ArenaRankTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
 
-	// the lobby's help screen, and the "go" button of its arena row
+	// the lobby's arena button
 	static void ToArena(GameServer.Server server)
 	{
 		Play.ToLobby(server.BaseUrl);
-		Play.WaitFor("btnHelp");
-		Play.Do("tap btnHelp");
-		Play.WaitFor("btn_Exit");
-		HelpListItem row = UnityEngine.Object.FindObjectsOfType(typeof(HelpListItem)).Cast<HelpListItem>().First(h => h.tipTitleText.text == "Arena");
-		row.btnGoUI.SimulateTap();
+		Play.WaitFor("btnBattle");
+		Play.Do("tap btnBattle");
 		EngineHost.Run(10);
 	}
 

@@ -55,6 +55,13 @@ public class LobbyTests
 			// the bottom bar, shown again, marks the shop
 			Assert.True(UIManager.instance.shopEvtIcon.gameObject.activeSelf);
 			Assert.Equal(UIManager.instance.shopEvtIcon.GetSpriteIdByName("CommonIcon_free"), UIManager.instance.shopEvtIcon.spriteId);
+			// the hero screen hides both menus; back on the lobby they are there again
+			Play.Do("tap botBtn_Unit");
+			Play.WaitFor("MenuOutBtn");
+			Assert.False(Play.Active("botBtn_Unit"));
+			Play.Do("tap MenuOutBtn", "wait 5");
+			Assert.True(Play.Active("botBtn_Unit"));
+			Assert.True(Play.Active("btnMail"));
 
 			// on the lobby it asks to quit: the back key again keeps playing, yes quits
 			Play.Do("key Escape", "wait 5");

@@ -180,13 +180,8 @@ public class SocketTests : IDisposable
 	{
 		SignIn("Tester", 20);
 		Connect(UserMain.instance.playerNickName);
-		UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
-		EngineHost.Frame();
-		Find<RaidBossUiItem>().SelectItem.SimulateTap();
-		EngineHost.Frame();
-		RaidRoomMakerUI maker = Find<RaidRoomMakerUI>();
-		maker.TouchLevel[0].SimulateTap();
-		maker.RoomMakerBtn.SimulateTap();
+		OpenRaidRoomMaker();
+		Find<RaidRoomMakerUI>().RoomMakerBtn.SimulateTap();
 		Assert.True(WaitFor(() => RaidRoomUI.instance != null && RaidRoomUI.instance.NickName_Text[0].text == "Tester"), "room");
 		Assert.Equal(RoomState.SECRET_ROOM, RaidManager.instance.roomState);
 		Assert.Equal(625, RaidManager.instance.RoomUser[0].unit.tableID);
@@ -196,9 +191,12 @@ public class SocketTests : IDisposable
 		Assert.NotNull(Find<RaidRoomMakerUI>());
 	}
 
+	// the title's last step, the lobby (after SignIn's), then its raid button, a boss and the easy level
 	internal static void OpenRaidRoomMaker()
 	{
-		UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
+		Main.instance.set_State(MainState.Menu);
+		EngineHost.Frame();
+		Play.Do("tap btnRaid");
 		EngineHost.Frame();
 		Find<RaidBossUiItem>().SelectItem.SimulateTap();
 		EngineHost.Frame();
@@ -252,7 +250,7 @@ public class SocketTests : IDisposable
 			foreach (Dictionary<string, object> u in server.player.List("Units")) u["MonLv"] = 20L;
 			UserMain.instance.GetLeaderData().set_UnitExp(20, 0);
 			Assert.True(WaitFor(() => NetSockets.instance.ChanelData.Count > 0), "socket");
-			UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
+			Play.Do("tap btnRaid");
 			Play.WaitFor("SelectItem");
 			Play.Do("tap SelectItem");
 			Play.WaitFor("TouchLevel[0]");
@@ -290,6 +288,9 @@ public class SocketTests : IDisposable
 			got.OutPutVariable(ref hero);
 			RaidPacketData mine = new RaidPacketData(hero, ref at);
 			Assert.Equal(UnitManager.instance.get_RaidHero(0).get_UnitData(UnitDataType.Hp), (float)mine.currentHp);
+			// back in the player's battle too, where the other's hero, with no data sent yet, stays up
+			Assert.True(WaitFor(() => BattleManager.instance.bRoomMaster), "game data back");
+			Assert.True(UnitManager.instance.get_RaidHero(1).check_UnitLive());
 
 			// the other's hero and damage come back through the room into this battle
 			other.Send(NETKIND.GAME_DATA, HeroPacket(321, new Vector3(50f, 0f, 0f)), 500, 0, 0);

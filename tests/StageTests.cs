@@ -32,13 +32,11 @@ public class StageTests
 		GameData.bWorldMap = GameData.bMoveWorld = false;
 	}
 
-	// the lobby's help button, then the help row whose "go" button leads where its title says
-	static void GoFromHelp(string title)
+	// the lobby's button to the world map or the daily dungeons
+	static void FromLobby(string button)
 	{
-		Play.WaitFor("btnHelp");
-		Play.Do("tap btnHelp");
-		Assert.True(WaitFor(() => Find<HelpListItem>(h => h.tipTitleText.text == title) != null), "help row " + title);
-		Find<HelpListItem>(h => h.tipTitleText.text == title).btnGoUI.SimulateTap();
+		Play.WaitFor(button);
+		Play.Do("tap " + button);
 	}
 
 	[Fact]
@@ -48,7 +46,7 @@ public class StageTests
 		try
 		{
 			Play.ToLobby(server.BaseUrl);
-			GoFromHelp("Story");
+			FromLobby("btnWorldMap");
 			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "1") != null), "world map");
 			EngineHost.Run(5);
 			Find<StageObj>(s => s.stageIndex.text == "1").selectItem.SimulateTap();
@@ -98,7 +96,7 @@ public class StageTests
 		try
 		{
 			Play.ToLobby(server.BaseUrl);
-			GoFromHelp("Dungeons");
+			FromLobby("btnDungeon");
 			Assert.True(WaitFor(() => Find<DayDungeonListItem>() != null), "dungeon list");
 			Assert.Equal(1, UserMain.instance.FreeDayDungeonJoin);
 			// the closed one (no weekday) answers with the closed notice
@@ -133,7 +131,7 @@ public class StageTests
 		try
 		{
 			Play.ToLobby(server.BaseUrl);
-			GoFromHelp("Story");
+			FromLobby("btnWorldMap");
 			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "2") != null), "world map");
 			EngineHost.Run(5);
 			Find<StageObj>(s => s.stageIndex.text == "2").selectItem.SimulateTap();
@@ -170,7 +168,7 @@ public class StageTests
 		{
 			server.player.Info["SwBell"] = 3L;
 			Play.ToLobby(server.BaseUrl);
-			GoFromHelp("Story");
+			FromLobby("btnWorldMap");
 			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "3") != null), "world map");
 			EngineHost.Run(5);
 			// a new player may play the first two stages only
@@ -198,7 +196,7 @@ public class StageTests
 	{
 		server.player.Info["StgIdx"] = 69L;
 		Play.ToLobby(server.BaseUrl);
-		GoFromHelp("Story");
+		FromLobby("btnWorldMap");
 		Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "5") != null), "world map");
 		EngineHost.Run(5);
 		Find<StageObj>(s => s.stageIndex.text == "5").selectItem.SimulateTap();

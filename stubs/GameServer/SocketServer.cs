@@ -256,7 +256,8 @@ public class SocketServer
 				if (r == null || r.State == Ended) break;
 				// the client's body: int32 length + hero packet, int32 its damage, float, int32 length + boss packet; relayed to each
 				// member as RaidManager.ReceiveGameData reads it: room size, master flag, target, boss hp (its max less the members'
-				// damage), 5 skill counts, the master's boss packet, each slot's last hero packet
+				// damage), 5 skill counts, the master's boss packet, each slot's last hero packet (a member who has sent none yet: an
+				// empty one; no member: none, which the client reads as a member gone, its hero down)
 				int heroLength = Int(body, ref at);
 				s.GameData = Part(body, at - 4, 4 + heroLength);
 				at += heroLength;
@@ -272,7 +273,7 @@ public class SocketServer
 					MemoryStream m = new MemoryStream();
 					m.Write(Body(RoomMax, to == r.Slots[master] ? (byte)1 : (byte)0, (byte)0, Math.Max(0, BossMaxHp - damage), new byte[5]));
 					m.Write(boss);
-					foreach (Session x in r.Slots) m.Write(x == null || x.GameData == null ? new byte[] { 0 } : Body((byte)1, x.GameData));
+					foreach (Session x in r.Slots) m.Write(x == null ? new byte[] { 0 } : Body((byte)1, x.GameData ?? new byte[4]));
 					Send(to, kind, 0, m.ToArray());
 				}
 				// the raid ends won when the members' damage takes the boss's hp to 0, lost when every member's hero is down (its

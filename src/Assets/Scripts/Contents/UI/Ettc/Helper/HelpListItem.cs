@@ -199,7 +199,7 @@ public class HelpListItem : MonoBehaviour {
 		
 	}
 	
-	void worldMapUI()
+	public static void worldMapUI()
 	{
 		//첫 방문 체크
 		bool bFirstEnter = UserMain.instance.check_FirstWorldEnter();
@@ -216,7 +216,7 @@ public class HelpListItem : MonoBehaviour {
 	}
 
 
-	void ReciveGetStageStar(System.Collections.Generic.Dictionary<string, object> data)
+	static void ReciveGetStageStar(System.Collections.Generic.Dictionary<string, object> data)
 	{
 		int nResult = JsonDecode.toInt(JsonKey.ResultCode, data);
 
@@ -239,7 +239,7 @@ public class HelpListItem : MonoBehaviour {
 	}
 	
 	
-	void DayDungeonUI()
+	public static void DayDungeonUI()
 	{		
 		NetManager.instance.SendDayDungeonList(ReciveDungeonList);
 		
@@ -247,7 +247,7 @@ public class HelpListItem : MonoBehaviour {
 	}
 
 	
-	void ReciveDungeonList(System.Collections.Generic.Dictionary<string, object> data)
+	static void ReciveDungeonList(System.Collections.Generic.Dictionary<string, object> data)
 	{	
 		int nResult = JsonDecode.toInt(JsonKey.ResultCode, data);
 	
@@ -274,7 +274,7 @@ public class HelpListItem : MonoBehaviour {
 	}
 	
 	
-	void TouchEventBattle()
+	public static void TouchEventBattle()
 	{
 		
 		if(UserMain.instance.playerLv < 10)
@@ -288,7 +288,7 @@ public class HelpListItem : MonoBehaviour {
 		}
 	}
 	
-	void BattleUiEnter(System.Collections.Generic.Dictionary<string, object> _dicData)
+	static void BattleUiEnter(System.Collections.Generic.Dictionary<string, object> _dicData)
 	{
 
         int nResult = JsonDecode.toInt(JsonKey.ResultCode, _dicData);
