@@ -239,7 +239,8 @@ public class SocketTests : IDisposable
 	}
 
 	// a player from the lobby: the raid screens by taps, a quick join the second member fills, the room's countdown, the map
-	// and the units loaded by the game; then the battle runs: boss and heroes made, game data relayed through the room
+	// and the units loaded by the game; then the battle runs: boss and heroes made, game data relayed through the room; the
+	// time runs out
 	[Fact]
 	public void RaidGameDataIsRelayedThroughTheRoomInBattle()
 	{
@@ -296,6 +297,9 @@ public class SocketTests : IDisposable
 			other.Send(NETKIND.GAME_DATA, HeroPacket(321, new Vector3(50f, 0f, 0f)), 500, 0, 0);
 			Assert.True(WaitFor(() => UnitManager.instance.get_RaidHero(1).get_UnitData(UnitDataType.Hp) == 321f), "hero sync");
 			Assert.True(WaitFor(() => UnitManager.instance.monUnitList[0].get_UnitData(UnitDataType.Hp) == RaidManager.instance.BossMaxHp - 500), "boss hp");
+			// the raid's time runs out: the boss's time-over skill brings the player's hero down
+			BattleManager.instance.raidRunTime = 90f;
+			Assert.True(WaitFor(() => !UnitManager.instance.get_RaidHero(0).check_UnitLive(), 300), "time over");
 			BattleManager.instance.set_BattleState(BattleState.ReleaseBattle);
 		}
 		finally { Play.Quit(); }
