@@ -180,13 +180,8 @@ public class SocketTests : IDisposable
 	{
 		SignIn("Tester", 20);
 		Connect(UserMain.instance.playerNickName);
-		UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
-		EngineHost.Frame();
-		Find<RaidBossUiItem>().SelectItem.SimulateTap();
-		EngineHost.Frame();
-		RaidRoomMakerUI maker = Find<RaidRoomMakerUI>();
-		maker.TouchLevel[0].SimulateTap();
-		maker.RoomMakerBtn.SimulateTap();
+		OpenRaidRoomMaker();
+		Find<RaidRoomMakerUI>().RoomMakerBtn.SimulateTap();
 		Assert.True(WaitFor(() => RaidRoomUI.instance != null && RaidRoomUI.instance.NickName_Text[0].text == "Tester"), "room");
 		Assert.Equal(RoomState.SECRET_ROOM, RaidManager.instance.roomState);
 		Assert.Equal(625, RaidManager.instance.RoomUser[0].unit.tableID);
@@ -196,9 +191,12 @@ public class SocketTests : IDisposable
 		Assert.NotNull(Find<RaidRoomMakerUI>());
 	}
 
+	// the title's last step, the lobby (after SignIn's), then its raid button, a boss and the easy level
 	internal static void OpenRaidRoomMaker()
 	{
-		UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
+		Main.instance.set_State(MainState.Menu);
+		EngineHost.Frame();
+		Play.Do("tap btnRaid");
 		EngineHost.Frame();
 		Find<RaidBossUiItem>().SelectItem.SimulateTap();
 		EngineHost.Frame();
@@ -241,7 +239,8 @@ public class SocketTests : IDisposable
 	}
 
 	// a player from the lobby: the raid screens by taps, a quick join the second member fills, the room's countdown, the map
-	// and the units loaded by the game; then the battle runs: boss and heroes made, game data relayed through the room
+	// and the units loaded by the game; then the battle runs: boss and heroes made, game data relayed through the room; the
+	// time runs out
 	[Fact]
 	public void RaidGameDataIsRelayedThroughTheRoomInBattle()
 	{
@@ -252,7 +251,7 @@ public class SocketTests : IDisposable
 			foreach (Dictionary<string, object> u in server.player.List("Units")) u["MonLv"] = 20L;
 			UserMain.instance.GetLeaderData().set_UnitExp(20, 0);
 			Assert.True(WaitFor(() => NetSockets.instance.ChanelData.Count > 0), "socket");
-			UIManager.instance.addUIMenu(UI_InfoType.RaidEnterUI);
+			Play.Do("tap btnRaid");
 			Play.WaitFor("SelectItem");
 			Play.Do("tap SelectItem");
 			Play.WaitFor("TouchLevel[0]");
@@ -290,11 +289,17 @@ public class SocketTests : IDisposable
 			got.OutPutVariable(ref hero);
 			RaidPacketData mine = new RaidPacketData(hero, ref at);
 			Assert.Equal(UnitManager.instance.get_RaidHero(0).get_UnitData(UnitDataType.Hp), (float)mine.currentHp);
+			// back in the player's battle too, where the other's hero, with no data sent yet, stays up
+			Assert.True(WaitFor(() => BattleManager.instance.bRoomMaster), "game data back");
+			Assert.True(UnitManager.instance.get_RaidHero(1).check_UnitLive());
 
 			// the other's hero and damage come back through the room into this battle
 			other.Send(NETKIND.GAME_DATA, HeroPacket(321, new Vector3(50f, 0f, 0f)), 500, 0, 0);
 			Assert.True(WaitFor(() => UnitManager.instance.get_RaidHero(1).get_UnitData(UnitDataType.Hp) == 321f), "hero sync");
 			Assert.True(WaitFor(() => UnitManager.instance.monUnitList[0].get_UnitData(UnitDataType.Hp) == RaidManager.instance.BossMaxHp - 500), "boss hp");
+			// the raid's time runs out: the boss's time-over skill brings the player's hero down
+			BattleManager.instance.raidRunTime = 90f;
+			Assert.True(WaitFor(() => !UnitManager.instance.get_RaidHero(0).check_UnitLive(), 300), "time over");
 			BattleManager.instance.set_BattleState(BattleState.ReleaseBattle);
 		}
 		finally { Play.Quit(); }
