@@ -100,6 +100,12 @@ public class HeroTests
 			Assert.Equal("Arrow Rain", info.unitSkillInfoWindow.skillNameText.text);
 			Play.Do("tap closeBtn", "wait 5");
 			Assert.False(Play.Active("closeBtn"));
+			// the goblin chosen on the icon pages stays chosen in the 3D list, whose scroll is moved to it; the icons go
+			TapIcon(101);
+			Thread.Sleep(600);
+			Play.Do("tap ListTypeChangeBtn", "wait 60");
+			Assert.Equal(UserMain.instance.get_UnitData(101).unitName, ui.SelectUnitName.text);
+			Assert.False(Play.Active("UnitPrefab(Clone)"));
 		}
 		finally { Finish(server); }
 	}

@@ -107,6 +107,9 @@ public class ItemShopTests
 			Assert.Single(server.player.List("Units"));
 			Play.Do("tap btn_Yes", "wait 10");
 			Assert.Equal(UI_InfoType.CashBuy_Shop, UIManager.instance.NowUiBase().uiInfoType);
+			// the shop's gold button: the gold list
+			Play.Do("tap GoldBuy_Btn", "wait 10");
+			Assert.Equal(ShopCashBuyListUI.ShopListKind.GOLD, ((ShopCashBuyListUI)UIManager.instance.NowUiBase()).Kind);
 		});
 	}
 

@@ -79,6 +79,7 @@ public static class Play
 		WaitFor("SeviceCheckBox");
 		Do("tap SeviceCheckBox", "tap PrivacyCheckBox");
 		WaitFor("btn_OK");
+		Assert.False(Active("LoginButton"));	// the login shows after the download only
 		Do("tap btn_OK", "wait 30");
 		WaitFor("LoginButton");
 		Do("tap LoginButton");

@@ -81,6 +81,8 @@ public class tk2dUIProgressBar : MonoBehaviour
 
 public class tk2dUIScrollableArea : MonoBehaviour
 {
+	public enum Axes { XAxis, YAxis }
+	public Axes scrollAxes = Axes.XAxis;
 	public GameObject contentContainer;
 	public float ContentLength, VisibleAreaLength;
 	float value;
@@ -93,6 +95,15 @@ public class tk2dUIScrollableArea : MonoBehaviour
 			value = Mathf.Clamp01(value);
 			if (this.value == value) return;
 			this.value = value;
+			// the content moves along the axis by the part of it scrolled past: left along x, up along y
+			if (contentContainer != null)
+			{
+				float offset = value * (ContentLength - VisibleAreaLength);
+				Vector3 pos = contentContainer.transform.localPosition;
+				if (scrollAxes == Axes.XAxis) pos.x = -offset;
+				else pos.y = offset;
+				contentContainer.transform.localPosition = pos;
+			}
 			if (OnScroll != null) OnScroll(this);
 		}
 	}

@@ -95,8 +95,10 @@ namespace UnityEngine
 					// "Type.field" lines: that component type's field only (two views' fields of one name)
 					string key = lengths.ContainsKey(t.Name + "." + f.Name) ? t.Name + "." + f.Name : f.Name;
 					bool listed = lengths.TryGetValue(key, out string[] spec);
-					// "field N" on a number field: its saved value
+					// "field N" on a number field, "field NAME" on an enum field: its saved value
 					if (listed && f.FieldType == typeof(int) && int.TryParse(spec[0], out int num)) { f.SetValue(target, num); continue; }
+					if (listed && f.FieldType == typeof(float) && float.TryParse(spec[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float real)) { f.SetValue(target, real); continue; }
+					if (listed && f.FieldType.IsEnum && Enum.TryParse(f.FieldType, spec[0], out object named)) { f.SetValue(target, named); continue; }
 					if (f.GetValue(target) != null && !listed) continue;
 					if (listed && spec[0] == "none") continue;
 					int n = listed && int.TryParse(spec[0], out int len) ? len : 0;
