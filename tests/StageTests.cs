@@ -1,4 +1,4 @@
-// Stages from the lobby: the world map and stage entry (StgStart), daily dungeons (GetDgnLst), a story battle to its end, its clear (StgEnd, ComStgRwd) or defeat (StgCtn); a boss stage: its card pick, one more card (OneMoreRwd), the dice (RdCho), the new heroes it dropped.
+// Stages from the lobby: the world map and stage entry (StgStart), its second world, daily dungeons (GetDgnLst), a story battle with the hero's skill to its end, its clear (StgEnd, ComStgRwd) or defeat (StgCtn); a boss stage: its card pick, one more card (OneMoreRwd), the dice (RdCho), the new heroes it dropped.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -68,6 +68,14 @@ public class StageTests
 			Assert.Equal(stamina - 5, UserMain.instance.playerPoint(MoneyType.Stamina));
 			Assert.Equal(2, StageManager.instance.get_WaveList().Count);
 			Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle), "battle");
+			// the hero's skill from its button, right after a blow of its own: its name shows over it, its target loses the skill's damage
+			UnitController hero = UnitManager.instance.heroUnitList[0];
+			Assert.True(WaitFor(() => hero.get_TargetUnit() != null && hero.get_TargetUnit().get_UnitData(UnitDataType.Hp) < hero.get_TargetUnit().get_UnitData(UnitDataType.MaxHp)), "goblin hit");
+			ComponentController goblin = hero.get_TargetUnit();
+			float goblinHp = goblin.get_UnitData(UnitDataType.Hp);
+			Play.Do("tap SkillBtn", "wait 5");
+			Assert.NotNull(Find<SkillTextEffect>());
+			Assert.Equal(goblinHp - hero.get_UnitData(UnitDataType.SkillDamage), goblin.get_UnitData(UnitDataType.Hp));
 			// the friend's knight is called into the battle from its button
 			int heroes = UnitManager.instance.heroUnitList.Count;
 			Play.Do("tap friendButton");
@@ -185,6 +193,31 @@ public class StageTests
 			Assert.Null(Find<SelectHelpUnitUI>());
 			Assert.False(server.player.State.ContainsKey("PlayStage"));
 			Assert.Equal(3L, GameServer.Player.Num(server.player.Info, "SwBell"));
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheWorldMapTurnsToTheSecondWorldAndItsBackButtonGoesToTheLobby()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			Play.ToLobby(server.BaseUrl);
+			GoFromHelp("Story");
+			Play.WaitFor("rightBtn");
+			Play.Do("tap rightBtn", "wait 10");
+			// the second world's one stage (2-1, the table's 129)
+			Assert.Equal("Second World", Find<NewWorldMapUI>().worldNameText.text);
+			Assert.Equal(2, NewWorldMapManager.instance.worldObj.WorldIndex);
+			Assert.Equal(new[] { "1" }, Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(StageObj)), o => ((StageObj)o).stageIndex.text));
+			Play.Do("tap backBtn", "wait 10");
+			Assert.Equal(UI_InfoType.Lobby_Menu, UIManager.instance.GetNowUiBaseInfo());
+			Assert.Null(Find<NewWorldMapUI>());
 		}
 		finally
 		{
