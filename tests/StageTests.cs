@@ -206,7 +206,7 @@ public class StageTests
 		try
 		{
 			Play.ToLobby(server.BaseUrl);
-			GoFromHelp("Story");
+			FromLobby("btnWorldMap");
 			Play.WaitFor("rightBtn");
 			Play.Do("tap rightBtn", "wait 10");
 			// the second world's one stage (2-1, the table's 129)
