@@ -32,7 +32,7 @@ public static class Requests
 		{
 			// boot
 			case "GetVersion":
-				return D("Version", p.State["Version"], "MktUrl", string.Empty, "CDN", server.BaseUrl + "/CDN/");
+				return D("Version", p.State["Version"], "MktUrl", string.Empty, "CDN", server.BaseUrl + "/CDN/", "AD_Key", p.State["AD_Key"], "Tuto_AdKey", p.State["Tuto_AdKey"]);
 			case "GetNotice":
 				return D("NoticeCnt", p.List("Notices").Count, "NoticeLst", p.List("Notices"), "CP_ON", 1);
 			case "GetReferenceDB":
@@ -365,7 +365,8 @@ public static class Requests
 			}
 			case "StgEnd":
 			{
-				// a cleared stage: the player's progress, its stars (the mode it was played in), the stage's exp
+				// a cleared stage: the player's progress, its stars (the mode it was played in), the stage's exp and the level it reaches
+				// (USERLV: level, total exp), the gold its waves' monsters dropped (the boss's drops are its cards)
 				long stage = Player.Num(f, "StgIdx");
 				List<object> row = p.Table(11).Find(r => Convert.ToInt64(((List<object>)r)[0]) == stage) as List<object>;
 				if (Player.Num(f, "StgClr") == 1)
@@ -373,6 +374,12 @@ public static class Requests
 					if (stage >> 13 == 0 && stage > Player.Num(info, "StgIdx")) info["StgIdx"] = stage;
 					if (!p.List("StageStars").Exists(o => Convert.ToInt64(((List<object>)o)[0]) == stage)) p.List("StageStars").Add(new List<object> { stage, Player.Num(p.State, "PlayMode") });
 					if (row != null) info["UserExp"] = Player.Num(info, "UserExp") + Convert.ToInt64(row[5]);
+					foreach (object o in p.Table(9))
+						if (Convert.ToInt64(((List<object>)o)[1]) <= Player.Num(info, "UserExp")) info["UserLv"] = Math.Max(Player.Num(info, "UserLv"), Convert.ToInt64(((List<object>)o)[0]));
+					object boss;
+					long bossIdx = p.Dict("StageBosses").TryGetValue(stage.ToString(), out boss) ? Player.Num((Dictionary<string, object>)boss, "MonIdx") : 0;
+					foreach (object o in StageData(p, "StageWaves", stage))
+						if (Convert.ToInt64(((List<object>)o)[0]) != bossIdx) p.AddGoods(GoldItTp, Convert.ToInt64(((List<object>)o)[5]));
 				}
 				p.State.Remove("PlayStage");
 				p.State["BossRwds"] = new List<object>();

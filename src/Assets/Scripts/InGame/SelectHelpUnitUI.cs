@@ -19,7 +19,7 @@ public class SelectHelpUnitUI : UIBase
 		UIManager.instance.hide_BotBtn(true);
 		helpList.Clear();
 		foreach (FriendData f in FriendManager.instance.get_FriendDataList())
-			if (f.friendUnit != null && f.friendUnit.tableID > 0 && f.isMonUseEnable) helpList.Add(f);
+			if (f.friendUserID != UserMain.instance.UserID && f.friendUnit != null && f.friendUnit.tableID > 0 && f.isMonUseEnable) helpList.Add(f);
 		foreach (FriendData f in FriendManager.instance.recmFriendList)
 			if (f.friendUnit != null && f.friendUnit.tableID > 0 && f.isMonUseEnable) helpList.Add(f);
 		for (int i = 0; i < helpBtn.Length; i++)
