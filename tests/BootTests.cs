@@ -27,6 +27,9 @@ public class BootTests
 			// the nickname typed in the prologue, on the server and on the top bar
 			Assert.Equal(Play.Nickname, server.player.Info["NkNm"]);
 			Assert.Equal(Play.Nickname, top.NameText.text);
+			// the ad keys of GetVersion: the interstitial and the tutorial's end
+			Assert.Equal(server.player.State["AD_Key"], TNKManager.instance.AdPopUpKey);
+			Assert.Equal(server.player.State["Tuto_AdKey"], TNKManager.instance.AdTutoKey);
 		}
 		finally
 		{

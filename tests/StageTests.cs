@@ -73,13 +73,18 @@ public class StageTests
 			Play.Do("tap friendButton");
 			Assert.True(WaitFor(() => UnitManager.instance.heroUnitList.Count == heroes + 1), "friend called");
 			// the battle: the goblins come, the hero fights them, the last falls; the clear screen sends StgEnd and ComStgRwd
+			long gold = GameServer.Player.Num(server.player.Info, "Gold");
 			Play.WaitFor("m_OkBtn", 3000);
 			Assert.Equal(BattleResult.Win, BattleManager.instance.battleResult);
 			Assert.Equal(65L, GameServer.Player.Num(server.player.Info, "StgIdx"));
 			Assert.Contains(server.player.List("StageStars"), o => Convert.ToInt64(((List<object>)o)[0]) == 65);
 			Assert.Equal(50L, GameServer.Player.Num(server.player.Info, "UserExp"));
 			Assert.Equal(65, UserMain.instance.currentStage);
+			// the two goblins' gold (20 each) is paid with the clear; 50 of the 250 exp to level 2
+			Assert.Equal(gold + 40, GameServer.Player.Num(server.player.Info, "Gold"));
+			Assert.Equal(gold + 40, UserMain.instance.playerPoint(MoneyType.Game));
 			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
+			Assert.Equal(string.Format(TextData.GlovalText[9], 20), Find<KakaoStageClearUI>().playerIistItem.expText.text);
 			Play.Do("tap m_OkBtn");
 			Assert.True(WaitFor(() => Find<NewWorldMapUI>() != null), "back to the world map");
 			Assert.Equal(MainState.Menu, Main.instance.mainState);
@@ -118,6 +123,9 @@ public class StageTests
 			Assert.True(WaitFor(() => Main.instance.mainState != MainState.Menu), "dungeon start");
 			Assert.Equal(8257L, server.player.State["PlayStage"]);
 			Assert.Equal(stamina - 6, GameServer.Player.Num(server.player.Info, "SwBell"));
+			// a fight: its goblins come in waves
+			Assert.Equal(5, StageManager.instance.get_WaveList().Count);
+			Assert.True(WaitFor(() => UnitManager.instance.monUnitList.Count > 0, 600), "goblins");
 		}
 		finally
 		{
@@ -193,19 +201,42 @@ public class StageTests
 		}
 	}
 
-	// the boss stage (1-5, replayed: its first clear's tutorial is past): to the boss card pick after its goblin king falls
-	static void ToBossCards(GameServer.Server server)
+	// a stage of the map started with the first helper offered (each is lent once), called into the battle when there is one
+	static void StartStage(string n)
 	{
-		server.player.Info["StgIdx"] = 69L;
-		Play.ToLobby(server.BaseUrl);
-		GoFromHelp("Story");
-		Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "5") != null), "world map");
+		Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == n) != null), "world map");
 		EngineHost.Run(5);
-		Find<StageObj>(s => s.stageIndex.text == "5").selectItem.SimulateTap();
+		Find<StageObj>(s => s.stageIndex.text == n).selectItem.SimulateTap();
 		Play.WaitFor("enterBtn");
 		Play.Do("tap enterBtn");
 		Play.WaitFor("startBtn");
-		Play.Do("tap startBtn");
+		Play.Do("tap helpBtn[0]", "tap startBtn");
+		Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle, 600), "battle " + n);
+		if (GameData.friendUnitData != null) Play.Do("wait 10", "tap friendButton");
+	}
+
+	// a new player clears 1-1 to 1-4 in turn (the level rises with 1-4's exp, 260 of 250) and fights the boss stage 1-5
+	// alone, as the three players who lend their heroes have each lent one today: to its card pick after its goblin king falls
+	static void ToBossCards(GameServer.Server server)
+	{
+		Play.ToLobby(server.BaseUrl);
+		GoFromHelp("Story");
+		foreach (string n in new[] { "1", "2", "3", "4" })
+		{
+			StartStage(n);
+			Play.WaitFor("m_OkBtn", 3000);
+			Assert.Equal(BattleResult.Win, BattleManager.instance.battleResult);
+			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
+			if (n == "4")
+			{
+				Assert.Equal(2L, GameServer.Player.Num(server.player.Info, "UserLv"));
+				Assert.Equal(string.Format(TextData.GlovalText[19], 2), Find<LevelUpPopContorl>().titleText.text);
+				Play.Do("tap btn_OK");
+				Assert.Equal(2, UserMain.instance.playerLv);
+			}
+			Play.Do("tap m_OkBtn");
+		}
+		StartStage("5");
 		// the cards wait for a pick when their hint shows
 		Assert.True(WaitFor(() => Find<BattleResultBonusUI>() != null && Find<BattleResultBonusUI>().infoText.gameObject.activeSelf, 4000), "boss cards");
 	}
