@@ -23,6 +23,8 @@ public class HeroGrowthTests
 		{
 			setup(server);
 			Play.ToLobby(server.BaseUrl);
+			Play.Do("wait 60");
+			Play.Tutorial();
 			play(server);
 		}
 		finally

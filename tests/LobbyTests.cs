@@ -15,8 +15,8 @@ public class LobbyTests
 		{
 			if (setup != null) setup(server.player);
 			Play.ToLobby(server.BaseUrl);
-			// the first tutorial's talk starts a moment after the lobby; a tap shows its line whole, the next ends it
-			if (endTutorial) Play.Do("wait 60", "click", "wait 2", "click", "wait 2");
+			// the first tutorial starts a moment after the lobby: the new player follows it (its talk, then the party menu and out)
+			if (endTutorial) { Play.Do("wait 60"); Play.Tutorial(); }
 			test(server);
 		}
 		finally
@@ -75,7 +75,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void TheFirstTutorialTalksAfterSignInAndHoldsTheBackKeyUntilItsTalkEnds()
+	public void TheFirstTutorialTalksThenLeadsByItsArrowThroughTheHeroScreensPartyMenuAndHoldsTheBackKey()
 	{
 		InLobby(null, server =>
 		{
@@ -84,17 +84,34 @@ public class LobbyTests
 			TutoUi talk = TutoManager.instance.tutoui;
 			Play.Do("wait 3");
 			// the line types out; a first tap shows it whole, the next one goes on
-			const string line = "Welcome, Lord! Tap Heroes, then Party, to choose who fights.";
+			const string line = "Welcome, Lord! Let's set up your party. Tap Heroes.";
 			Assert.NotEqual(line, talk.TalkText.text);
 			Play.Do("click");
 			Assert.Equal(line, talk.TalkText.text);
 			Assert.Equal(TextData.GlovalText[15], talk.NickNameText.text);
-			Assert.True(TutoManager.instance.TutoPlayCheck());
 			Play.Do("key Escape", "wait 5");
 			Assert.Equal(0, PopUpManager.instance.get_PopNum());
 			Play.Do("click", "wait 2");
-			Assert.False(TutoManager.instance.TutoPlayCheck());
 			Assert.False(talk.gameObject.activeInHierarchy);
+			// the arrow points at the hero button; a tap on another button is held by the tutorial's cover
+			Assert.Same(UIManager.instance.botBtn_Unit.gameObject, Play.Pointed());
+			Play.Do("tap btnMail", "wait 5");
+			Assert.Equal(1, UIManager.instance.GetBaseLitCount());
+			// then through the hero screen: its party menu, out of the party, out of the screen
+			Play.Do("tap botBtn_Unit", "wait 30");
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(UnitUiManager)));
+			foreach (string button in new[] { "BottomMenuTouch[5]", "outBtn", "MenuOutBtn" })
+			{
+				for (int i = 0; i < 30 && Play.Pointed() == null; i++) Play.Do("wait 10");
+				Assert.Equal(button, Play.Pointed().name);
+				Play.Tap(Play.Pointed());
+				Play.Do("wait 30");
+			}
+			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(UnitUiManager)));
+			Play.Do("key Escape", "wait 5");
+			Assert.Equal(0, PopUpManager.instance.get_PopNum());
+			Play.Tutorial();
+			Assert.True(Play.Active("botBtn_Unit"));
 			Play.Do("key Escape", "wait 5");
 			Assert.Equal(TextData.PopUpText[59], PopupText());
 		}, false);

@@ -69,6 +69,37 @@ public static class Play
 		FriendManager.instance.OnApplicationQuit();
 	}
 
+	// the button by the example's tap (NAME#N: the Nth active button of that name)
+	public static void Tap(GameObject button)
+	{
+		int n = 0;
+		foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem)))
+			if (item.gameObject == button) break; else if (item.gameObject.name == button.name) n++;
+		Do("tap " + button.name + "#" + n);
+	}
+
+	// the button the tutorial's arrow points at, when it is on screen under the tutorial's touch cover
+	public static GameObject Pointed()
+	{
+		if (!TutoManager.instance.TutoPlayCheck() || !TutoManager.instance.TouchColider.activeSelf) return null;
+		TutoData step = (TutoData)typeof(TutoArrowUi).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TutoManager.instance.TutoArrow);
+		return step.touchObj != null && step.touchObj.activeInHierarchy ? step.touchObj : null;
+	}
+
+	// follows the tutorial on screen to its end as a new player does: a tap on its talk, a tap on the button its arrow
+	// points at (while the button isn't there yet, or a pause holds it, waits)
+	public static void Tutorial()
+	{
+		for (int i = 0; i < 300 && TutoManager.instance.TutoPlayCheck(); i++)
+		{
+			GameObject button = Pointed();
+			if (button != null) Tap(button);
+			else if (TutoManager.instance.tutoui.gameObject.activeSelf) Do("click");
+			Do("wait 10");
+		}
+		Assert.False(TutoManager.instance.TutoPlayCheck(), "tutorial never ended");
+	}
+
 	// the nickname ToLobby's new player types
 	public const string Nickname = "Hana";
 

@@ -66,12 +66,16 @@ public class StageTests
 			Assert.Equal(stamina - 5, UserMain.instance.playerPoint(MoneyType.Stamina));
 			Assert.Equal(2, StageManager.instance.get_WaveList().Count);
 			Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle), "battle");
-			// the hero's skill from its button, right after a blow of its own: its name shows over it, its target loses the skill's damage
+			// the first stage's tutorial: its talk, the heroes fight a moment, then it holds the battle and points at the hero's
+			// skill button; the tap uses the skill: its name shows over the hero, its target loses the skill's damage
 			UnitController hero = UnitManager.instance.heroUnitList[0];
-			Assert.True(WaitFor(() => hero.get_TargetUnit() != null && hero.get_TargetUnit().get_UnitData(UnitDataType.Hp) < hero.get_TargetUnit().get_UnitData(UnitDataType.MaxHp)), "goblin hit");
+			for (int i = 0; i < 100 && Play.Pointed() == null; i++) Play.Do(TutoManager.instance.tutoui.gameObject.activeSelf ? "click" : "wait 10");
+			Assert.Equal("SkillBtn", Play.Pointed().name);
+			Assert.True(hero.get_TargetUnit() != null && hero.get_TargetUnit().get_UnitData(UnitDataType.Hp) < hero.get_TargetUnit().get_UnitData(UnitDataType.MaxHp), "goblin hit");
 			ComponentController goblin = hero.get_TargetUnit();
 			float goblinHp = goblin.get_UnitData(UnitDataType.Hp);
 			Play.Do("tap SkillBtn", "wait 5");
+			Assert.False(TutoManager.instance.TutoPlayCheck());
 			Assert.NotNull(Find<SkillTextEffect>());
 			Assert.Equal(goblinHp - hero.get_UnitData(UnitDataType.SkillDamage), goblin.get_UnitData(UnitDataType.Hp));
 			// the friend's knight is called into the battle from its button
@@ -243,6 +247,9 @@ public class StageTests
 		Play.WaitFor("startBtn");
 		Play.Do("tap helpBtn[0]", "tap startBtn");
 		Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle, 600), "battle " + n);
+		// a new player's first stages each hold a tutorial (the skill buttons)
+		Play.Do("wait 30");
+		Play.Tutorial();
 		if (GameData.friendUnitData != null) Play.Do("wait 10", "tap friendButton");
 	}
 
