@@ -65,7 +65,7 @@ public class ItemShopTests
 			Assert.Equal(70, Info(server, "SvBell"));
 			Assert.Equal(2, server.player.List("Units").Count);
 			Assert.Equal(UI_InfoType.SHOP_CARD_EFFECT, UIManager.instance.NowUiBase().uiInfoType);
-			Assert.Equal(641, GameData.selectUnitData.tableID);
+			Assert.Equal(631, GameData.selectUnitData.tableID);
 			Assert.Equal(2, UserMain.instance.get_UnitDataDic().Count);
 			Assert.Equal(70, UserMain.instance.playerPoint(MoneyType.Friend));
 			ShopCardEffect shown = UnityEngine.Object.FindObjectOfType(typeof(ShopCardEffect)) as ShopCardEffect;
@@ -89,7 +89,7 @@ public class ItemShopTests
 			Assert.Equal(12, UserMain.instance.get_UnitDataDic().Count);
 			Assert.Equal(0, UserMain.instance.playerPoint(MoneyType.Cash));
 			Assert.Equal(UI_InfoType.SHOP_PRIMIUM_EFFECT, UIManager.instance.NowUiBase().uiInfoType);
-			Assert.All(GameData.PrimiumUnitData, u => Assert.Equal(641, u.tableID));
+			Assert.All(GameData.PrimiumUnitData, u => Assert.Contains((long)u.tableID, server.player.List("DrawMons")));
 		}, player => player.Info["GoBell"] = 300L);
 	}
 

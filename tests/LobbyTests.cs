@@ -98,32 +98,32 @@ public class LobbyTests
 		{
 			long gold = Num(server, "Gold"), cash = Num(server, "GoBell");
 			Play.Do("tap btnMail", "wait 5");
-			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(PostSubItem)).Length);
+			Assert.Equal(3, UnityEngine.Object.FindObjectsOfType(typeof(PostSubItem)).Length);
 			Play.Do("tap ReciveButton", "wait 5");
-			Assert.Single(server.player.List("Posts"));
-			// the gift of the post that left (gold 1000 or cash 10) was added
+			Assert.Equal(2, server.player.List("Posts").Count);
+			// the gift of the post that left (gold 1000 or cash 100) was added
 			bool goldTaken = GameServer.Player.Num((Dictionary<string, object>)server.player.List("Posts")[0], "ItTp") != 3;
 			Assert.Equal(goldTaken ? gold + 1000 : gold, Num(server, "Gold"));
-			Assert.Equal(goldTaken ? cash : cash + 10, Num(server, "GoBell"));
+			Assert.Equal(goldTaken ? cash : cash + 100, Num(server, "GoBell"));
 			Assert.Equal(Num(server, "Gold"), UserMain.instance.playerPoint(MoneyType.Game));
 			Assert.Equal(Num(server, "GoBell"), UserMain.instance.playerPoint(MoneyType.Cash));
-			Assert.Equal("1", UIManager.instance.PostCntText.text);
+			Assert.Equal("2", UIManager.instance.PostCntText.text);
+			// receive-all takes the other gift; the guild invite stays (the next test)
 			Play.Do("tap btn_OK", "tap AllReciveButton", "wait 5", "tap btn_OK");
-			Assert.Empty(server.player.List("Posts"));
 			Assert.Equal(gold + 1000, Num(server, "Gold"));
-			Assert.Equal(cash + 10, Num(server, "GoBell"));
-			Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(PostSubItem)));
-			Assert.True(PostMain.instance.PostListNo.activeSelf);
-			Assert.False(UIManager.instance.PostCntBackObj.activeSelf);
+			Assert.Equal(cash + 100, Num(server, "GoBell"));
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PostSubItem)));
+			Assert.False(PostMain.instance.PostListNo.activeSelf);
+			Assert.Equal("1", UIManager.instance.PostCntText.text);
 			Play.Do("tap ExitButton", "wait 5");
 			Assert.Equal(Comma(gold + 1000), UIManager.instance.TopUiCont.GamePoint.text);
 		});
 	}
 
 	[Fact]
-	public void AGuildInviteStaysOutOfReceiveAllAndDecliningItRemovesThePost()
+	public void AGuildInviteStaysOutOfReceiveAllAndAcceptingItJoinsTheGuildAndItsChat()
 	{
-		InLobby(p => p.List("Posts").Add(new Dictionary<string, object> { { "GbPstIdx", 3L }, { "SndNkNm", "Rudolf" }, { "GudNm", "Wolves" }, { "PstPasIdx", 100L }, { "ItTp", 0L }, { "ItNum", 0L }, { "ctime", "" } }), server =>
+		InLobby(null, server =>
 		{
 			Play.Do("tap btnMail", "wait 5", "tap AllReciveButton", "wait 5", "tap btn_OK");
 			Assert.Equal(3L, GameServer.Player.Num((Dictionary<string, object>)Assert.Single(server.player.List("Posts")), "GbPstIdx"));
@@ -132,12 +132,15 @@ public class LobbyTests
 			Play.Do("tap AllReciveButton", "wait 5");
 			Assert.Equal(TextData.PostText[6], PopupText());
 			Play.Do("tap btn_OK", "tap ReciveButton", "wait 5");
-			Assert.Equal(string.Format(TextData.GuildText[35], "Rudolf", "Wolves"), PopupText());
-			Play.Do("tap btn_No", "wait 5");
+			Assert.Equal(string.Format(TextData.GuildText[35], "Rudolf", "Dragons"), PopupText());
+			Play.Do("tap btn_Yes", "wait 10");
 			Assert.Empty(server.player.List("Posts"));
 			Assert.Empty(UserMain.instance.PostList);
-			Assert.Null(GuildManager.instance.userGuildData);
 			Assert.False(UIManager.instance.PostCntBackObj.activeSelf);
+			// a member of the invite's guild, with its members (the player among them) and its chat room
+			Assert.Equal("Dragons", GuildManager.instance.userGuildData.GudNm);
+			Assert.Contains(GuildManager.instance.GuildMemberList, m => m.UserID == server.player.UserID && m.GudIdx == 1);
+			Assert.Equal("Dragons", NetSockets.instance.GuildName);
 		});
 	}
 
@@ -247,9 +250,9 @@ public class LobbyTests
 			Assert.Equal(0L, GameServer.Player.Num(date, "Complete"));
 			Play.Do("tap CardTouch", "tap OkBtn", "wait 5");
 			Assert.Equal(1L, GameServer.Player.Num(date, "Complete"));
-			Dictionary<string, object> post = (Dictionary<string, object>)server.player.List("Posts")[2];
+			Dictionary<string, object> post = (Dictionary<string, object>)server.player.List("Posts")[3];
 			Assert.Equal(new[] { 3L, 500L }, new[] { GameServer.Player.Num(post, "ItTp"), GameServer.Player.Num(post, "ItNum") });
-			Assert.Equal("3", UIManager.instance.PostCntText.text);
+			Assert.Equal("4", UIManager.instance.PostCntText.text);
 			// the cards turn over, then OK closes
 			Play.WaitFor("OkBtn");
 			Play.Do("tap OkBtn", "wait 5");

@@ -80,8 +80,11 @@ public static class Requests
 				info["ActPwatime"] = now;
 				Dictionary<string, object> parties = new Dictionary<string, object>();
 				foreach (object o in p.List("Parties")) parties[Player.Num((Dictionary<string, object>)o, "MonPtIdx").ToString()] = o;
-				return D("UserInfo", info, "PartyLst", parties, "MonLst", p.List("MonLst"), "RwdMonLst", p.List("RwdMonLst"),
+				Dictionary<string, object> user = D("UserInfo", info, "PartyLst", parties, "MonLst", p.List("MonLst"), "RwdMonLst", p.List("RwdMonLst"),
 					"EventShop", p.State["EventShop"], "NewUserRwd", p.State["NewUserRwd"], "RwdMsnLst", p.List("RwdMsnLst"));
+				// the player's guild, while in one
+				if (MyGuild(p) != null) user["GudInfo"] = GudInfo(MyGuild(p));
+				return user;
 			}
 			case "GetEvtShopImg":
 				return D("EvtShopImgLst", Rows(p.List("EvtShopImgs")));
@@ -110,7 +113,7 @@ public static class Requests
 			case "GetMonBookLst":
 				return D("MonBkLst", p.List("MonBkLst"));
 			case "GetPostLst":
-				return D("PostLst", Posts(p));
+				return D("ResultCode", 0, "PostLst", Posts(p));
 			// mail
 			case "GetPostRecv":
 			{
@@ -150,12 +153,17 @@ public static class Requests
 					banners.Add(D("ImgURL", server.BaseUrl + "/CDN/" + Player.Str((Dictionary<string, object>)o, "Img"), "Link", Player.Str((Dictionary<string, object>)o, "Link")));
 				return D("ResultCode", 0, "BannerCnt", banners.Count, "BannerLst", banners);
 			}
-			// a guild-invite post answered (Accept 0 yes, 1 no): the post leaves; declining joins no guild
+			// a guild-invite post answered (Accept 0 yes, 1 no): the post leaves; yes joins the post's guild (none while in one)
 			case "InviteAccept":
 			{
 				Dictionary<string, object> post = p.FindIn("Posts", "GbPstIdx", Player.Num(f, "GbPstIdx"));
 				if (post != null) p.List("Posts").Remove(post);
-				return D("ResultCode", 0, "GudInfo", null);
+				if (Player.Num(f, "Accept") != 0) return D("ResultCode", 0, "GudInfo", null);
+				if (MyGuild(p) != null) return D("ResultCode", InGuild);
+				Dictionary<string, object> g = p.List("Guilds").Find(o => Player.Str((Dictionary<string, object>)o, "GudNm") == Player.Str(post, "GudNm")) as Dictionary<string, object>;
+				if (g == null) return D("ResultCode", NoGuild);
+				Members(g).Add(NewMember(p, Player.Num(g, "GudIdx")));
+				return D("ResultCode", 0, "GudInfo", GudInfo(g));
 			}
 			// heroes
 			case "SetParties":
@@ -196,17 +204,20 @@ public static class Requests
 			}
 			case "MonRef":
 			{
-				// enchant: the material unit is used up and the unit's enchant count goes up (this stand-in's enchants succeed)
+				// enchant: the material unit is used up, the price paid (the group's sell price x 0.3 a step, as the client shows it)
+				// and the unit's enchant count goes up (this stand-in's enchants succeed)
 				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
 				p.List("Units").Remove(p.FindIn("Units", "MonSlotIdx", Player.Num(f, "RefMtrMonSlotIdx")));
+				p.AddGoods(GoldItTp, -(long)(SellPrice(p, Player.Num(unit, "MonIdx")) * ((Player.Num(unit, "MonRefCnt") + 1) * 0.3f)));
 				unit["MonRefCnt"] = Player.Num(unit, "MonRefCnt") + 1;
 				return D("ResultCode", 0, "ItNum", info["Gold"], "RefFlg", 1, "AdMonRefR", unit["AdMonRefR"], "ArtLst", Rows(new List<object>()));
 			}
 			case "BrkLmt":
 			{
-				// break limit: the material unit is used up and the unit's break-limit count goes up
+				// break limit: the material unit is used up, the price paid (the group's sell price a step) and the unit's break-limit count goes up
 				Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MonSlotIdx"));
 				p.List("Units").Remove(p.FindIn("Units", "MonSlotIdx", Player.Num(f, "MtrMonSlotIdx")));
+				p.AddGoods(GoldItTp, -SellPrice(p, Player.Num(unit, "MonIdx")) * (Player.Num(unit, "BrkLmtCnt") + 1));
 				unit["BrkLmtCnt"] = Player.Num(unit, "BrkLmtCnt") + 1;
 				return D("ResultCode", 0, "Gold", info["Gold"], "BrkLmtCnt", unit["BrkLmtCnt"], "ArtLst", Rows(new List<object>()));
 			}
@@ -236,7 +247,7 @@ public static class Requests
 					Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Convert.ToInt64(s));
 					if (unit == null) return D("ResultCode", NoUnit);
 					star = Star(p, Player.Num(unit, "MonIdx"));
-					price += Convert.ToInt64(((List<object>)TableRow(p, 1, Convert.ToInt64(UnitRow(p, Player.Num(unit, "MonIdx"))[1])))[7]);
+					price += SellPrice(p, Player.Num(unit, "MonIdx"));
 				}
 				long made = 0, madeStar = long.MaxValue;
 				foreach (object o in p.Table(2))
@@ -489,12 +500,13 @@ public static class Requests
 			// friends, guild, ranking: this server has one player, so the other players' lists are empty
 			case "RecmFrnLst":
 			{
-				// the other players (data rows) who are not friends yet: [FrnID, NkNm, FrnLv, MonIdx, MonLv, SkLv, MonFP]
+				// the other players (data rows) who are not friends yet nor have asked to be: [FrnID, NkNm, FrnLv, MonIdx, MonLv, SkLv, MonFP]
 				List<object> rows = new List<object>();
 				foreach (object o in p.List("Players"))
 				{
 					Dictionary<string, object> u = (Dictionary<string, object>)o;
-					if (FriendRow(p, Player.Num(u, "UserID")) == null) rows.Add(PlayerRow(u));
+					bool asked = p.List("FriendInvites").Exists(i => Convert.ToInt64(((List<object>)i)[0]) == Player.Num(u, "UserID"));
+					if (FriendRow(p, Player.Num(u, "UserID")) == null && !asked) rows.Add(PlayerRow(u));
 				}
 				return D("RecmFrnLst", Rows(rows));
 			}
@@ -505,8 +517,14 @@ public static class Requests
 				return D("Status", 0, "FrnID", u["UserID"], "FrnNkNm", u["NkNm"], "FrnLv", u["UserLv"], "MonIdx", u["MonIdx"], "MonLv", u["MonLv"], "SkLv", u["SkLv"], "MonFP", u["MonFP"]);
 			}
 			case "IvtFrnMem":
-				p.List("SentInvites").Add(Player.Num(f, "FrnID"));
-				return D("Status", 0);
+			{
+				// a friend request to a player by id (FrnID), or to a Kakao friend who plays (KaKaoID, "0" when by id): the
+				// request is kept under that id; one to a Kakao friend may be followed by a Kakao message (KaKaoMsgFlg)
+				string kakao = Player.Str(f, "KaKaoID");
+				bool byKakao = kakao.Length > 0 && kakao != "0";
+				p.List("SentInvites").Add(byKakao ? (object)kakao : Player.Num(f, "FrnID"));
+				return D("Status", 0, "KaKaoMsgFlg", byKakao ? 1 : 0);
+			}
 			case "GetMonParties":
 			{
 				// another player's parties: rows [MonPtIdx, MonIdx, MonLv, SkLv, MonRefCnt, BrkLmtCnt, -, -, leader, MonFP]
@@ -577,13 +595,14 @@ public static class Requests
 			{
 				Dictionary<string, object> g = p.FindIn("Guilds", "GudIdx", Player.Num(f, "GudIdx"));
 				if (g == null) return D("ResultCode", NoGuild);
-				Members(g).Add(NewMember(p));
+				Members(g).Add(NewMember(p, Player.Num(g, "GudIdx")));
 				return D("ResultCode", 0, "GudInfo", GudInfo(g));
 			}
 			case "CreateGud":
 			{
 				Dictionary<string, object> g = D("GudIdx", (long)p.NextId("Guilds", "GudIdx"), "GudNm", Player.Str(f, "GudNm"), "GudDec", Player.Str(f, "GudDec"),
-					"GudURL", Player.Str(f, "GudURL"), "UserID", p.UserID, "SctFlg", 0L, "Members", new List<object> { NewMember(p) });
+					"GudURL", Player.Str(f, "GudURL"), "UserID", p.UserID, "SctFlg", 0L, "Members", new List<object>());
+				Members(g).Add(NewMember(p, Player.Num(g, "GudIdx")));
 				p.List("Guilds").Add(g);
 				p.AddGoods(GoldItTp, -GuildMakeGold);
 				return D("ResultCode", 0, "GudInfo", GudInfo(g), "Gold", p.Goods(GoldItTp));
@@ -696,15 +715,15 @@ public static class Requests
 		d["GudMemNum"] = Members(g).Count;
 		return d;
 	}
-	// the player as a new member row (GuildMemberData): level, leading hero, no points, gifts and attendance open
-	static Dictionary<string, object> NewMember(Player p)
+	// the player as a new member row of a guild (GuildMemberData): level, leading hero, no points, gifts and attendance open
+	static Dictionary<string, object> NewMember(Player p, long gudIdx)
 	{
 		long idx = 0;
 		foreach (object g in p.List("Guilds")) foreach (object m in Members((Dictionary<string, object>)g)) idx = Math.Max(idx, Player.Num((Dictionary<string, object>)m, "GudMemIdx"));
 		List<object> units = p.List("Units");
 		Dictionary<string, object> lead = units.Count > 0 ? (Dictionary<string, object>)units[0] : null;
 		string now = Player.Time(DateTime.Now);
-		return D("GudMemIdx", idx + 1, "UserID", p.UserID, "NkNm", Player.Str(p.Info, "NkNm"), "GudAP", 0L, "MemLv", Player.Num(p.Info, "UserLv"), "MonIdx", Player.Num(lead, "MonIdx"),
+		return D("GudMemIdx", idx + 1, "GudIdx", gudIdx, "UserID", p.UserID, "NkNm", Player.Str(p.Info, "NkNm"), "GudAP", 0L, "MemLv", Player.Num(p.Info, "UserLv"), "MonIdx", Player.Num(lead, "MonIdx"),
 			"MonLv", Player.Num(lead, "MonLv"), "MonFP", 0L, "MemURL", string.Empty, "ActPwGiftAftCallTm", now, "PlayTm", now, "GudLogin", 0L);
 	}
 
@@ -724,6 +743,8 @@ public static class Requests
 	}
 	static List<object> UnitRow(Player p, long table) { return TableRow(p, 2, table); }
 	static long Star(Player p, long table) { return Convert.ToInt64(UnitRow(p, table)[5]); }
+	// the sell price of a unit's group (group table 1), the base of the growth prices
+	static long SellPrice(Player p, long table) { return Convert.ToInt64(TableRow(p, 1, Convert.ToInt64(UnitRow(p, table)[1]))[7]); }
 	static bool InParty(Player p, long slot)
 	{
 		foreach (object o in p.List("Parties"))
@@ -752,14 +773,14 @@ public static class Requests
 		return art;
 	}
 
-	// a unit's new level; reaching its max level (star table, +10 a break limit) the first time for its table pays the max-level gift
+	// a unit's new level, up to its max level; reaching its max level (star table, +10 a break limit) the first time for its table pays the max-level gift
 	// (gems, RwdMonLst): the reply's GoBell is the balance before it, as the client adds the gift itself (UnitMaxLevelGiftUI)
 	const long MaxLevelGiftGems = 10;
 	static long MaxLevelGift(Player p, Dictionary<string, object> unit, long level)
 	{
 		long table = Player.Num(unit, "MonIdx"), max = Convert.ToInt64(TableRow(p, 5, Star(p, table))[1]) + Player.Num(unit, "BrkLmtCnt") * 10;
 		bool reached = Player.Num(unit, "MonLv") < max && level >= max && !p.List("RwdMonLst").Contains(table);
-		unit["MonLv"] = level;
+		unit["MonLv"] = Math.Min(level, max);
 		if (!reached) return 0;
 		p.List("RwdMonLst").Add(table);
 		p.AddGoods(CashItTp, MaxLevelGiftGems);
