@@ -32,14 +32,41 @@ public class HeroGrowthTests
 		}
 	}
 
-	// the hero screen as icon pages (its list-type button answers half a second after the screen opens)
+	// the hero screen as icon pages (its list-type button answers half a second after the screen opens); the lobby's hero
+	// button is tapped by its own call, as the lobby shows its bottom bar again after another screen only with issue 14
 	static void HeroScreenIcons()
 	{
-		Play.Do("tap botBtn_Unit");
+		UIManager.instance.botBtn_Unit.SimulateTap();
 		Play.WaitFor("ListTypeChangeBtn");
 		for (DateTime end = DateTime.Now.AddSeconds(5); DateTime.Now < end && UnitUiManager.listType != UnitListType.IconList; ) Play.Do("wait 5", "tap ListTypeChangeBtn");
 		Assert.Equal(UnitListType.IconList, UnitUiManager.listType);
 		Play.Do("click");
+	}
+
+	// silver cards drawn at the shop with a new player's friend points (the server's draw list gives a squire, a goblin,
+	// then a wisp: slots 2, 3, 4), then back to the lobby and the hero screen
+	static void DrawThenHeroScreen(int cards)
+	{
+		Play.Do("tap botBtn_Store");
+		Play.WaitFor("BuyButton");
+		Play.Do("tap BuyButton");
+		for (int i = 0; i < cards; i++)
+		{
+			Play.WaitFor(i == 0 ? "btn_Yes" : "RetryButton");
+			Play.Do(i == 0 ? "tap btn_Yes" : "tap RetryButton", "wait 200");
+		}
+		Play.Do("tap OkBtn", "wait 5", "tap MenuOut_Btn", "wait 5");
+		HeroScreenIcons();
+	}
+
+	// exp bought for the selected hero, times times: each shows the random level-up, which a touch closes
+	static void BuyExp(int times)
+	{
+		for (int i = 0; i < times; i++)
+		{
+			Confirm("LevelBtn");
+			Play.Do("wait 300", "click", "wait 30");
+		}
 	}
 
 	// a tap on a hero's icon: the first selects the hero, the next hands it to the open bottom panel
@@ -159,20 +186,26 @@ public class HeroGrowthTests
 	}
 
 	[Fact]
-	public void ASquireAtItsMaxLevelEvolvesIntoAKnight()
+	public void ADrawnSquireRaisedToItsMaxLevelEvolvesIntoAKnight()
 	{
-		Run(s => AddUnit(s, 631, 20), server =>
+		// the first draw's squire (2 stars, max level 20 at 1000 exp): four exp buys (120 gems, the mail's among them), the gift
+		Run(s => { }, server =>
 		{
-			HeroScreenIcons();
-			TapIcon(1);
+			Play.Do("tap btnMail", "wait 5", "tap AllReciveButton", "wait 5", "tap btn_OK", "tap ExitButton", "wait 5");
+			DrawThenHeroScreen(1);
+			TapIcon(2);
+			BuyExp(4);
+			Play.WaitFor("btn_OK");
+			Play.Do("tap btn_OK", "wait 5");
+			Assert.Equal(20L, ServerUnit(server, 2)["MonLv"]);
 			Play.Do("tap BottomMenuTouch[0]", "wait 30");
 			Confirm("EvolutionBtn");
 			Play.Do("wait 400");
 			// the squire (2 stars) becomes its table's evolution at level 1, for the star's evolution price
-			Assert.Equal(625L, ServerUnit(server, 1)["MonIdx"]);
-			Assert.Equal(1L, ServerUnit(server, 1)["MonLv"]);
-			Assert.Equal(5000L - 2000, GameServer.Player.Num(server.player.Info, "Gold"));
-			Assert.Equal(625, UserMain.instance.get_UnitData(1).tableID);
+			Assert.Equal(625L, ServerUnit(server, 2)["MonIdx"]);
+			Assert.Equal(1L, ServerUnit(server, 2)["MonLv"]);
+			Assert.Equal(5000L + 1000 - 2000, GameServer.Player.Num(server.player.Info, "Gold"));
+			Assert.Equal(625, UserMain.instance.get_UnitData(2).tableID);
 			GetFreshUnitUI fresh = UnityEngine.Object.FindObjectOfType(typeof(GetFreshUnitUI)) as GetFreshUnitUI;
 			Assert.Equal("Lv.1 Knight", fresh.unitName.text);
 		});
@@ -237,7 +270,7 @@ public class HeroGrowthTests
 	[Fact]
 	public void ABookSetOfFiveOwnedHeroesPaysItsRewardOnce()
 	{
-		// set 2 names 42, 625, 641, 657, 628 and pays 20 gems; set 1 leaves two places empty, so it is never complete
+		// set 2 names 42, 625, 641, 657, 628 and pays 20 gems; set 1 wants a squire (631) too, so it is not complete
 		Run(s => { foreach (long t in new long[] { 42, 641, 657, 628 }) s.player.List("MonLst").Add(t); }, server =>
 		{
 			Play.Do(Play.Active("btnMission") ? "tap btnMission" : "tap botBtn_GudORMis");
@@ -255,29 +288,37 @@ public class HeroGrowthTests
 	}
 
 	[Fact]
-	public void AHeroReachingItsMaxLevelBringsTheMaxLevelGift()
+	public void ADrawnGoblinRaisedToItsMaxLevelBringsTheGiftAndADrawnWispEnchantsIt()
 	{
-		// a goblin (1 star, max level 10) at level 9, 250 exp short of level 10: the bought exp (30 gems) takes it there
-		Run(s => { AddUnit(s, 42, 9); ((Dictionary<string, object>)s.player.List("Units")[0])["MonExp"] = 1400L; }, server =>
+		// the goblin (1 star, max level 10 at 500 exp): two exp buys (30 gems, 250 exp each) take it there
+		Run(s => { }, server =>
 		{
-			HeroScreenIcons();
-			TapIcon(1);
-			Confirm("LevelBtn");
-			Play.Do("wait 300", "click", "wait 30");
+			DrawThenHeroScreen(3);
+			TapIcon(3);
+			BuyExp(2);
 			Play.WaitFor("btn_OK");
 			UnitMaxLevelGiftUI gift = UnityEngine.Object.FindObjectOfType(typeof(UnitMaxLevelGiftUI)) as UnitMaxLevelGiftUI;
 			Assert.Equal(TextData.PopUpText[37], gift.infoText.text);
 			MaxLevelUnitIcon row = UnityEngine.Object.FindObjectOfType(typeof(MaxLevelUnitIcon)) as MaxLevelUnitIcon;
 			Assert.Equal("Goblin", row.unitNameText.text);
 			Assert.Equal("10", row.addCashNumText.text);
-			Assert.Equal(10L, ServerUnit(server, 1)["MonLv"]);
+			Assert.Equal(10L, ServerUnit(server, 3)["MonLv"]);
 			Assert.Equal(new List<object> { 42L }, server.player.List("RwdMonLst"));
-			Assert.Equal(100L - 30 + 10, GameServer.Player.Num(server.player.Info, "GoBell"));
-			Assert.Equal("80", UIManager.instance.topUI.GetComponent<TopUIControl>().CashPoint.text);
+			Assert.Equal(100L - 60 + 10, GameServer.Player.Num(server.player.Info, "GoBell"));
+			Assert.Equal("50", UIManager.instance.topUI.GetComponent<TopUIControl>().CashPoint.text);
 			// the book marks the goblin as raised to its max level
 			Assert.Equal(2, UserMain.instance.GetUnitHaveFlag(42));
 			Play.Do("tap btn_OK", "wait 5");
 			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(UnitMaxLevelGiftUI)));
+
+			// the wisp, a light unit, is the goblin's enchant material; the enchant takes its price in gold
+			Play.Do("tap BottomMenuTouch[4]", "wait 30");
+			TapIcon(4); TapIcon(4);
+			Play.Do("tap RefBotton", "wait 150");
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(UnitEnchantResultUI)));
+			Assert.Equal(1L, ServerUnit(server, 3)["MonRefCnt"]);
+			Assert.Null(ServerUnit(server, 4));
+			Assert.Equal(5000L - 30, GameServer.Player.Num(server.player.Info, "Gold"));
 		});
 	}
 }

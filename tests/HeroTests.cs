@@ -196,6 +196,8 @@ public class HeroTests
 			Play.Do("tap btn_Yes", "wait 5");
 			Assert.Equal(1, GameServer.Player.Num(ServerUnit(server, 102), "BrkLmtCnt"));
 			Assert.Null(ServerUnit(server, 105));
+			// the price shown: the group's sell price for a first break limit
+			Assert.Equal(5000 - 100, GameServer.Player.Num(server.player.Info, "Gold"));
 			Play.Do("wait 300");
 			UnitBrkLimResultUI result = (UnitBrkLimResultUI)UnityEngine.Object.FindObjectOfType(typeof(UnitBrkLimResultUI));
 			Assert.NotNull(result);
