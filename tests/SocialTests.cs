@@ -101,7 +101,7 @@ public class SocialTests
 
 			// the recommended players are those not yet friends nor asking to be; a search finds one by nickname and invites them
 			Play.Do("tap FriendBtn[1]", "wait 5");
-			Assert.Equal(new[] { "Sven" }, FriendManager.instance.recmFriendList.Select(d => d.nickName));
+			Assert.Equal(new[] { "Lena", "Oskar", "Sven" }, FriendManager.instance.recmFriendList.Select(d => d.nickName));
 			Play.Do("type InputText Sven", "tap btn_search", "wait 5");
 			Assert.Equal(new[] { "Sven" }, UnityEngine.Object.FindObjectsOfType(typeof(FriendListItem)).Cast<FriendListItem>().Select(i => i.userName.text));
 			Play.Do("tap btn_invite", "wait 5");
@@ -163,8 +163,8 @@ public class SocialTests
 			Play.Do("tap btn_OK", "type InputText Nobody", "tap btn_search", "wait 5");
 			Assert.Contains("Wrong user.", Find<NormalPopControl>().infoText.text);
 			Play.Do("tap btn_OK");
-			// the recommended list stays: Mira, whose invite is gone, and Sven
-			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(FriendListItem)).Length);
+			// the recommended list stays: Mira, whose invite is gone, Lena, Oskar and Sven
+			Assert.Equal(4, UnityEngine.Object.FindObjectsOfType(typeof(FriendListItem)).Length);
 			Assert.Empty(server.player.List("SentInvites"));
 		}
 		finally
