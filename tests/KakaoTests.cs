@@ -31,12 +31,16 @@ public class KakaoTests
 	}
 
 	[Fact]
-	public void AKoreanPlayerSignsInWithKakaoAndReachesTheLobbyUnderTheKakaoId()
+	public void AKoreanPlayerSignsInWithKakaoAndReachesTheLobbyUnderTheKakaoIdWithTheirGuild()
 	{
 		GameServer.Server server = Start();
 		try
 		{
+			// a member of the Owls on the server: the Korean build takes its guild from the sign-in's user info
+			List<object> owls = (List<object>)((Dictionary<string, object>)server.player.List("Guilds")[1])["Members"];
+			owls.Add(new Dictionary<string, object>((Dictionary<string, object>)owls[0]) { ["GudMemIdx"] = 5L, ["UserID"] = server.player.UserID });
 			Play.ToLobby(server.BaseUrl);
+			Assert.Equal("Owls", GuildManager.instance.userGuildData.GudNm);
 			Assert.Equal(MainState.Menu, Main.instance.mainState);
 			Assert.Equal(UI_InfoType.Lobby_Menu, UIManager.instance.GetNowUiBaseInfo());
 			Assert.Equal("88001", UserMain.instance.PlatformUserID);
@@ -74,6 +78,10 @@ public class KakaoTests
 			Assert.Equal(1L, GameServer.Player.Num(server.player.Info, "IvtGame"));
 			Assert.Equal(TextData.FriendText[18], PopupText());
 			Assert.Equal("1", Find<FriednInviteWindow>().totalInviteText.text);
+			// the app friend who plays gets a friend request under the Kakao id, which offers a Kakao message
+			Play.Do("tap btn_OK", "wait 2", "tap inviteBtn", "wait 2", "tap btn_Yes", "wait 10");
+			Assert.Equal(new object[] { "88004" }, server.player.List("SentInvites"));
+			Assert.Equal(string.Format(TextData.FriendText[58], "Dohyun"), PopupText());
 		}
 		finally { Finish(server); }
 	}
