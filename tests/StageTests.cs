@@ -77,7 +77,8 @@ public class StageTests
 			Play.Do("tap SkillBtn", "wait 5");
 			Assert.False(TutoManager.instance.TutoPlayCheck());
 			Assert.NotNull(Find<SkillTextEffect>());
-			Assert.Equal(goblinHp - hero.get_UnitData(UnitDataType.SkillDamage), goblin.get_UnitData(UnitDataType.Hp));
+			// (the battle goes on with the tap: a blow may land with the skill)
+			Assert.InRange(goblin.get_UnitData(UnitDataType.Hp), 0f, goblinHp - hero.get_UnitData(UnitDataType.SkillDamage));
 			// the friend's knight is called into the battle from its button
 			int heroes = UnitManager.instance.heroUnitList.Count;
 			Play.Do("tap friendButton");
