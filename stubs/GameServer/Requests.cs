@@ -83,7 +83,8 @@ public static class Requests
 				Dictionary<string, object> user = D("UserInfo", info, "PartyLst", parties, "MonLst", p.List("MonLst"), "RwdMonLst", p.List("RwdMonLst"),
 					"EventShop", p.State["EventShop"], "NewUserRwd", p.State["NewUserRwd"], "RwdMsnLst", p.List("RwdMsnLst"));
 				// the player's guild, while in one
-				if (MyGuild(p) != null) user["GudInfo"] = GudInfo(MyGuild(p));
+				Dictionary<string, object> guild = MyGuild(p);
+				if (guild != null) user["GudInfo"] = GudInfo(guild);
 				return user;
 			}
 			case "GetEvtShopImg":
@@ -317,7 +318,7 @@ public static class Requests
 				for (int i = 0; i < 6 && i < idxs.Count; i++)
 				{
 					long idx = Convert.ToInt64(idxs[i]), table = Convert.ToInt64(tables[i]);
-					object art = idx > 0 ? p.List("Arts").Find(o => Convert.ToInt64(((List<object>)o)[0]) == idx) : worn.Find(o => Player.Num((Dictionary<string, object>)o, "ArtIdx") == table && table != 0);
+					object art = idx > 0 ? BagArt(p, idx) : worn.Find(o => Player.Num((Dictionary<string, object>)o, "ArtIdx") == table && table != 0);
 					if (art == null) continue;
 					if (idx > 0) { p.List("Arts").Remove(art); art = WornArt((List<object>)art); } else worn.Remove(art);
 					wearing.Add(art);
@@ -325,9 +326,7 @@ public static class Requests
 				List<object> back = new List<object>();
 				foreach (Dictionary<string, object> art in worn)
 				{
-					List<object> row = new List<object> { art["ArtSlotIdx"], art["ArtIdx"], art["ArtCls"], art["ArtOptNum"], art["ArtRef"], art["AdAbt"] };
-					for (int o = 0; o < 5; o++) row.Add(art["ArtOpt" + o + "Val"]);
-					p.List("Arts").Add(row);
+					p.List("Arts").Add(BagRow(art));
 					back.Add(new List<object> { art["ArtSlotIdx"], art["ArtIdx"] });
 				}
 				unit["ArtLst"] = wearing;
@@ -393,7 +392,7 @@ public static class Requests
 					sold.Add(item);
 					if (!units) { gold += (long)Math.Ceiling(ArtPrice(p, (List<object>)item) * 0.3f); continue; }
 					Dictionary<string, object> unit = (Dictionary<string, object>)item;
-					float sell = Convert.ToInt64(TableRow(p, 1, Convert.ToInt64(UnitRow(p, Player.Num(unit, "MonIdx"))[1]))[7]);
+					float sell = SellPrice(p, Player.Num(unit, "MonIdx"));
 					gold += (long)((sell + sell / 20f * Player.Num(unit, "MonRefCnt") + sell / 20f * Player.Num(unit, "BrkLmtCnt")) * 0.30f);
 					if (unit.ContainsKey("ArtLst")) foreach (object worn in (List<object>)unit["ArtLst"]) back.Add(BagRow((Dictionary<string, object>)worn));
 				}
