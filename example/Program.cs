@@ -75,7 +75,7 @@ public static class Program
 		case "tap":
 			// NAME#N: the Nth active button of that name (0 is the first)
 			int hash = arg.LastIndexOf('#'), nth = 0;
-			if (hash > 0 && int.TryParse(arg.Substring(hash + 1), out nth)) arg = arg.Substring(0, hash); else nth = 0;
+			if (hash > 0 && int.TryParse(arg.Substring(hash + 1), out nth)) arg = arg.Substring(0, hash);
 			foreach (tk2dUIItem item in UnityEngine.Object.FindObjectsOfType(typeof(tk2dUIItem)))
 				if (item.gameObject.name == arg && nth-- == 0)
 				{
