@@ -1,5 +1,6 @@
-// Raid result: the socket server ends the raid (boss down: won; every hero down: lost), the banner, the result screen with
-// the members by damage and the boss item each got (StgEnd's drop, relayed through the room by the item pick).
+// Raid result: the socket server ends the raid (boss down: won; every hero down: lost), the banner, after a win the boss
+// cards (a tap picks one; they turn to the members' items), the result screen with the members by damage and the boss item
+// each got (StgEnd's drop, relayed through the room by the item pick).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,10 +74,11 @@ public class RaidResultTests : IDisposable
 		return NETPACKET.ArrayCopyLenthAdd(data, size);
 	}
 
-	// the members' damage takes the boss to 0: won; StgEnd's boss drop (a hero, the player's at ComStgRwd) goes to the room by
-	// the player's pick; Friend picks card 1 with its own item; the result lists both by damage with their items; out to the rooms
+	// the members' damage takes the boss to 0: won; StgEnd's boss drop (a hero, the player's at ComStgRwd) goes to the room; the
+	// card screen: the player taps card 0, Friend picks card 1 with its own item, the cards turn to the items; then the result lists
+	// both by damage with their items; out to the rooms
 	[Fact]
-	public void RaidWonShowsMembersByDamageAndTheirItems()
+	public void RaidWonPicksCardsThenShowsMembersByDamageAndTheirItems()
 	{
 		using OtherPlayer other = ToRaidBattle();
 		int units = server.player.List("Units").Count;
@@ -85,10 +87,21 @@ public class RaidResultTests : IDisposable
 		Assert.True(WaitFor(() => RaidManager.instance.roomState == RoomState.GAME_END), "result");
 		Assert.Equal(RaidResult.WIN, RaidManager.instance.result);
 		Assert.True(BattleUntil(() => Find<RaidBattleResultClear>() != null), "clear banner");
-		Assert.True(BattleUntil(() => Find<RaidResultUI>() != null), "result screen");
+		Assert.True(BattleUntil(() => Find<RaidResultCardOpenUI>() != null), "card screen");
 		Assert.Null(Find<RaidBattleResultClear>());
+		Assert.True(WaitFor(() => RaidManager.instance.RoomUser[0].GetItem != null), "drop in the room");
+		RaidCardOpenItem[] cards = Find<RaidResultCardOpenUI>().m_GiftCardItem;
+		Play.WaitFor("m_ListItemBtn");
+		Play.Do("tap m_ListItemBtn#0");
+		Assert.True(WaitFor(() => RaidManager.instance.ChoiceArray[0] == 1), "the player's pick");
 		other.Send(NETKIND.RAID_GETITEM, ItemBlock(ItemType.Gold, 700), 1);
-		Assert.True(WaitFor(() => RaidManager.instance.RoomUser[0].GetItem != null && RaidManager.instance.RoomUser[1].GetItem != null), "items");
+		Assert.True(WaitFor(() => RaidManager.instance.RoomUser[1].GetItem != null && RaidManager.instance.ChoiceArray[1] == 2), "Friend's pick");
+		Assert.Equal(new byte[] { 1, 2, 0, 0, 0 }, RaidManager.instance.ChoiceArray);
+		Assert.True(WaitFor(() => cards[1].transform.localEulerAngles == Vector3.zero), "cards turned");
+		Assert.Single(cards[0].m_GetListItem.unitTrans.Cast<Transform>());
+		Assert.Equal("700", cards[1].m_GoldNumText.text);
+		Assert.True(WaitFor(() => Find<RaidResultUI>() != null), "result screen");
+		Assert.Null(Find<RaidResultCardOpenUI>());
 
 		RaidResultUI result = Find<RaidResultUI>();
 		Assert.Equal(result.ResultSprite.GetSpriteIdByName("BossRaid_Text_08"), result.ResultSprite.spriteId);
@@ -99,7 +112,6 @@ public class RaidResultTests : IDisposable
 		Assert.Equal("700", rows[0].ItemText.text);
 		Assert.Equal(628, RaidManager.instance.RoomUser[0].GetItem.itemValue);
 		Assert.Single(rows[1].ItemParent.Cast<Transform>());
-		Assert.Equal(new byte[] { 0, 2, 0, 0, 0 }, RaidManager.instance.ChoiceArray);
 		Assert.True(WaitFor(() => UserMain.instance.UnitHaveCheck(628)), "hero got");
 		List<object> had = server.player.List("Units");
 		Assert.Equal(units + 1, had.Count);

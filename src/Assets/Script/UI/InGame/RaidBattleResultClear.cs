@@ -109,7 +109,8 @@ public class RaidBattleResultClear : UIBase
 
 	private void openSelectItemUI()
 	{
-		BattleManager.instance.set_RaidResult ();
+		UIManager.instance.release_UI(SoundIndex.menu_button_1);
+		UIManager.instance.addUIMenu(UI_InfoType.RaidResultCardOpenUI, SoundIndex.menu_button_1);
 	}
 
 	// 서버 스테이지 종료 리시브.
