@@ -20,19 +20,11 @@ public class GuildTests
 		return Members(s, guild).Cast<Dictionary<string, object>>().FirstOrDefault(m => GameServer.Player.Num(m, "UserID") == userID);
 	}
 
-	// The lobby's guild button (botBtn_GudORMis) runs UIManager.GuildBtn only in the JPN build (UIManager.cs:271), the title
-	// signs in only in the KR and GALDAVIA builds, and GuildManager.showGuildJoinPop has no caller: no build reaches the guild
-	// screen by buttons. This takes GuildBtn's own path through public calls: without a guild, the joinable list (GetGudLst)
-	// first, then the screen.
+	// the lobby's guild button (btnGuild): without a guild, the joinable list (GetGudLst) first, then the screen
 	static void OpenGuild()
 	{
-		if (GuildManager.instance.userGuildData == null)
-			NetManager.instance.getGuildJoinList(d => { GuildManager.instance.set_JoinGuildData(d); UIManager.instance.Dismiss_UI(); UIManager.instance.addUIMenu(UI_InfoType.GuildMainUI, SoundIndex.menu_button_1); });
-		else
-		{
-			UIManager.instance.Dismiss_UI();
-			UIManager.instance.addUIMenu(UI_InfoType.GuildMainUI, SoundIndex.menu_button_1);
-		}
+		Play.WaitFor("btnGuild");
+		Play.Do("tap btnGuild");
 		Play.WaitFor("btnMakeGuild");
 	}
 
@@ -44,6 +36,28 @@ public class GuildTests
 		Play.Do("tap btnGuildJoin");
 		Play.WaitFor("btn_Yes");
 		Play.Do("tap btn_Yes", "wait 10");
+	}
+
+	// a member (here by the mail's invite, the third post) gets the members tab from the lobby's guild button
+	[Fact]
+	public void G1_AfterAMailInviteTheLobbysGuildButtonOpensTheMembers()
+	{
+		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
+		try
+		{
+			Play.ToLobby(server.BaseUrl);
+			Play.Do("tap btnMail", "wait 5", "tap ReciveButton#2");
+			Play.WaitFor("btn_Yes");
+			Play.Do("tap btn_Yes", "wait 10", "tap ExitButton", "wait 5", "tap btnGuild");
+			Play.WaitFor("btnAttendance");
+			Assert.False(Play.Active("btnMakeGuild"));
+			Assert.Contains(All<GuildMemberListItem>(), r => r.userName.text == UserMain.instance.playerNickName);
+		}
+		finally
+		{
+			Play.Quit();
+			server.Stop();
+		}
 	}
 
 	[Fact]
@@ -220,7 +234,7 @@ public class GuildTests
 		}
 	}
 
-	// a name of under 3 bytes, over 12 or with a sign is refused before any request
+	// a name of under 3 bytes, over 12 or with a sign is refused before any request; a guild's name by the server
 	[Fact]
 	public void G2_AGuildNameIsCheckedBeforeItIsCreated()
 	{
@@ -240,7 +254,9 @@ public class GuildTests
 				Assert.Equal(c[1], Popup());
 				Play.Do("tap btn_OK");
 			}
-			Play.Do("tap YesNoButton[2]", "wait 5");
+			Play.Do("type InputText Dragons", "tap YesNoButton[1]", "wait 5");
+			Assert.Equal("That guild name is taken.", Popup());
+			Play.Do("tap btn_OK", "tap YesNoButton[2]", "wait 5");
 			Assert.Equal(3, server.player.List("Guilds").Count);
 			Assert.Equal(60000L, GameServer.Player.Num(server.player.Info, "Gold"));
 			Assert.Null(GuildManager.instance.userGuildData);

@@ -675,6 +675,7 @@ public static class Requests
 			}
 			case "CreateGud":
 			{
+				if (p.List("Guilds").Exists(o => Player.Str((Dictionary<string, object>)o, "GudNm") == Player.Str(f, "GudNm"))) return D("ResultCode", GudNmTaken);
 				Dictionary<string, object> g = D("GudIdx", (long)p.NextId("Guilds", "GudIdx"), "GudNm", Player.Str(f, "GudNm"), "GudDec", Player.Str(f, "GudDec"),
 					"GudURL", Player.Str(f, "GudURL"), "UserID", p.UserID, "SctFlg", 0L, "Members", new List<object>());
 				Members(g).Add(NewMember(p, Player.Num(g, "GudIdx")));
@@ -772,7 +773,7 @@ public static class Requests
 		return rows;
 	}
 	const long GuildMakeGold = 50000, GuildLoginPoint = 50, GuildGiftCoolHour = 24;
-	const int NoGuild = 105, NoNick = 107, InGuild = 801, GiftNotYet = 813;
+	const int NoGuild = 105, NoNick = 107, InGuild = 801, GudNmTaken = 802, GiftNotYet = 813;
 	static List<object> Members(Dictionary<string, object> g) { return (List<object>)g["Members"]; }
 	static Dictionary<string, object> Member(Dictionary<string, object> g, string key, long v)
 	{

@@ -379,7 +379,7 @@ public class UIManager : MonoBehaviour {
 		addUIMenu(UI_InfoType.Friend_Main, SoundIndex.menu_button_1);
 	}
 
-	void GuildBtn()
+	public void GuildBtn()
 	{
 		if( GuildManager.instance.userGuildData == null )
 		{
