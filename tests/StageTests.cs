@@ -1,4 +1,4 @@
-// Stages from the lobby: the world map and stage entry (StgStart), its second world, daily dungeons (GetDgnLst), a story battle with the hero's skill to its end, its clear (StgEnd, ComStgRwd) or defeat (StgCtn); a boss stage: its card pick, one more card (OneMoreRwd), the dice (RdCho), the new heroes it dropped.
+// Stages from the lobby: the world map and stage entry (StgStart), its second world, daily dungeons (GetDgnLst), a story battle with the hero's skill to its end, its clear (StgEnd, ComStgRwd) or defeat (StgCtn); a boss stage: its card pick, one more card (OneMoreRwd), the dice (RdCho), the new heroes it dropped; the one-hand option's battle screen.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -407,6 +407,47 @@ public class StageTests
 			Assert.True(WaitFor(() => Find<NewWorldMapUI>() != null), "back to the world map");
 			Assert.Null(Find<GetFreshUnitUI>());
 			Assert.Empty(BattleManager.instance.newUnitList);
+		}
+		finally
+		{
+			Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void WithTheOneHandOptionStage1_1IsFoughtOnTheOneHandScreenAndItsSkillButtonWorks()
+	{
+		GameServer.Server server = Start();
+		try
+		{
+			Play.ToLobby(server.BaseUrl);
+			Play.WaitFor("btnOption");
+			Play.Do("tap btnOption", "wait 5", "tap ButtonItem[9]", "tap btn_Exit", "wait 5");
+			Assert.True(UserMain.instance.optionData.OneHandUI);
+			FromLobby("btnWorldMap");
+			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "1") != null), "world map");
+			EngineHost.Run(5);
+			Find<StageObj>(s => s.stageIndex.text == "1").selectItem.SimulateTap();
+			Play.WaitFor("enterBtn");
+			Play.Do("tap enterBtn");
+			Play.WaitFor("startBtn");
+			Play.Do("tap helpBtn[0]", "tap startBtn");
+			Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle), "battle");
+			InGameUI ui = Find<InGameUI>();
+			// the one-hand screen and rows: the hero, the level 1 party's two open spots, its two spots locked by level
+			Assert.Equal("InGameUI_OneHand(Clone)", ui.name);
+			Assert.Equal("InGameOneHandUnitIconObj(Clone)0", ui.listItems[0].name);
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(EmptyUnitListItem)).Length);
+			Assert.StartsWith("EmptyOneHandUnitListItem", Find<EmptyUnitListItem>().name);
+			PartyLockListItem locked = Find<PartyLockListItem>(l => l.name.EndsWith("3"));
+			Assert.StartsWith("PartyLockOneHandListItem", locked.name);
+			Assert.Equal(locked.imgSp.GetSpriteIdByName("Hero_Slot_Lv5lock"), locked.imgSp.spriteId);
+			// the tutorial's arrow points at the hero's skill button in its one-hand row; the tap uses the skill
+			for (int i = 0; i < 100 && Play.Pointed() == null; i++) Play.Do(TutoManager.instance.tutoui.gameObject.activeSelf ? "click" : "wait 10");
+			Assert.Same(ui.listItems[0].SkillBtn.gameObject, Play.Pointed());
+			Play.Do("tap SkillBtn", "wait 5");
+			Assert.NotNull(Find<SkillTextEffect>());
 		}
 		finally
 		{
