@@ -163,6 +163,8 @@ public class StageTests
 			// the goblins of this stage are too strong: the hero falls, the defeat offers one continue for cash
 			Play.WaitFor("noBtn", 3000);
 			Assert.Equal(BattleResult.Lose, BattleManager.instance.battleResult);
+			// the hero a fallen goblin dropped is listed as what the defeat would lose
+			Assert.NotNull(Find<StageRewardListItem>().unitTrans.GetComponentInChildren<UnitIconObj>());
 			long cash = GameServer.Player.Num(server.player.Info, "GoBell");
 			Play.Do("tap okBtn");
 			Assert.True(WaitFor(() => Find<BattleContinuePopUp>() == null), "continued");
