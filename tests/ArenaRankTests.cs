@@ -1,4 +1,4 @@
-// Arena (J1 list, records and rank info; J2 battle and result), raid result (K3) and ranking (L1), from the lobby through the game's own screens.
+// Arena (J1 list, records, rank info and rewards; J2 battle, result and rank change), raid result (K3) and ranking (L1), from the lobby through the game's own screens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +26,7 @@ public class ArenaRankTests
 	}
 
 	[Fact]
-	public void J1_TheArenaListsRivalsByScoreWithMyRowAndOpensMyRecordsAndTheInfo()
+	public void J1_TheArenaListsRivalsByScoreWithMyRowAndOpensMyRecordsAndTheInfoWithTheRankRewards()
 	{
 		GameServer.Server server = Start(10);
 		try
@@ -53,6 +53,12 @@ public class ArenaRankTests
 			Play.WaitFor("BattleInfo_Btn");
 			Play.Do("tap BattleInfo_Btn", "wait 10");
 			Assert.StartsWith("Arena", Find<RankInfoPopUp>().rankInfoText.text);
+			// its rewards: a box a rank of UserBattleGift, with a row a place range (places, black coins, gold bells)
+			Play.Do("tap giftInfoBtn", "wait 10");
+			RankGiftParentItem[] ranks = UnityEngine.Object.FindObjectsOfType(typeof(RankGiftParentItem)).Cast<RankGiftParentItem>().ToArray();
+			Assert.Equal(new[] { TextData.RankText[1], TextData.RankText[2], TextData.RankText[3] }, ranks.Select(r => r.rankText.text));
+			RankGfitItem[] rewards = UnityEngine.Object.FindObjectsOfType(typeof(RankGfitItem)).Cast<RankGfitItem>().ToArray();
+			Assert.Equal(new[] { "1 300 100", "2~10 200 50", "11~100 100 20" }, rewards.Select(r => r.rankText.text + " " + r.blackCoinText.text + " " + r.goldBellText.text));
 		}
 		finally
 		{
@@ -62,9 +68,11 @@ public class ArenaRankTests
 	}
 
 	[Fact]
-	public void J2_AnArenaBattleIsFoughtToItsEndAndTheResultIsSentAndShownAndTheListHasTheNewScore()
+	public void J2_AnArenaBattleIsFoughtToItsEndAndTheResultIsSentAndShownAndTheListHasTheNewScoreAndMyRiseInPlace()
 	{
 		GameServer.Server server = Start(10);
+		// Sven's score just above mine: the win passes him
+		((List<object>)server.player.List("ArenaRivals")[1])[4] = 1020L;
 		try
 		{
 			ToArena(server);
@@ -94,6 +102,12 @@ public class ArenaRankTests
 			BattleUserListItem me = BattleListUI.instance.GetItemList().Single(r => r.data.UserID == UserMain.instance.UserID);
 			Assert.Equal("1,030", me.Score_Text.text);
 			Assert.Equal(1, BattleManager.instance.Victories);
+			// my place changed (third to second): the rank change popup shows the rise
+			Assert.Equal(1, BattleManager.instance.MyRanking);
+			Assert.True(Find<RankingChangePopControl>().upObj.activeSelf);
+			Assert.False(Find<RankingChangePopControl>().downObj.activeSelf);
+			Play.Do("tap btn_OK", "wait 10");
+			Assert.Null(Find<RankingChangePopControl>());
 		}
 		finally
 		{
