@@ -49,6 +49,8 @@ public class StageTests
 			FromLobby("btnWorldMap");
 			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "1") != null), "world map");
 			EngineHost.Run(5);
+			// the friend whose last cleared stage is 1-3 stands at its spot
+			Assert.Equal("Rudolf", Find<StageObj>(s => s.stageIndex.text == "3").GetComponentInChildren<WorlMapFriendUnitListItem>().m_userName.text);
 			Find<StageObj>(s => s.stageIndex.text == "1").selectItem.SimulateTap();
 			Play.WaitFor("enterBtn");
 			DungeonEnterUI enter = Find<DungeonEnterUI>();
