@@ -49,6 +49,8 @@ public class StageTests
 			FromLobby("btnWorldMap");
 			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "1") != null), "world map");
 			EngineHost.Run(5);
+			// the friend whose last cleared stage is 1-3 stands at its spot
+			Assert.Equal("Rudolf", Find<StageObj>(s => s.stageIndex.text == "3").GetComponentInChildren<WorlMapFriendUnitListItem>().m_userName.text);
 			Find<StageObj>(s => s.stageIndex.text == "1").selectItem.SimulateTap();
 			Play.WaitFor("enterBtn");
 			DungeonEnterUI enter = Find<DungeonEnterUI>();
@@ -163,6 +165,8 @@ public class StageTests
 			// the goblins of this stage are too strong: the hero falls, the defeat offers one continue for cash
 			Play.WaitFor("noBtn", 3000);
 			Assert.Equal(BattleResult.Lose, BattleManager.instance.battleResult);
+			// the hero a fallen goblin dropped is listed as what the defeat would lose
+			Assert.NotNull(Find<StageRewardListItem>().unitTrans.GetComponentInChildren<UnitIconObj>());
 			long cash = GameServer.Player.Num(server.player.Info, "GoBell");
 			Play.Do("tap okBtn");
 			Assert.True(WaitFor(() => Find<BattleContinuePopUp>() == null), "continued");
