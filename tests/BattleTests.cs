@@ -60,4 +60,97 @@ public class BattleTests
 		Assert.DoesNotContain(mon, UnitManager.instance.monUnitList);
 		Assert.False(body.isUse);
 	}
+
+	// a new player's second stage from the world map, after the lobby's first tutorial, with no friend's help: its goblins are
+	// too strong for the first hero
+	static GameServer.Server ToSecondStage()
+	{
+		GameServer.Server server = StageTests.Start();
+		Play.ToLobby(server.BaseUrl);
+		Play.Do("wait 60");
+		Play.Tutorial();
+		StageTests.FromLobby("btnWorldMap");
+		Assert.True(StageTests.WaitFor(() => StageTests.Find<StageObj>(s => s.stageIndex.text == "2") != null), "world map");
+		EngineHost.Run(5);
+		StageTests.Find<StageObj>(s => s.stageIndex.text == "2").selectItem.SimulateTap();
+		Play.WaitFor("enterBtn");
+		Play.Do("tap enterBtn");
+		Play.WaitFor("startBtn");
+		Play.Do("tap startBtn");
+		Assert.True(StageTests.WaitFor(() => BattleManager.instance.battleState == BattleState.Battle, 600), "battle");
+		return server;
+	}
+
+	[Fact]
+	public void TheLordsSkillHitsEveryGoblinOnTheField()
+	{
+		GameServer.Server server = ToSecondStage();
+		try
+		{
+			// the stage's first three goblins come together; the lord's skill, cast by no unit, holds the battle for its camera,
+			// then reaches each of them at once (the heroes' own blows and skills come later)
+			Assert.True(StageTests.WaitFor(() => UnitManager.instance.monUnitList.Count >= 3, 600), "goblins");
+			Dictionary<UnitController, float> hp = UnitManager.instance.monUnitList.ToDictionary(m => m, m => m.get_UnitData(UnitDataType.Hp));
+			Play.Do("tap mainUnitSkillButton");
+			Assert.Equal(BattleState.RunMainCharSkill, BattleManager.instance.battleState);
+			Assert.True(StageTests.WaitFor(() => BattleManager.instance.battleState == BattleState.Battle), "skill run");
+			EngineHost.Run(2);
+			foreach (KeyValuePair<UnitController, float> goblin in hp)
+				Assert.True(goblin.Key.get_UnitData(UnitDataType.Hp) < goblin.Value, "goblin not hit");
+		}
+		finally
+		{
+			StageTests.Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void ALostStageShowsItsTipOnceOnTheMapAndItsYesGoesToTheTipsScreen()
+	{
+		GameServer.Server server = ToSecondStage();
+		try
+		{
+			// the hero falls; no continue: StgEnd, the world map, and the first defeat's tip (the cube: the item screen)
+			Play.WaitFor("noBtn", 3000);
+			Play.Do("tap noBtn");
+			Assert.True(StageTests.WaitFor(() => StageTests.Find<NewWorldMapUI>() != null && StageTests.Find<TipPopUpControl>() != null, 600), "tip on the map");
+			EngineHost.Run(30);
+			Assert.Equal(1, PopUpManager.instance.get_PopNum());
+			Assert.Equal(TipPopupType.Cube, StageTests.Find<TipPopUpControl>().tipType);
+			Play.WaitFor("btn_Yes");
+			Play.Do("tap btn_Yes", "wait 30");
+			Assert.Equal(0, PopUpManager.instance.get_PopNum());
+			Assert.Equal(UI_InfoType.Item_Main, UIManager.instance.GetNowUiBaseInfo());
+			// the back key leaves the item screen again
+			Play.Do("key Escape", "wait 30");
+			Assert.NotEqual(UI_InfoType.Item_Main, UIManager.instance.GetNowUiBaseInfo());
+		}
+		finally
+		{
+			StageTests.Leave();
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyAsksToLeaveTheBattleAgainAfterNo()
+	{
+		GameServer.Server server = ToSecondStage();
+		try
+		{
+			// "Leave the battle?": no, and the battle goes on; the next back key asks again
+			Play.Do("key Escape", "wait 5");
+			Assert.Equal(TextData.PopUpText[18], StageTests.Find<NormalPopControl>().infoText.text);
+			Play.Do("tap btn_No", "wait 5");
+			Assert.Equal(0, PopUpManager.instance.get_PopNum());
+			Play.Do("key Escape", "wait 5");
+			Assert.Equal(TextData.PopUpText[18], StageTests.Find<NormalPopControl>().infoText.text);
+		}
+		finally
+		{
+			StageTests.Leave();
+			server.Stop();
+		}
+	}
 }

@@ -57,6 +57,7 @@ public static class Play
 		// public statics that a new process starts with
 		UnitUiManager.listType = UnitListType.ModelList;
 		ShopCashBuyListUI.OpenFlag = false;
+		GameData.loseCount = 0;
 		// the session the server gave (a new process has none: the prologue starts from its intro battle without one)
 		URLData.SessionID = string.Empty;
 		// the prologue's intro battle flag (left set when a run stops inside it; it turns the back key off)

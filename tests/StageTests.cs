@@ -6,13 +6,13 @@ using Xunit;
 
 public class StageTests
 {
-	static T Find<T>(Func<T, bool> pick = null) where T : Component
+	internal static T Find<T>(Func<T, bool> pick = null) where T : Component
 	{
 		foreach (T c in UnityEngine.Object.FindObjectsOfType(typeof(T))) if (pick == null || pick(c)) return c;
 		return null;
 	}
 
-	static bool WaitFor(Func<bool> done, int frames = 300)
+	internal static bool WaitFor(Func<bool> done, int frames = 300)
 	{
 		for (int i = 0; i < frames && !done(); i++) EngineHost.Frame();
 		return done();
@@ -20,20 +20,20 @@ public class StageTests
 
 	// a fresh program's stage mode (raid tests leave theirs behind), and at the end what the game's own restart
 	// (Main.restartGame) also releases: the world map flags
-	static GameServer.Server Start()
+	internal static GameServer.Server Start()
 	{
 		GameData.SelectStageMode = 1;
 		return GameServer.GameServerHost.Start(Play.FreePort());
 	}
 
-	static void Leave()
+	internal static void Leave()
 	{
 		Play.Quit();
 		GameData.bWorldMap = GameData.bMoveWorld = false;
 	}
 
 	// the lobby's button to the world map or the daily dungeons
-	static void FromLobby(string button)
+	internal static void FromLobby(string button)
 	{
 		Play.WaitFor(button);
 		Play.Do("tap " + button);
@@ -238,7 +238,7 @@ public class StageTests
 	}
 
 	// a stage of the map started with the first helper offered (each is lent once), called into the battle when there is one
-	static void StartStage(string n)
+	internal static void StartStage(string n)
 	{
 		Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == n) != null), "world map");
 		EngineHost.Run(5);

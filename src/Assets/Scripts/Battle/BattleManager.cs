@@ -1867,6 +1867,7 @@ public class BattleManager
 
     void outPopupResult(PopResult popResult, object param)
     {
+        m_bPauseState = false;
         if (popResult == PopResult.Yes)
         {
             if (Main.instance.mainState == MainState.RaidBattle)
