@@ -84,7 +84,7 @@ public class StageTests
 			Play.Do("tap friendButton");
 			Assert.True(WaitFor(() => UnitManager.instance.heroUnitList.Count == heroes + 1), "friend called");
 			// the battle: the goblins come, the hero fights them, the last falls; the clear screen sends StgEnd and ComStgRwd
-			long gold = GameServer.Player.Num(server.player.Info, "Gold");
+			long gold = GameServer.Player.Num(server.player.Info, "Gold"), cash = GameServer.Player.Num(server.player.Info, "GoBell");
 			Play.WaitFor("m_OkBtn", 3000);
 			Assert.Equal(BattleResult.Win, BattleManager.instance.battleResult);
 			Assert.Equal(65L, GameServer.Player.Num(server.player.Info, "StgIdx"));
@@ -94,10 +94,26 @@ public class StageTests
 			// the two goblins' gold (20 each) is paid with the clear; 50 of the 250 exp to level 2
 			Assert.Equal(gold + 40, GameServer.Player.Num(server.player.Info, "Gold"));
 			Assert.Equal(gold + 40, UserMain.instance.playerPoint(MoneyType.Game));
+			// the party's knight gets the stage's exp too (StgEnd's MonLst), and the stage dropped a sword into the bag (DrArtLst)
+			Dictionary<string, object> knight = (Dictionary<string, object>)server.player.List("Units")[0];
+			Assert.Equal(50L, GameServer.Player.Num(knight, "MonExp"));
+			Assert.Equal(50, UserMain.instance.get_UnitData((int)GameServer.Player.Num(knight, "MonSlotIdx")).exp);
+			Assert.Equal(2, server.player.List("Arts").FindAll(a => Convert.ToInt64(((List<object>)a)[1]) == 33).Count);
+			Assert.Contains(GameData.getItemList, i => i.itemType == ItemType.Enchant && i.itemValue == 33);
 			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
 			Assert.Equal(string.Format(TextData.GlovalText[9], 20), Find<KakaoStageClearUI>().playerIistItem.expText.text);
-			Play.Do("tap m_OkBtn");
-			Assert.True(WaitFor(() => Find<NewWorldMapUI>() != null), "back to the world map");
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(StageClearUnitListItem)), o => ((StageClearUnitListItem)o).m_pUnitData != null
+				&& ((StageClearUnitListItem)o).GetExpText.text == string.Format(TextData.GlovalText[29], 50));
+			// the first clear in this mode pays its gold bells: the reward popup shows, and its OK starts the next tutorial (4)
+			Assert.Equal(cash + 1, GameServer.Player.Num(server.player.Info, "GoBell"));
+			Assert.Equal(cash + 1, UserMain.instance.playerPoint(MoneyType.Cash));
+			Assert.Equal(TextData.PopUpText[29], Find<StageClearRewardPopUp>().infoText.text);
+			Play.Do("tap btn_OK");
+			Assert.True(TutoManager.instance.TutoPlayCheck());
+			// the tutorial: a hero drawn with its ticket, and put into the party
+			Play.Tutorial();
+			Assert.Equal(2, server.player.List("Units").Count);
+			Assert.Equal(2, UserMain.instance.userPartyDataArr[0].GetPartyUnitCount());
 			Assert.Equal(MainState.Menu, Main.instance.mainState);
 		}
 		finally
@@ -266,6 +282,8 @@ public class StageTests
 			Play.WaitFor("m_OkBtn", 3000);
 			Assert.Equal(BattleResult.Win, BattleManager.instance.battleResult);
 			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
+			// each first clear's reward popup; the first's OK starts the draw tutorial (4), which ends in the lobby
+			Play.Tap(Find<StageClearRewardPopUp>().btn_OK.gameObject);
 			if (n == "4")
 			{
 				Assert.Equal(2L, GameServer.Player.Num(server.player.Info, "UserLv"));
@@ -273,7 +291,12 @@ public class StageTests
 				Play.Do("tap btn_OK");
 				Assert.Equal(2, UserMain.instance.playerLv);
 			}
-			Play.Do("tap m_OkBtn");
+			if (n != "1") Play.Do("tap m_OkBtn");
+			else
+			{
+				Play.Tutorial();
+				FromLobby("btnWorldMap");
+			}
 		}
 		StartStage("5");
 		// the cards wait for a pick when their hint shows
@@ -310,6 +333,12 @@ public class StageTests
 			Assert.Equal(gold + 300, GameServer.Player.Num(server.player.Info, "Gold"));
 			Assert.Contains(server.player.List("Units"), u => GameServer.Player.Num((Dictionary<string, object>)u, "MonIdx") == 16);
 			Assert.Equal(gold + 300, UserMain.instance.playerPoint(MoneyType.Game));
+			// the boss stage's first clear: its reward popup's OK starts the item tutorial (9), which equips the bag's first item
+			int bag = server.player.List("Arts").Count;
+			Assert.True(WaitFor(() => Find<KakaoStageClearUI>().m_OkBtn.transform.localScale == Vector3.one), "OK shown");
+			Play.Tap(Find<StageClearRewardPopUp>().btn_OK.gameObject);
+			Play.Tutorial();
+			Assert.Equal(bag - 1, server.player.List("Arts").Count);
 		}
 		finally
 		{

@@ -444,14 +444,20 @@ public static class Requests
 			}
 			case "StgEnd":
 			{
-				// a cleared stage: the player's progress, its stars (the mode it was played in), the stage's exp and the level it reaches
-				// (USERLV: level, total exp), the gold its waves' monsters dropped (the boss's drops are its cards)
-				long stage = Player.Num(f, "StgIdx");
+				// a cleared stage: the player's progress, its stars (the highest mode it was cleared in), the stage's exp and the level it
+				// reaches (USERLV: level, total exp), the gold its waves' monsters dropped (the boss's drops are its cards); the first clear
+				// of a normal stage in a mode pays that mode's gold bells (AdGoBell, as the stage's mode list shows them)
+				long stage = Player.Num(f, "StgIdx"), mode = Player.Num(p.State, "PlayMode");
 				List<object> row = p.Table(11).Find(r => Convert.ToInt64(((List<object>)r)[0]) == stage) as List<object>;
+				info["AdGoBell"] = 0L;
+				p.State["StageGifts"] = 0L;
 				if (Player.Num(f, "StgClr") == 1)
 				{
 					if (stage >> 13 == 0 && stage > Player.Num(info, "StgIdx")) info["StgIdx"] = stage;
-					if (!p.List("StageStars").Exists(o => Convert.ToInt64(((List<object>)o)[0]) == stage)) p.List("StageStars").Add(new List<object> { stage, Player.Num(p.State, "PlayMode") });
+					List<object> stars = p.List("StageStars").Find(o => Convert.ToInt64(((List<object>)o)[0]) == stage) as List<object>;
+					if (stage >> 13 == 0 && (stars == null || Convert.ToInt64(stars[1]) < mode)) p.AddGoods(CashItTp, (long)(info["AdGoBell"] = StageModeClearGoBell[mode - 1]));
+					if (stars == null) p.List("StageStars").Add(new List<object> { stage, mode });
+					else stars[1] = Math.Max(Convert.ToInt64(stars[1]), mode);
 					if (row != null) info["UserExp"] = Player.Num(info, "UserExp") + Convert.ToInt64(row[5]);
 					foreach (object o in p.Table(9))
 						if (Convert.ToInt64(((List<object>)o)[1]) <= Player.Num(info, "UserExp")) info["UserLv"] = Math.Max(Player.Num(info, "UserLv"), Convert.ToInt64(((List<object>)o)[0]));
@@ -463,8 +469,22 @@ public static class Requests
 				p.State.Remove("PlayStage");
 				p.State["BossRwds"] = new List<object>();
 				if (Player.Num(f, "StgClr") != 1) return D("ResultCode", 0, "UserInfo", info);
-				// a cleared stage's dropped heroes (data), and a boss stage's card: the first of its boss drops, paid at ComStgRwd
-				Dictionary<string, object> end = D("ResultCode", 0, "UserInfo", info, "DrMonLst", Rows(DropUnits(p, StageData(p, "StageUnitDrops", stage))));
+				// the party's heroes get the stage's exp and the level the exp table gives: a row each (slot, table id, exp, level, three
+				// exp bonus flags, the max-level gift)
+				List<object> heroes = new List<object>();
+				Dictionary<string, object> party = p.FindIn("Parties", "MonPtIdx", Player.Num(f, "MonPtIdx"));
+				for (int m = 1; m <= 5 && row != null; m++)
+				{
+					Dictionary<string, object> unit = p.FindIn("Units", "MonSlotIdx", Player.Num(party, "Mon" + m + "Idx"));
+					if (unit == null) continue;
+					unit["MonExp"] = Player.Num(unit, "MonExp") + Convert.ToInt64(row[5]);
+					long gift = MaxLevelGift(p, unit, LevelOf(p, Player.Num(unit, "MonIdx"), Player.Num(unit, "MonExp")));
+					p.State["StageGifts"] = Player.Num(p.State, "StageGifts") + gift;
+					heroes.Add(new List<object> { unit["MonSlotIdx"], unit["MonIdx"], unit["MonExp"], unit["MonLv"], 0L, 0L, 0L, gift });
+				}
+				// a cleared stage's dropped heroes and items (data), and a boss stage's card: the first of its boss drops, paid at ComStgRwd
+				Dictionary<string, object> end = D("ResultCode", 0, "UserInfo", LessGifts(p, info), "MonLst", Rows(heroes), "DrMonLst", Rows(DropUnits(p, StageData(p, "StageUnitDrops", stage))),
+					"DrArtLst", Rows(DropArts(p, StageData(p, "StageArtDrops", stage))));
 				if (StageData(p, "BossDrops", stage).Count > 0) p.List("BossRwds").Add(end["BossDr"] = new Dictionary<string, object>((Dictionary<string, object>)StageData(p, "BossDrops", stage)[0]));
 				return end;
 			}
@@ -483,7 +503,9 @@ public static class Requests
 						for (long i = 0; Player.Num(card, key) > 0 && i < mul; i++) heroes.Add(card[key]);
 				}
 				p.State.Remove("BossRwds");
-				return D("ResultCode", 0, "UserInfo", info, "DrMonLst", Rows(DropUnits(p, heroes)));
+				Dictionary<string, object> shown = LessGifts(p, info);
+				p.State.Remove("StageGifts");
+				return D("ResultCode", 0, "UserInfo", shown, "DrMonLst", Rows(DropUnits(p, heroes)));
 			}
 			case "RdCho":
 			{
@@ -770,6 +792,28 @@ public static class Requests
 			rows.Add(new List<object> { (long)slot, Convert.ToInt64(t) });
 		}
 		return rows;
+	}
+	// items the player gets from a stage: new bag arts of those table ids (plain: grade, options and upgrade 0), as the answer's rows
+	static List<object> DropArts(Player p, List<object> tables)
+	{
+		List<object> rows = new List<object>();
+		foreach (object t in tables)
+		{
+			List<object> art = new List<object> { NextArtIdx(p), Convert.ToInt64(t), 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L };
+			p.List("Arts").Add(art);
+			rows.Add(art);
+		}
+		return rows;
+	}
+	// the first-clear gold bells of a stage's modes, as the client shows them (DefineClass.StageLevelClearGoBell)
+	static readonly long[] StageModeClearGoBell = { 1, 2, 3, 4 };
+	// the player's info as a cleared stage's replies show it: the gold bells before the stage's max-level gifts, which the clear
+	// screen adds itself (UnitMaxLevelGiftUI)
+	static Dictionary<string, object> LessGifts(Player p, Dictionary<string, object> info)
+	{
+		Dictionary<string, object> shown = new Dictionary<string, object>(info);
+		shown["GoBell"] = Player.Num(info, "GoBell") - Player.Num(p.State, "StageGifts");
+		return shown;
 	}
 	const long GuildMakeGold = 50000, GuildLoginPoint = 50, GuildGiftCoolHour = 24;
 	const int NoGuild = 105, NoNick = 107, InGuild = 801, GiftNotYet = 813;
