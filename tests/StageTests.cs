@@ -260,6 +260,16 @@ public class StageTests
 	// a stage of the map started with the first helper offered (each is lent once), called into the battle when there is one
 	internal static void StartStage(string n)
 	{
+		EnterStage(n);
+		// a new player's first stages each hold a tutorial (the skill buttons)
+		Play.Do("wait 30");
+		Play.Tutorial();
+		if (GameData.friendUnitData != null) Play.Do("wait 10", "tap friendButton");
+	}
+
+	// the stage's spot on the world map, its entry, a friend's help, to the battle
+	static void EnterStage(string n)
+	{
 		Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == n) != null), "world map");
 		EngineHost.Run(5);
 		Find<StageObj>(s => s.stageIndex.text == n).selectItem.SimulateTap();
@@ -268,10 +278,6 @@ public class StageTests
 		Play.WaitFor("startBtn");
 		Play.Do("tap helpBtn[0]", "tap startBtn");
 		Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle, 600), "battle " + n);
-		// a new player's first stages each hold a tutorial (the skill buttons)
-		Play.Do("wait 30");
-		Play.Tutorial();
-		if (GameData.friendUnitData != null) Play.Do("wait 10", "tap friendButton");
 	}
 
 	// a new player clears 1-1 to 1-4 in turn (the level rises with 1-4's exp, 260 of 250) and fights the boss stage 1-5
@@ -459,14 +465,7 @@ public class StageTests
 			Play.Do("tap btnOption", "wait 5", "tap ButtonItem[9]", "tap btn_Exit", "wait 5");
 			Assert.True(UserMain.instance.optionData.OneHandUI);
 			FromLobby("btnWorldMap");
-			Assert.True(WaitFor(() => Find<StageObj>(s => s.stageIndex.text == "1") != null), "world map");
-			EngineHost.Run(5);
-			Find<StageObj>(s => s.stageIndex.text == "1").selectItem.SimulateTap();
-			Play.WaitFor("enterBtn");
-			Play.Do("tap enterBtn");
-			Play.WaitFor("startBtn");
-			Play.Do("tap helpBtn[0]", "tap startBtn");
-			Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle), "battle");
+			EnterStage("1");
 			InGameUI ui = Find<InGameUI>();
 			// the one-hand screen and rows: the hero, the level 1 party's two open spots, its two spots locked by level
 			Assert.Equal("InGameUI_OneHand(Clone)", ui.name);
