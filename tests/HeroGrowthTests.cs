@@ -290,7 +290,7 @@ public class HeroGrowthTests
 	}
 
 	[Fact]
-	public void ADrawnGoblinRaisedToItsMaxLevelBringsTheGiftAndADrawnWispEnchantsIt()
+	public void ADrawnGoblinRaisedToItsMaxLevelBringsTheGiftAndADrawnWispEnchantsTheKnight()
 	{
 		// the goblin (1 star, max level 10 at 500 exp): two exp buys (30 gems, 250 exp each) take it there
 		Run(s => { }, server =>
@@ -313,12 +313,13 @@ public class HeroGrowthTests
 			Play.Do("tap btn_OK", "wait 5");
 			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(UnitMaxLevelGiftUI)));
 
-			// the wisp, a light unit, is the goblin's enchant material; the enchant takes its price in gold
+			// the wisp, a light unit, is the enchant material of the knight (3 stars, the chosen hero); the enchant takes its price in gold
+			TapIcon(1);
 			Play.Do("tap BottomMenuTouch[4]", "wait 30");
 			TapIcon(4); TapIcon(4);
 			Play.Do("tap RefBotton", "wait 150");
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(UnitEnchantResultUI)));
-			Assert.Equal(1L, ServerUnit(server, 3)["MonRefCnt"]);
+			Assert.Equal(1L, ServerUnit(server, 1)["MonRefCnt"]);
 			Assert.Null(ServerUnit(server, 4));
 			Assert.Equal(5000L - 30, GameServer.Player.Num(server.player.Info, "Gold"));
 		});
