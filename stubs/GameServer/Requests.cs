@@ -895,7 +895,7 @@ public static class Requests
 		foreach (object o in p.List("Posts"))
 		{
 			Dictionary<string, object> post = (Dictionary<string, object>)o;
-			if (Player.Str(post, "ctime").Length == 0) post["ctime"] = Player.Time(DateTime.Now.AddDays(7));
+			if (Player.Str(post, "ctime").Length == 0) post["ctime"] = Player.Time(DateTime.Now);
 		}
 		return p.List("Posts");
 	}

@@ -333,7 +333,7 @@ public class ItemUI : UIBase
 		if(GameData.SellEnchantCubeIdxList.Count == 0)
 			return;
 
-		PopupData popData = new PopupData(PopupType.Choise | PopupType.PointShow, TextData.PopUpText[0], TextData.ShopText[37], SellCheck);
+		PopupData popData = new PopupData(PopupType.Choise | PopupType.PointShow, TextData.ShopText[36], TextData.ShopText[37], SellCheck);
 		popData.pointType = MoneyType.Game;
 		popData.point = sellWindow.sellGold;
 		PopUpManager.instance.addPopDialog(PopUpUI.Normal, popData);
