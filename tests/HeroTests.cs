@@ -8,7 +8,7 @@ using Xunit;
 
 public class HeroTests
 {
-	const int Goblin = 42, Archer = 641, Wisp = 16;	// table ids: star 1; star 3; a star-1 light unit (an enchant material)
+	const int Goblin = 42, Archer = 641, Wisp = 16, HeroKnight = 628;	// table ids: star 1; star 3; a star-1 light unit (an enchant material); star 5
 
 	// a unit the player owns on the server (the keys GetMonLst answers)
 	static Dictionary<string, object> Unit(long slot, long table, long level = 1)
@@ -170,7 +170,7 @@ public class HeroTests
 			BottomEnchant enchant = (BottomEnchant)UnityEngine.Object.FindObjectOfType(typeof(BottomEnchant));
 			TapIcon(104);
 			Play.Do("tap RefSelectBtn");
-			Assert.Equal(string.Format(TextData.ShopText[22], 36), enchant.PercentText.text);
+			Assert.Equal(string.Format(TextData.ShopText[22], 100), enchant.PercentText.text);
 			Play.Do("tap RefBotton", "wait 150");
 			UnitEnchantResultUI result = (UnitEnchantResultUI)UnityEngine.Object.FindObjectOfType(typeof(UnitEnchantResultUI));
 			Assert.NotNull(result);
@@ -215,7 +215,9 @@ public class HeroTests
 	[Fact]
 	public void TheHeroMenusRefuseWhatTheirRulesForbid()
 	{
-		GameServer.Server server = Start(Unit(102, Archer), Unit(104, Wisp), Unit(106, Goblin, 10));
+		Dictionary<string, object> knight = Unit(107, HeroKnight);
+		knight["MonRefCnt"] = 1L;
+		GameServer.Server server = Start(Unit(102, Archer), Unit(104, Wisp), Unit(106, Goblin, 10), knight);
 		try
 		{
 			IconPages();
@@ -227,7 +229,8 @@ public class HeroTests
 			TapIcon(102);
 			Play.Do("tap BottomMenuTouch[1]");
 			Assert.Equal(TextData.UnitUI[9], Alert());
-			// enchant of a star-3 unit with a star-1 material: no chance, no request
+			// a second enchant of a star-5 unit with a star-1 material: no chance, no request
+			TapIcon(107);
 			Play.Do("tap BottomMenuTouch[4]", "wait 30");
 			TapIcon(104);
 			Play.Do("tap RefSelectBtn", "tap RefBotton");
