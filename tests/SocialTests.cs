@@ -107,6 +107,9 @@ public class SocialTests
 			Play.Do("tap btn_invite", "wait 5");
 			Assert.Equal(new object[] { 2004L }, server.player.List("SentInvites"));
 			Assert.False(Play.Active("btn_invite"));
+			// the list asked again leaves out the player invited
+			Play.Do("tap FriendBtn[1]", "wait 5");
+			Assert.Equal(new[] { "Lena", "Oskar" }, FriendManager.instance.recmFriendList.Select(d => d.nickName));
 		}
 		finally
 		{

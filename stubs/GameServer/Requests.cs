@@ -575,12 +575,13 @@ public static class Requests
 			// friends, guild, ranking: this server has one player, so the other players' lists are empty
 			case "RecmFrnLst":
 			{
-				// the other players (data rows) who are not friends yet nor have asked to be: [FrnID, NkNm, FrnLv, MonIdx, MonLv, SkLv, MonFP]
+				// the other players (data rows) who are not friends yet nor have asked to be or been asked: [FrnID, NkNm, FrnLv, MonIdx, MonLv, SkLv, MonFP]
 				List<object> rows = new List<object>();
 				foreach (object o in p.List("Players"))
 				{
 					Dictionary<string, object> u = (Dictionary<string, object>)o;
-					bool asked = p.List("FriendInvites").Exists(i => Convert.ToInt64(((List<object>)i)[0]) == Player.Num(u, "UserID"));
+					bool asked = p.List("FriendInvites").Exists(i => Convert.ToInt64(((List<object>)i)[0]) == Player.Num(u, "UserID"))
+						|| p.List("SentInvites").Contains(Player.Num(u, "UserID"));
 					if (FriendRow(p, Player.Num(u, "UserID")) == null && !asked) rows.Add(PlayerRow(u));
 				}
 				return D("RecmFrnLst", Rows(rows));
