@@ -349,6 +349,21 @@ public class ItemShopTests
 	}
 
 	[Fact]
+	public void ACompositeOfTheBagsLastArtsShowsItsNewArtInTheBag()
+	{
+		ItemScreen(server =>
+		{
+			// arts 5-7 make a new art: the bag shows it with the four left
+			Play.Do("tap modeBtn[1]");
+			TapArt(5, 6, 7);
+			Play.Do("tap compositeBtn", "wait 5", "tap okBtn", "wait 5");
+			ItemUI ui = UnityEngine.Object.FindObjectOfType(typeof(ItemUI)) as ItemUI;
+			Assert.NotNull(ui.itemInvenWindow.get_ItemIcon(GameData.selectEquipment));
+			Assert.Equal("5/50", ui.itemInvenWindow.itemSlotNumText.text);
+		});
+	}
+
+	[Fact]
 	public void AnUpgradeWithNothingChosenAlertsAndSendsNothing()
 	{
 		ItemScreen(server =>

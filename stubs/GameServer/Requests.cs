@@ -372,9 +372,10 @@ public static class Requests
 					long id = Convert.ToInt64(((List<object>)o)[0]), rank = id % 16 > star ? id % 16 : long.MaxValue;
 					if ((id % 32 > 16) == raid && id % 16 >= star && (made == 0 || rank < madeRank)) { made = id; madeRank = rank; }
 				}
+				// its index is new, past the used arts' too (the client's bag tells its icons apart by index)
+				List<object> row = new List<object> { NextArtIdx(p), made, grade, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L };
 				foreach (object art in used) p.List("Arts").Remove(art);
 				p.AddGoods(GoldItTp, -price);
-				List<object> row = new List<object> { NextArtIdx(p), made, grade, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L };
 				p.List("Arts").Add(row);
 				return D("ResultCode", 0, "ItTp", GoldItTp, "ItNum", p.Goods(GoldItTp), "ArtLst", Rows(new List<object> { row }));
 			}
