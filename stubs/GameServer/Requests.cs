@@ -372,11 +372,10 @@ public static class Requests
 					long id = Convert.ToInt64(((List<object>)o)[0]), rank = id % 16 > star ? id % 16 : long.MaxValue;
 					if ((id % 32 > 16) == raid && id % 16 >= star && (made == 0 || rank < madeRank)) { made = id; madeRank = rank; }
 				}
-				// its index is new, past the used arts' too (the client's bag tells its icons apart by index)
-				List<object> row = new List<object> { NextArtIdx(p), made, grade, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L };
+				// made before the used arts go, so its index is past theirs too (the client's bag tells its icons apart by index)
+				List<object> row = NewArt(p, made, grade);
 				foreach (object art in used) p.List("Arts").Remove(art);
 				p.AddGoods(GoldItTp, -price);
-				p.List("Arts").Add(row);
 				return D("ResultCode", 0, "ItTp", GoldItTp, "ItNum", p.Goods(GoldItTp), "ArtLst", Rows(new List<object> { row }));
 			}
 			case "SaleItem":
@@ -796,17 +795,19 @@ public static class Requests
 		}
 		return rows;
 	}
-	// items the player gets from a stage: new bag arts of those table ids (plain: grade, options and upgrade 0), as the answer's rows
+	// items the player gets from a stage: new bag arts of those table ids (grade 0), as the answer's rows
 	static List<object> DropArts(Player p, List<object> tables)
 	{
 		List<object> rows = new List<object>();
-		foreach (object t in tables)
-		{
-			List<object> art = new List<object> { NextArtIdx(p), Convert.ToInt64(t), 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L };
-			p.List("Arts").Add(art);
-			rows.Add(art);
-		}
+		foreach (object t in tables) rows.Add(NewArt(p, Convert.ToInt64(t), 0L));
 		return rows;
+	}
+	// a new art in the bag: that table id and grade, options and upgrade 0, the next index
+	static List<object> NewArt(Player p, long table, long grade)
+	{
+		List<object> art = new List<object> { NextArtIdx(p), table, grade, 0L, 0L, 0L, 0L, 0L, 0L, 0L, 0L };
+		p.List("Arts").Add(art);
+		return art;
 	}
 	// the first-clear gold bells of a stage's modes, as the client shows them (DefineClass.StageLevelClearGoBell)
 	static readonly long[] StageModeClearGoBell = { 1, 2, 3, 4 };
