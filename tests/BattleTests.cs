@@ -153,4 +153,30 @@ public class BattleTests
 			server.Stop();
 		}
 	}
+
+	[Fact]
+	public void AHerosSkillWhoseTargetDiesDuringItLeavesTheBattleRunningToItsEnd()
+	{
+		GameServer.Server server = ToSecondStage();
+		try
+		{
+			// the hero's goblin falls during the hero's blow; the hero's skill, tapped then, still holds it when its body leaves
+			UnitController hero = UnitManager.instance.heroUnitList[0];
+			Assert.True(StageTests.WaitFor(() => hero.get_AIState() == AIState.ATTACK && hero.check_AvailableSkill(), 600), "attack");
+			UnitController goblin = (UnitController)hero.get_TargetUnit();
+			goblin.set_Damage(new DamageData((int)goblin.get_UnitData(UnitDataType.Hp) + 10, Att.NONE, false, null));
+			Play.Do("wait 20", "tap SkillBtn");
+			Assert.Equal(AIState.SKILL, hero.get_AIState());
+			Assert.True(StageTests.WaitFor(() => !UnitManager.instance.monUnitList.Contains(goblin)), "goblin gone");
+			// the hero takes its next goblin, and the battle goes on to its end: the hero falls; no continue, the world map
+			Play.WaitFor("noBtn", 3000);
+			Play.Do("tap noBtn");
+			Assert.True(StageTests.WaitFor(() => StageTests.Find<NewWorldMapUI>() != null, 600), "map");
+		}
+		finally
+		{
+			StageTests.Leave();
+			server.Stop();
+		}
+	}
 }

@@ -97,6 +97,7 @@ public class UnitController : ComponentController
 			tombStone = null;
 		}
 		release_Component();
+		componentDic = null;
 		UnitPoolManager.instance.releaseUnit(obj);
 	}
 
