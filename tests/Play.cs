@@ -88,16 +88,15 @@ public static class Play
 	}
 
 	// follows the tutorial on screen to its end as a new player does: a tap on its talk, a tap on the button its arrow
-	// points at, yes to a question it leaves to the player (while the button isn't there yet, or a pause holds it, waits)
-	public static void Tutorial()
+	// points at (while the button isn't there yet, or a pause holds it, waits); with until, up to its arrow on that button
+	public static void Tutorial(string until = null)
 	{
 		for (int i = 0; i < 300 && TutoManager.instance.TutoPlayCheck(); i++)
 		{
 			GameObject button = Pointed();
+			if (button != null && button.name == until) return;
 			if (button != null) Tap(button);
 			else if (TutoManager.instance.tutoui.gameObject.activeSelf) Do("click");
-			// a question the tutorial leaves to the player while its cover is off (the draw's): yes
-			else if (Active("btn_Yes") && !TutoManager.instance.TouchColider.activeSelf) Do("tap btn_Yes");
 			Do("wait 10");
 		}
 		Assert.False(TutoManager.instance.TutoPlayCheck(), "tutorial never ended");

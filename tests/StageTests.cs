@@ -112,7 +112,10 @@ public class StageTests
 			Assert.Equal(TextData.PopUpText[29], Find<StageClearRewardPopUp>().infoText.text);
 			Play.Do("tap btn_OK");
 			Assert.True(TutoManager.instance.TutoPlayCheck());
-			// the tutorial: a hero drawn with its ticket, and put into the party
+			// the tutorial: a hero drawn with its ticket (its arrow waits on the question's yes, answered after 9 s), and put into the party
+			Play.Tutorial("btn_Yes");
+			Assert.NotNull(Find<NormalPopControl>());
+			EngineHost.Run(270);
 			Play.Tutorial();
 			Assert.Equal(2, server.player.List("Units").Count);
 			Assert.Equal(2, UserMain.instance.userPartyDataArr[0].GetPartyUnitCount());

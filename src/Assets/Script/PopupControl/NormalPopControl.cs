@@ -19,6 +19,7 @@ public class NormalPopControl : PopupControl
 		btn_OK.OnClick += TouchOkButton;
 		btn_Yes.OnClick += TouchYesButton;
 		btn_No.OnClick += TouchNoButton;
+		TutoManager.instance.AddTutoBtn(28, btn_Yes.gameObject);
 		BringIn();
 	}
 
