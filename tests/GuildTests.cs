@@ -377,6 +377,38 @@ public class GuildTests
 		}
 	}
 
+	// the next start of a guild's leader: the sign-in's guild (GudInfo) opens the members tab and the guild's room; the
+	// manage window's member list (to kick) hides its buttons
+	[Fact]
+	public void G1_APlayerWhoseSignInAnswerHoldsAGuildOpensTheMembersTabByBtnGuild()
+	{
+		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
+		try
+		{
+			Leader20(server);
+			Play.ToLobby(server.BaseUrl);
+			OpenGuild();
+			CreateLions(server);
+			Play.SignIn(server.BaseUrl);
+			Play.WaitFor("btnGuild", 600);
+			Assert.Equal("Lions", NetSockets.instance.GuildName);
+			Play.Do("tap btnGuild");
+			Play.WaitFor("btnAttendance");
+			Assert.False(Play.Active("btnMakeGuild"));
+			Assert.Contains(All<GuildMemberListItem>(), r => r.userName.text == Play.Nickname);
+			Play.Do("tap bnt_GuildManage");
+			Play.WaitFor("btnMemCut");
+			Play.Do("tap btnMemCut", "wait 10");
+			Assert.True(Find<GuildManageWindow>().memListPanel.activeSelf);
+			Assert.DoesNotContain(new[] { "btnEditMent", "btnPublic", "btnInvite", "btnMarkChange" }, Play.Active);
+		}
+		finally
+		{
+			Play.Quit();
+			server.Stop();
+		}
+	}
+
 	[Fact]
 	public void G4_TheRankingListsGuildsByPointsWithLastWeeksRankAndTheInfoPopup()
 	{

@@ -16,18 +16,6 @@ public class NewPlayerTests
 		return done();
 	}
 
-	// boot, terms, download notice, sign-in
-	static void SignIn(string server)
-	{
-		Play.Boot(server);
-		Play.WaitFor("SeviceCheckBox");
-		Play.Do("tap SeviceCheckBox", "tap PrivacyCheckBox");
-		Play.WaitFor("btn_OK");
-		Play.Do("tap btn_OK", "wait 30");
-		Play.WaitFor("LoginButton");
-		Play.Do("tap LoginButton");
-	}
-
 	// clicks through the talk until the button shows
 	static void TalkTo(string button)
 	{
@@ -43,7 +31,7 @@ public class NewPlayerTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			SignIn(server.BaseUrl);
+			Play.SignIn(server.BaseUrl);
 			// no session: the prologue's intro battle with the three prologue heroes, fought by itself
 			Assert.True(WaitFor(() => BattleManager.instance.battleState == BattleState.Battle), "intro battle");
 			Assert.True(GameData.IntroBattle);
@@ -91,7 +79,7 @@ public class NewPlayerTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			SignIn(server.BaseUrl);
+			Play.SignIn(server.BaseUrl);
 			TalkTo("YesNoButton[0]");
 			// too short: the client's alert, nothing sent, the popup stays
 			Play.Do("type InputText A", "tap YesNoButton[0]");
@@ -135,7 +123,7 @@ public class NewPlayerTests
 		try
 		{
 			Play.ToLobby(server.BaseUrl);
-			SignIn(server.BaseUrl);
+			Play.SignIn(server.BaseUrl);
 			bool prologue = false;
 			Assert.True(WaitFor(() => (prologue |= Find<PrologueUI>() != null) || Main.instance.mainState == MainState.Menu), "lobby");
 			Assert.False(prologue);

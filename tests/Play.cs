@@ -106,8 +106,8 @@ public static class Play
 	// the nickname ToLobby's new player types
 	public const string Nickname = "Hana";
 
-	// boot, terms, download notice, sign-in as a new player (the server doesn't know them), the prologue, to the lobby
-	public static void ToLobby(string server)
+	// boot, terms, download notice, sign-in
+	public static void SignIn(string server)
 	{
 		Boot(server);
 		WaitFor("SeviceCheckBox");
@@ -117,6 +117,12 @@ public static class Play
 		Do("tap btn_OK", "wait 30");
 		WaitFor("LoginButton");
 		Do("tap LoginButton");
+	}
+
+	// sign-in as a new player (the server doesn't know them), the prologue, to the lobby
+	public static void ToLobby(string server)
+	{
+		SignIn(server);
 		Prologue();
 	}
 

@@ -357,7 +357,7 @@ public class UserMain
 			FirstBuyFlg = System.Convert.ToInt32(UserInfo["FirstBuyFlg"]) == 1;
 		}
 
-		if(GameData.LocaleCode == LOCALCODE.KR && _data.ContainsKey("GudInfo"))
+		if(_data.ContainsKey("GudInfo"))
 		{
 			GuildManager.instance.setGuildData(false,_data);
 			GuildManager.instance.requestGuildMemberData();
