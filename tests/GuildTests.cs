@@ -188,22 +188,22 @@ public class GuildTests
 		}
 	}
 
-	// a level-20 player (with that level's exp) with the gold a guild costs and some over
-	static void Leader20(GameServer.Server server)
+	// a level-20 player (with that level's exp) with the gold a guild costs and some over, from the lobby's guild button to the
+	// new guild's name popup
+	static void ToGuildName(GameServer.Server server)
 	{
 		server.player.Info["UserLv"] = 20;
 		server.player.Info["UserExp"] = 47500;
 		server.player.Info["Gold"] = 60000;
-	}
-
-	static void CreateLions(GameServer.Server server)
-	{
+		Play.ToLobby(server.BaseUrl);
+		OpenGuild();
 		Play.Do("tap btnMakeGuild");
 		Play.WaitFor("btn_Yes");
 		Play.Do("tap btn_Yes");
 		Play.WaitFor("YesNoButton[1]");
-		Play.Do("type InputText Lions", "tap YesNoButton[1]", "wait 10");
 	}
+
+	static void CreateLions() { Play.Do("type InputText Lions", "tap YesNoButton[1]", "wait 10"); }
 
 	[Fact]
 	public void G2_AGuildIsCreatedForFiftyThousandGoldAndOpensItsManageWindow()
@@ -211,10 +211,8 @@ public class GuildTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			Leader20(server);
-			Play.ToLobby(server.BaseUrl);
-			OpenGuild();
-			CreateLions(server);
+			ToGuildName(server);
+			CreateLions();
 			Dictionary<string, object> lions = Guild(server, "Lions");
 			Assert.Equal(server.player.UserID, GameServer.Player.Num(lions, "UserID"));
 			Assert.NotNull(Member(server, "Lions", server.player.UserID));
@@ -241,13 +239,7 @@ public class GuildTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			Leader20(server);
-			Play.ToLobby(server.BaseUrl);
-			OpenGuild();
-			Play.Do("tap btnMakeGuild");
-			Play.WaitFor("btn_Yes");
-			Play.Do("tap btn_Yes");
-			Play.WaitFor("YesNoButton[1]");
+			ToGuildName(server);
 			foreach (string[] c in new[] { new[] { "Ab", TextData.GuildText[10] + TextData.GuildText[11] }, new[] { "Lionhearted13", TextData.GuildText[12] + TextData.GuildText[11] }, new[] { "Lions!", TextData.GuildText[13] } })
 			{
 				Play.Do("type InputText " + c[0], "tap YesNoButton[1]", "wait 5");
@@ -275,10 +267,8 @@ public class GuildTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			Leader20(server);
-			Play.ToLobby(server.BaseUrl);
-			OpenGuild();
-			CreateLions(server);
+			ToGuildName(server);
+			CreateLions();
 			Play.Do("tap btn_OK", "tap btnEditMent");
 			Play.WaitFor("YesNoButton[1]");
 			Play.Do("type InputText We roar", "tap YesNoButton[1]", "wait 5");
@@ -308,11 +298,9 @@ public class GuildTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			Leader20(server);
 			server.player.Info["NkNm"] = "Hero";
-			Play.ToLobby(server.BaseUrl);
-			OpenGuild();
-			CreateLions(server);
+			ToGuildName(server);
+			CreateLions();
 			Play.Do("tap btn_OK", "tap btnEditMent");
 			Play.WaitFor("YesNoButton[1]");
 			Play.Do("type InputText A description far too long", "tap YesNoButton[1]", "wait 5");
@@ -346,10 +334,8 @@ public class GuildTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			Leader20(server);
-			Play.ToLobby(server.BaseUrl);
-			OpenGuild();
-			CreateLions(server);
+			ToGuildName(server);
+			CreateLions();
 			// meanwhile Taro left the Dragons for the Lions
 			Dictionary<string, object> taro = Member(server, "Dragons", 2003);
 			Members(server, "Dragons").Remove(taro);
@@ -385,10 +371,8 @@ public class GuildTests
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
 		{
-			Leader20(server);
-			Play.ToLobby(server.BaseUrl);
-			OpenGuild();
-			CreateLions(server);
+			ToGuildName(server);
+			CreateLions();
 			Play.SignIn(server.BaseUrl);
 			Play.WaitFor("btnGuild", 600);
 			Assert.Equal("Lions", NetSockets.instance.GuildName);
