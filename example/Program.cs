@@ -102,7 +102,8 @@ public static class Program
 			output.WriteLine("no active text field " + field[0]);
 			break;
 		case "key":
-			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg);
+			KeyCode key;
+			try { key = (KeyCode)Enum.Parse(typeof(KeyCode), arg); } catch (Exception) { output.WriteLine("no key " + arg); break; }
 			Input.SetKey(key, true); EngineHost.Frame(); Input.SetKey(key, false); EngineHost.Frame();
 			break;
 		case "show":
@@ -115,7 +116,9 @@ public static class Program
 				if (!string.IsNullOrEmpty(text.text) && text.GetComponent<TextLabel>() == null) output.WriteLine("text " + text.gameObject.name + ": " + text.text);
 			break;
 		case "wait":
-			EngineHost.Run(arg.Length > 0 ? int.Parse(arg) : 1);
+			int frames = 1;
+			if (arg.Length > 0 && !int.TryParse(arg, out frames)) { output.WriteLine("not a number " + arg); break; }
+			EngineHost.Run(frames);
 			break;
 		case "quit":
 			EngineHost.Quit();

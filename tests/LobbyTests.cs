@@ -63,6 +63,9 @@ public class LobbyTests
 			Assert.True(Play.Active("botBtn_Unit"));
 			Assert.True(Play.Active("btnMail"));
 
+			// a mistyped key or frame count is answered, and the host goes on
+			Play.Do("key Escap", "wait x");
+			Assert.EndsWith("no key Escap\nnot a number x\n", Play.shown.ToString());
 			// on the lobby it asks to quit: the back key again keeps playing, yes quits
 			Play.Do("key Escape", "wait 5");
 			Assert.Equal(TextData.PopUpText[59], PopupText());
