@@ -53,7 +53,7 @@ public class RankingListItem : MonoBehaviour
             unitIcon = obj.GetComponent<PartyUnitIconObj>();
         }
 
-        if (m_data.MonFPRk < 4)
+        if (m_data.MonFPRk > 0 && m_data.MonFPRk < 4)
         {
             listNumTxt.gameObject.SetActive(false);
             listNumSprite.SetSprite("CommonIcon_" + (30 + m_data.MonFPRk));
@@ -113,6 +113,7 @@ public class RankingListItem : MonoBehaviour
             if (m_data.UserRk < 4)
             {
                 listNumTxt.gameObject.SetActive(false);
+                listNumSprite.gameObject.SetActive(true);
                 listNumSprite.SetSprite("CommonIcon_" + (30 + m_data.UserRk));
 
             }
