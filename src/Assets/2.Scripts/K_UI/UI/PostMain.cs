@@ -151,6 +151,9 @@ public class PostMain : UIBase
         if (UserMain.instance.PostList.Count <= 0)
             return;
 
+        if (JsonDecode.toInt("ResultCode", _data) != 0)
+            return;
+
         // 포인트 카운트 배열
         int[] countLog = new int[(int)MoneyType.MAX];
         bool levelup = false;
