@@ -96,6 +96,7 @@ public partial class UnitMaxLevelGiftUI : PopupControl {
 
                 // 4번의 UI를 2번째로
                 tr_Pos = maxLevelUnitIconTr[1].transform.localPosition;
+                tr_Pos.y = y2;
                 maxLevelUnitIconTr[3].transform.localPosition = tr_Pos;
                 break;
         }
