@@ -458,11 +458,11 @@ public class EffectManager : UnityEngine.MonoBehaviour {
         effect.transform.localPosition = new UnityEngine.Vector3(0f, owner.get_NavHeight() + 1f, 0f);
         float size = owner.get_UnitRadius() / 4f;
         string groundName = effectName + "_Ground";
-        effect = UnityEngine.Object.Instantiate(instance.getEffect(groundName)) as UnityEngine.GameObject;
-        effect.GetComponent<ParticleSize>().size = size;
-        effect.transform.parent = owner.get_transform;
-        effect.transform.localPosition = UnityEngine.Vector3.zero;
-        return null;
+        UnityEngine.GameObject ground = UnityEngine.Object.Instantiate(instance.getEffect(groundName)) as UnityEngine.GameObject;
+        ground.GetComponent<ParticleSize>().size = size;
+        ground.transform.parent = owner.get_transform;
+        ground.transform.localPosition = UnityEngine.Vector3.zero;
+        return effect;
     }
 
     public UnityEngine.GameObject make_BindingEffect(ComponentController owner) {
