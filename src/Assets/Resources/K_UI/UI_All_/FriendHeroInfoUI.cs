@@ -184,7 +184,7 @@ public class FriendHeroInfoUI : UnitListBase
         }
         else
         {
-            SelectUnitName.text = string.Empty;
+            SelectUnitName.text = SelectUnitData.unitName;
             SetItemDraw();
         }
     }
