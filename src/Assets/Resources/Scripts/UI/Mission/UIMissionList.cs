@@ -125,7 +125,7 @@ public class UIMissionList : UIBase {
 		int _kind = GetIntKind ();
 
 		if (! NetSendFlag [_kind]) {
-			NetManager.instance.SendMissionList (_kind, ReceiveMissionList);
+			NetManager.instance.SendMissionList (_kind, (_d) => ReceiveMissionList (_kind, _d));
 
 		} else {
 
@@ -243,7 +243,7 @@ public class UIMissionList : UIBase {
 				DateMissionBannerAdd();
 				ListCount ++;
 			}
-			BannerObj.SetActive(Kind == MissionUIKind.DateMissionUi);
+			if (BannerObj != null) BannerObj.SetActive(Kind == MissionUIKind.DateMissionUi);
 		}
 
 		int _value = ListData.Count;
@@ -530,6 +530,7 @@ public class UIMissionList : UIBase {
 		ScrollArea.Value = 0f;
 		ScrollArea.ContentLength = _count * (410) + 20;
 		ListCount = _count;
+		UpdateIndex = 0;
 
 		SetScrollbark (null);
 
@@ -541,13 +542,14 @@ public class UIMissionList : UIBase {
 		if (Kind != MissionUIKind.DogamMissionUi)
 			return;
 
-		if (UpdateIndex >= ListCount)
+		if (UpdateIndex >= PartyListObj.Count)
 			return;
 
 		if (PartyListObj.Count == 0)
 			return;
 
-		PartyListObj [UpdateIndex].UnitSetListCreate ();
+		if (PartyListObj [UpdateIndex].gameObject.activeSelf)
+			PartyListObj [UpdateIndex].UnitSetListCreate ();
 
 		UpdateIndex ++;
 	}
@@ -594,14 +596,13 @@ public class UIMissionList : UIBase {
 		}
 	}
 
-	void ReceiveMissionList(Dictionary<string, object> _data)
+	void ReceiveMissionList(int _kind, Dictionary<string, object> _data)
 	{
 		int result = 0;
 		JsonDecode.Decode (ref result, "ResultCode", _data);
 		
 		if (result == 0) {
 
-			int _kind = GetIntKind();
 			NetSendFlag[_kind] = true;
 			MissionManager.instance.SettingMissionAllData(_kind, _data);
 			ListCreate ();
