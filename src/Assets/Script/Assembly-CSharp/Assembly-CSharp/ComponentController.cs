@@ -1064,7 +1064,7 @@ public class ComponentController
             {
                 setDamage = (int)(setDamage * 1.75f);
                 damageType = DamageEffType.Cri;
-                if (damage.isKnockBack == false)
+                if (damage.isKnockBack == false && damage.con != null)
                 {
                     damage.dmgPos = damage.con.get_Pos();
 
