@@ -51,6 +51,15 @@ public class RaidRoomListItem : MonoBehaviour
             else
                 AssetName = tData.assetID.ToString();
         }
+        else
+        {
+            if (UnitObject != null)
+            {
+                Object.Destroy(UnitObject);
+            }
+            AssetName = string.Empty;
+            return;
+        }
         if (UnitObject != null)
         {
             Object.Destroy(UnitObject);
