@@ -59,15 +59,16 @@ public class RankMainUI : UIBase
         set_RankList();
     }
 
-    void ReciveTotalRankList(Dictionary<string, object> _data)
+    void ReciveTotalRankList(RankType _type, Dictionary<string, object> _data)
     {
         if (_data.ContainsKey("Status"))
         {
             PopUpManager.instance.addAlertPopDialog(TextData.RankingText[0]);
             return;
         }
-        FriendManager.instance.setMonRnRkLst(rankType, _data);
-        set_RankList();
+        FriendManager.instance.setMonRnRkLst(_type, _data);
+        if (_type == rankType)
+            set_RankList();
     }
 
     void send_RankData()
@@ -90,7 +91,8 @@ public class RankMainUI : UIBase
                 if (FriendManager.instance.isGetMonFPRkList(rankType))
                 {
                     Debug.LogError("send_RankData:"+rankType);
-                    NetManager.instance.ReqRnRkLst(get_RankInt(), ReciveTotalRankList);
+                    RankType reqType = rankType;
+                    NetManager.instance.ReqRnRkLst(get_RankInt(), (_data) => ReciveTotalRankList(reqType, _data));
                 }
                 else
                 {
