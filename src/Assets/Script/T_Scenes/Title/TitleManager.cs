@@ -181,6 +181,8 @@ public class TitleManager {
 	private void ResultGetFriendList(bool _bSucess, string _msg) {
 		if (_bSucess) {
 			setState(TITLESTATE.LoadTableData);
+		} else {
+			ErrorPopup(_msg);
 		}
 	}
 #endregion
