@@ -148,6 +148,7 @@ public class BattleContinuePopUp : UIBase
 		{
 			// 액션 서버와 통신 관련에서 문제 발생시 
 			PopUpManager.instance.addAlertPopDialog(string.Format(TextData.PopUpText[14], NetRequest.StgEnd, Result));
+			noBtn.OnClick += NoUI;
 			return;
 		}
 		UIManager.instance.hide_TopUI_InGame(true);
