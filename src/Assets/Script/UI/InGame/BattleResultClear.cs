@@ -139,6 +139,8 @@ public class BattleResultClear : UIBase
 		{
 			// 액션 서버와 통신 관련에서 문제 발생시 
 			PopUpManager.instance.addAlertPopDialog(string.Format(TextData.PopUpText[14], NetRequest.StgEnd, Result));
+			autoCnt = 0;
+			set_UIState(ClearUIState.End);
 			return;
 		}
 		
