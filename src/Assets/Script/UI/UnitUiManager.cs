@@ -746,6 +746,8 @@ public class UnitUiManager : UIBase
 
   float GetMoveScollPos(int _index)
   {    
+    if (UnitModelListCount <= 1)
+      return 0;
     return _index / (float)(UnitModelListCount - 1);
   }
 
