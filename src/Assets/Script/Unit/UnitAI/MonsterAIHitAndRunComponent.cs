@@ -180,11 +180,11 @@ public class MonsterAIHitAndRunComponent : MonsterAIComponent
 
     private Vector3 get_RunawayPos(ComponentController targetUnit)
     {
-        runPos = targetUnit.get_transform.forward * 100;
+        runPos = controller.get_Pos() + targetUnit.get_transform.forward * 100;
         runPos = CastleManager.instance.check_OverMap(runPos);
         if (Vector3.Distance(controller.get_Pos(), runPos) < 5)
         {
-            runPos = Random.Range(1, 100) <= 50 ? targetUnit.get_transform.right * 100 : targetUnit.get_transform.right * -100;
+            runPos = controller.get_Pos() + (Random.Range(1, 100) <= 50 ? targetUnit.get_transform.right * 100 : targetUnit.get_transform.right * -100);
             runPos = CastleManager.instance.check_OverMap(runPos);
             Debug.Log("RandPos:" + runPos);
         }
