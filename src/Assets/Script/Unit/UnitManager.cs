@@ -663,6 +663,7 @@ public class UnitManager
 	public void Update_Hero()
 	{
 		m_nValidationTime += Time.deltaTime;
+		bool bValidate = m_nValidationTime > m_nResetValidationTime;
 
 		for( int i=heroUnitList.Count-1; i>=0; i-- )
 		{
@@ -677,7 +678,7 @@ public class UnitManager
 				}
 				else
 				{
-					if( m_nValidationTime > m_nResetValidationTime )
+					if( bValidate )
 					{
 						heroUnitList[i].get_UnitData().CheckDataValidation();
 						heroUnitList[i].Check_DataComponent();
