@@ -332,6 +332,12 @@ public class PrologueUI : MonoBehaviour {
 		}
 	}
 	void reciveSelectUnitDel( Dictionary<string, object> data ){
+		int resultCode = 0;
+		JsonDecode.Decode(ref resultCode, "ResultCode", data );
+		if( resultCode != 0 ) {
+			PopUpManager.instance.addAlertPopDialog( "UnKnowError" );
+			return;
+		}
 		selectButton.OnClick -= TouchSelUnit;
 		SelectUnitUI.touchLock = true;
 		SoundManager.instance.PlayBgm( SoundIndex.BGM_Main );
