@@ -296,7 +296,7 @@ public class InGameItemManager : MonoBehaviour {
 		int goldIdx=0;
 		
 		for(int k=0; k<totalItemCnt; k++){
-			if(tempItemCnt > 0 && k == itemInterval * (itemIdx+1)){
+			if(itemIdx < tempItemCnt && (goldIdx >= goldItemCnt || k == itemInterval * (itemIdx+1))){
 				waitItemList.Add(new WaitItemData(tempList[itemIdx],startPos,dropPos, fallTime, bBoss));
 				++itemIdx;
 			}else{
