@@ -845,7 +845,7 @@ public class UIManager : MonoBehaviour {
 	{	
 		
 		TextMesh text = MissionCountText;
-		if(GameData.LocaleCode == LOCALCODE.GALDAVIA)
+		if(GameData.LocaleCode != LOCALCODE.JPN)
 		{
 			text = BotMissionCountText;
 		}
