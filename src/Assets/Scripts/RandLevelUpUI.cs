@@ -134,7 +134,12 @@ public class RandLevelUpUI : GetFreshUnitUI
 
 		SetLevel(data.preLevel);	// 연출전 레벨 가져옴
 		
-		GagePercent = data.preExp / (float)TableDataManager.instance.get_UnitMaxExpData(UiLevel, (int)data.starNum);
+		int nPreLevelExp = TableDataManager.instance.get_UnitMaxExpData(UiLevel-1, (int)data.starNum);	// 이전레벨 경험치 가져옴
+		if(nPreLevelExp<0) nPreLevelExp = 0;
+		int nExp = TableDataManager.instance.get_UnitMaxExpData(UiLevel, (int)data.starNum) - nPreLevelExp;	// 해당레벨 경험치 가져옴
+		GagePercent = 0;
+		if(nExp>0)
+			GagePercent = (data.preExp - nPreLevelExp) / (float)nExp;
 		ClipGage.ClipRect = new Rect (0, 0, GagePercent, 1); // 클링 변경
 	
 		GameObject AttackEff = EffectManager.instance.make_PangPangEffect( this.transform );
