@@ -215,6 +215,12 @@ public class RandUnitCardUI : MonoBehaviour {
 
 	void ReciveGatcha( Dictionary<string,object> data )
 	{
+		int code = JsonDecode.toInt( "ResultCode", data );
+		if(code != 0)
+		{
+			PopUpManager.instance.addNetworkAlertPopDialog( string.Format(TextData.PopUpText[14],NetRequest.DrawItem, code ));
+			return;
+		}
 		MoneyType pt =  (MoneyType)System.Convert.ToInt32( data["ItTp"] );
 		long val = System.Convert.ToInt64( data["ItNum"] );
 		UserMain.instance.updateSeverPoint( pt, val );
