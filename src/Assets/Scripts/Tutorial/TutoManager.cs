@@ -209,6 +209,7 @@ public class TutoManager : MonoBehaviour {
         {
             return;
         }
+        TutoDelList = new Dictionary<int, TutoUpdateDel>();
         TutoDelList.Add(1, UnitListLastFocus);
         TutoDelList.Add(2, BattleManager.instance.pauseTime);
         TutoDelList.Add(3, BattleManager.instance.lock_UnitSkillBtn);
