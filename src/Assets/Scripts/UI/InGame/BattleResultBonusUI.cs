@@ -674,6 +674,7 @@ public class BattleResultBonusUI : UIBase {
             if (GameData.selectItem == null)
             {
                 PopUpManager.instance.addNetworkAlertPopDialog(TextData.PopUpText[34]);
+                return;
             }
             if (GameData.selectItem.itemType == m_GiftCardItem[i].itemData.itemType)
             {
