@@ -59,7 +59,7 @@ public class TutoUi : MonoBehaviour {
 
             string tData = TextFullData.Substring(0, TextIndex++);
             if (tData.IndexOf("<") >= 0 && tData.IndexOf("</color>") < 0) {
-                while (tData.IndexOf("</color>") < 0) {
+                while (tData.IndexOf("</color>") < 0 && TextIndex <= TextFullData.Length) {
                     tData = TextFullData.Substring(0, TextIndex++);
                 }
             }
