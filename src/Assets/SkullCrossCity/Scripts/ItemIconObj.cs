@@ -92,14 +92,13 @@ public class ItemIconObj : MonoBehaviour {
 			return;
 
 
-		if (_sortKind == SortKind.All) {
-			emptyObj.SetActive(false);
-			mainTr.gameObject.SetActive(true);
-			if (gradeEffect != null) {
-				gradeEffect.SetActive(true);
-			}
-			return;
+		emptyObj.SetActive(false);
+		mainTr.gameObject.SetActive(true);
+		if (gradeEffect != null) {
+			gradeEffect.SetActive(true);
 		}
+		if (_sortKind == SortKind.All)
+			return;
 
 		if (_sortKind == SortKind.Raid) {
 			if (!itemData.tableData.bRaidItem) {
