@@ -66,7 +66,7 @@ public class RoundStartUI : UIBase
 	{
 		if(uiState == UIState.Play)
 		{
-			runTime += Time.fixedDeltaTime;
+			runTime += Time.deltaTime;
 
 			if(uiAniState == 0)
 			{
