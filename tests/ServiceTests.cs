@@ -123,6 +123,10 @@ public class ServiceTests : IDisposable
 		ImageManager.instance.loadImage("Tip/9", n => called = n);
 		Until(() => called == "Tip/9");
 		Assert.Null(ImageManager.instance.getImage("Tip/9"));
+		// a later ask for it tries it again, and is answered too
+		called = null;
+		ImageManager.instance.loadImage("Tip/9", n => called = n);
+		Until(() => called == "Tip/9");
 	}
 
 	// M2: sound on by default; the title BGM and a button effect play; the options turn both off and the saved

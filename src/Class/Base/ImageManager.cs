@@ -119,7 +119,13 @@ public class ImageManager : MonoBehaviour
 	{
 		if (dic_image.ContainsKey (imgName) == true) {
 			dic_image[imgName].m_nRef++;
-			if(del != null)
+			if(dic_image[imgName].bFail)
+			{
+				dic_image[imgName].bFail = false;
+				dic_image[imgName].m_comDel += del;
+				waitQueue.Enqueue (dic_image[imgName]);
+			}
+			else if(del != null)
 			{
 				if(dic_image[imgName].getTexture() == null)
 				{
@@ -169,6 +175,9 @@ public class ImageManager : MonoBehaviour
 
 		yield return www;
 		if (www.error != null) {
+			if (data != null && data.isDestroy == false) {
+				data.bFail = true;
+			}
 		} else {
 			if (data != null && data.isDestroy == false) {
 				data.data = www.texture;
@@ -206,6 +215,7 @@ public class ImageData
 	
 	public loadCompleteDel m_comDel;
 	public bool isDestroy = false;
+	public bool bFail = false;
 
 	public ImageData (string _name)
 	{
