@@ -80,6 +80,7 @@ public class UnitIconObj : MonoBehaviour
 				unitCardImg.Clear();
 			}
 			imgName = null;
+			NameLoadCheck = string.Empty;
 		}
 	}
 
@@ -326,7 +327,7 @@ public class UnitIconObj : MonoBehaviour
 	private void imgLoadComdel(string name)
 	{
 		//name - unitcardimage 이름
-		if(NameLoadCheck != imgName) {return;}
+		if(NameLoadCheck != name) {return;}
 
 		//밑의 객체를 활성화
 		//RelicCodexUnitListView.cs,RelicChangeSelectUnitListView.cs - DownLoadImage 에서 호출
