@@ -136,6 +136,7 @@ public class BattleResultBonusDice : UIBase {
 
 		if(resultCode != 0) {
 			PopUpManager.instance.addAlertPopDialog(string.Format(TextData.PopUpText[14], NetRequest.RdCho, resultCode));
+			set_UIState(UIState.WaitChoice);
 			return;
 		}
 
