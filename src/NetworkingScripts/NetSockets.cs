@@ -629,7 +629,7 @@ public class NetSockets : SocketBase
 	{
 		int _size = 0;
 		byte[] _send = new byte[128];
-		NETPACKET.InPutByte(_send, ref _size, GuildName);
+		NETPACKET.InPutByte(_send, ref _size, _NickName);
 		SendMessage(NETKIND.GUILD_FORCE_MEMOUT, _send);
 	}
 	#endregion
