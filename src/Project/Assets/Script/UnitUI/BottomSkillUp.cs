@@ -118,6 +118,10 @@ public class BottomSkillUp : BottomUIBase {
     void TouchSkillUp()
     {
         SkillUpData = UnitUiManager.instance.SelectUnitData;
+        if (SkillUpData == null)
+        {
+            return;
+        }
         if (SkillUpData.unitType != UnitType.Normal)
         {
             PopUpManager.instance.addAlertPopDialog(TextData.UnitUI[23]);
