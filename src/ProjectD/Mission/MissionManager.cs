@@ -336,7 +336,7 @@ public class MissionManager
                 }
             }
         }
-        if(flag == false && MissionAllData != null)
+        if(flag == true && MissionAllData != null)
         {
             MissionSuccessList.Push(MissionAllData);
         }
