@@ -233,6 +233,11 @@ public class BattleListUI : UIBase {
 	
 	void ReceiveRrtScvWin( Dictionary<string, object> _data )
 	{
+		int ResultCode = JsonDecode.toInt("ResultCode",_data);
+		if(ResultCode != 0){
+			PopUpManager.instance.addNetworkAlertPopDialog(string.Format(TextData.PopUpText[14],NetRequest.RrtScvWin,ResultCode));
+			return;
+		}
 		int Ps5 = JsonDecode.toInt("GoBell",_data);
 		UserMain.instance.updateSeverPoint(MoneyType.Cash,Ps5);
 		BattleManager.instance.SetWinFlg(true);
