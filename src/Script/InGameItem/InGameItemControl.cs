@@ -68,7 +68,7 @@ public class InGameItemControl : MonoBehaviour {
 		} else {
 			runTime += Time.deltaTime;
 			this.transform.position = Vector3.Lerp( startPos, movePos, runTime/endTime ); 
-			if( this.transform.position.Equals(movePos) ) {
+			if( runTime >= endTime ) {
 				InGameItemManager.instance.set_RemoveAndGetItem(this);
 				set_State(State.End);
 			}
