@@ -118,7 +118,8 @@ public class UnitListBase : UIBase {
                 return;
             }
         }
-        SetUnitSelect(null);
+        if (_UnitData != null)
+            SetUnitSelect(null);
     }
 
     public UnitUiObjData GetUnitObj(int _unitIndex)
@@ -215,6 +216,8 @@ public class UnitListBase : UIBase {
 
     private float GetMoveScollPos(int _index)
     {
+        if (UnitListObj.Count <= 1)
+            return 0f;
         return _index / (UnitListObj.Count - 1f);
     }
 
