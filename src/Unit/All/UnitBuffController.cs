@@ -144,10 +144,11 @@ public class BuffController : ComponentBase
 		bool isBinding = false;
 		foreach(BuffData buff in buffList)
 		{
-			if( buffSkillType == BuffSkillType.MoveSpeedDown || 
-			    buffSkillType == BuffSkillType.MoveBinding ) 
+			if( unitType == UnitDataType.MoveSpeed &&
+			    ( buff.buffSkillType == BuffSkillType.MoveSpeedDown || 
+			      buff.buffSkillType == BuffSkillType.MoveBinding ) ) 
 			{
-				if(buffSkillType == BuffSkillType.MoveBinding)
+				if(buff.buffSkillType == BuffSkillType.MoveBinding)
 				{
 					isBinding = true;
 					buff.buffValue = 0;
