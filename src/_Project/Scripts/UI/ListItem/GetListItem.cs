@@ -18,12 +18,14 @@ public class GetListItem : MonoBehaviour
         itemType = _itemData.itemType;
         if (itemType == ItemType.Unit && _itemData.itemValue != 0)
         {
+            unitItem.gameObject.SetActive(true);
             unitItem.set_UnitItem(_itemData.itemValue);
             enchantItem.releaseItem();
             enchantItem.gameObject.SetActive(false);
         }
         else if (itemType == ItemType.Enchant)
         {
+            enchantItem.gameObject.SetActive(true);
             enchantItem.set_EnchantItem(_itemData.itemValue, EquipmentGrade.Normal);
             unitItem.releaseItem();
             unitItem.gameObject.SetActive(false);
