@@ -237,7 +237,7 @@ public class BattleBonusCardListItem : MonoBehaviour
 
 		transform.position = Vector3.Lerp (startPos, movePos, runTime/endTime);
 
-		if(transform.position.Equals(movePos))
+		if(runTime >= endTime)
 		{
 
 			getItemDel (index);
