@@ -103,13 +103,13 @@ public class ChapterNameBoard : MonoBehaviour {
 	void update_Typing()
 	{
 		typingRunTime += Time.deltaTime;
-		if(typingRunTime >= clipTypingTime)
+		if(typingRunTime >= clipTypingTime && typingCnt < nameText.Length)
 		{
 			typingCnt++;
 			text.text = nameText.Substring(0, typingCnt);
 			typingRunTime = 0;
 			
-			if(text.text[text.text.Length-1] == ' ')
+			if(text.text[text.text.Length-1] == ' ' && typingCnt < nameText.Length)
 			{
 				typingCnt++;
 				text.text = nameText.Substring(0, typingCnt);
