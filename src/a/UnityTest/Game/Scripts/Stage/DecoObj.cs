@@ -47,6 +47,7 @@ public class DecoObj : MonoBehaviour {
 		if(m_bAssetLoadComplete)
 		{
 			makeObj(assetName);
+			m_bAssetLoadComplete = false;
 		}
 	}
 
