@@ -144,7 +144,9 @@ public class AddFileManager : MonoBehaviour
 			ZipEntry entry;
 			while ((entry = zip.GetNextEntry()) != null)
 			{
-				string path = Path.Combine(_folder, entry.Name);
+				string path = Path.GetFullPath(Path.Combine(_folder, entry.Name));
+				if (!path.StartsWith(Path.GetFullPath(_folder) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+					continue;
 				if (entry.IsDirectory)
 				{
 					Directory.CreateDirectory(path);
