@@ -63,7 +63,7 @@ public class BattleTests
 
 	// a new player's second stage from the world map, after the lobby's first tutorial, with no friend's help: its goblins are
 	// too strong for the first hero
-	static GameServer.Server ToSecondStage()
+	static GameServer.Server ToSecondStage(int party = 0)
 	{
 		GameServer.Server server = StageTests.Start();
 		Play.ToLobby(server.BaseUrl);
@@ -74,11 +74,19 @@ public class BattleTests
 		EngineHost.Run(5);
 		StageTests.Find<StageObj>(s => s.stageIndex.text == "2").selectItem.SimulateTap();
 		Play.WaitFor("enterBtn");
-		Play.Do("tap enterBtn");
+		Play.Do("tap partyBtn[" + party + "]", "wait 10", "tap enterBtn");
 		Play.WaitFor("startBtn");
 		Play.Do("tap startBtn");
 		Assert.True(StageTests.WaitFor(() => BattleManager.instance.battleState == BattleState.Battle, 600), "battle");
 		return server;
+	}
+
+	// the lost stage's continue popup: no, and the world map
+	static void NoContinueToMap()
+	{
+		Play.WaitFor("noBtn", 3000);
+		Play.Do("tap noBtn");
+		Assert.True(StageTests.WaitFor(() => StageTests.Find<NewWorldMapUI>() != null, 600), "map");
 	}
 
 	[Fact]
@@ -97,6 +105,27 @@ public class BattleTests
 			EngineHost.Run(2);
 			foreach (KeyValuePair<UnitController, float> goblin in hp)
 				Assert.True(goblin.Key.get_UnitData(UnitDataType.Hp) < goblin.Value, "goblin not hit");
+		}
+		finally
+		{
+			StageTests.Leave();
+			server.Stop();
+		}
+	}
+
+	// the second party, left empty, can be picked for a stage: its lord's skill averages no heroes' attack and the battle goes on to its end
+	[Fact]
+	public void TheLordsSkillOfAnEmptyPartyEndsAndTheBattleGoesOn()
+	{
+		GameServer.Server server = ToSecondStage(1);
+		try
+		{
+			Assert.Equal(1, GameData.selectBattlePartyIndex);
+			Play.Do("tap mainUnitSkillButton");
+			Assert.False(Play.Active("mainUnitSkillButton"));
+			Assert.True(StageTests.WaitFor(() => BattleManager.instance.battleState != BattleState.RunMainCharSkill, 60), "skill run");
+			// with no hero the stage is lost
+			NoContinueToMap();
 		}
 		finally
 		{
@@ -168,10 +197,8 @@ public class BattleTests
 			Play.Do("wait 20", "tap SkillBtn");
 			Assert.Equal(AIState.SKILL, hero.get_AIState());
 			Assert.True(StageTests.WaitFor(() => !UnitManager.instance.monUnitList.Contains(goblin)), "goblin gone");
-			// the hero takes its next goblin, and the battle goes on to its end: the hero falls; no continue, the world map
-			Play.WaitFor("noBtn", 3000);
-			Play.Do("tap noBtn");
-			Assert.True(StageTests.WaitFor(() => StageTests.Find<NewWorldMapUI>() != null, 600), "map");
+			// the hero takes its next goblin, and the battle goes on to its end: the hero falls
+			NoContinueToMap();
 		}
 		finally
 		{

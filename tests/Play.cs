@@ -58,6 +58,7 @@ public static class Play
 		UnitUiManager.listType = UnitListType.ModelList;
 		ShopCashBuyListUI.OpenFlag = false;
 		GameData.loseCount = 0;
+		GameData.selectBattlePartyIndex = 0;
 		// the session the server gave (a new process has none: the prologue starts from its intro battle without one)
 		URLData.SessionID = string.Empty;
 		// the prologue's intro battle flag (left set when a run stops inside it; it turns the back key off)

@@ -703,7 +703,8 @@ public class UserMain
 				atkRes += tempUnit.attack;
 			}
 		}
-		atkRes /= count;
+		if(count > 0)
+			atkRes /= count;
 		return atkRes;
 	}
 	
