@@ -107,6 +107,8 @@ public class BattleResultLose : UIBase {
         if(i_result != 0)
         {
 			PopUpManager.instance.addAlertPopDialog( System.String.Format(TextData.PopUpText[14],NetRequest.StgEnd, i_result) );
+			autoCnt = 0;
+			uiAniState = 2;
 		}else{
             UIManager.instance.hide_TopUI_InGame(true);
 			return_WorldMap();
