@@ -1,4 +1,4 @@
-// Arena (J1 list, records, rank info and rewards; J2 battle, result and rank change), raid result (K3) and ranking (L1), from the lobby through the game's own screens.
+// Arena (list, records, rank info and rewards; battle, result and rank change), raid result and ranking, from the lobby through the game's own screens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +26,7 @@ public class ArenaRankTests
 	}
 
 	[Fact]
-	public void J1_TheArenaListsRivalsByScoreWithMyRowAndOpensMyRecordsAndTheInfoWithTheRankRewards()
+	public void TheArenaListsRivalsByScoreWithMyRowAndOpensMyRecordsAndTheInfoWithTheRankRewards()
 	{
 		GameServer.Server server = Start(10);
 		try
@@ -68,7 +68,7 @@ public class ArenaRankTests
 	}
 
 	[Fact]
-	public void J2_AnArenaBattleIsFoughtToItsEndAndTheResultIsSentAndShownAndTheListHasTheNewScoreAndMyRiseInPlace()
+	public void AnArenaBattleIsFoughtToItsEndAndTheResultIsSentAndShownAndTheListHasTheNewScoreAndMyRiseInPlace()
 	{
 		GameServer.Server server = Start(10);
 		// Sven's score just above mine: the win passes him
@@ -124,7 +124,7 @@ public class ArenaRankTests
 	}
 
 	[Fact]
-	public void L1_TheRankingShowsTheTotalListWithMyRankAndEachClassTabItsOwnRowsFetchedOnce()
+	public void TheRankingShowsTheTotalListWithMyRankAndEachClassTabItsOwnRowsFetchedOnce()
 	{
 		GameServer.Server server = Start(10);
 		try
@@ -159,7 +159,7 @@ public class ArenaRankTests
 	}
 
 	[Fact]
-	public void J2_ALossSendsTheLossTakesThePointsOffEndsTheStreakAndTheListShowsIt()
+	public void ALossSendsTheLossTakesThePointsOffEndsTheStreakAndTheListShowsIt()
 	{
 		GameServer.Server server = Start(10);
 		server.player.Dict("Arena")["ScvWin"] = 2L;

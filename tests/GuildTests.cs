@@ -1,4 +1,4 @@
-// Guild (G1-G4), from the program's start through the game's own screens and buttons.
+// Guild, from the program's start through the game's own screens and buttons.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,7 +40,7 @@ public class GuildTests
 
 	// a member (here by the mail's invite, the third post) gets the members tab from the lobby's guild button
 	[Fact]
-	public void G1_AfterAMailInviteTheLobbysGuildButtonOpensTheMembers()
+	public void AfterAMailInviteTheLobbysGuildButtonOpensTheMembers()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -61,7 +61,7 @@ public class GuildTests
 	}
 
 	[Fact]
-	public void G2_APlayerJoinsAPublicGuildFromTheListAndItsChatRoom()
+	public void APlayerJoinsAPublicGuildFromTheListAndItsChatRoom()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -83,7 +83,7 @@ public class GuildTests
 	}
 
 	[Fact]
-	public void G1_TheMembersTabListsTheGuildByPointsAndTakesAttendanceAndAGift()
+	public void TheMembersTabListsTheGuildByPointsAndTakesAttendanceAndAGift()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -124,7 +124,7 @@ public class GuildTests
 	}
 
 	[Fact]
-	public void G1_LeavingTheGuildAfterItsConfirmLeavesItsChatRoomAndClosesTheMembersTab()
+	public void LeavingTheGuildAfterItsConfirmLeavesItsChatRoomAndClosesTheMembersTab()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -158,7 +158,7 @@ public class GuildTests
 
 	// private and full guilds aren't listed; below level 20 no guild is made; a member can neither join another guild nor create one
 	[Fact]
-	public void G2_OnlyPublicGuildsWithRoomAreListedAndAMemberJoinsNoOther()
+	public void OnlyPublicGuildsWithRoomAreListedAndAMemberJoinsNoOther()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -206,7 +206,7 @@ public class GuildTests
 	static void CreateLions() { Play.Do("type InputText Lions", "tap YesNoButton[1]", "wait 10"); }
 
 	[Fact]
-	public void G2_AGuildIsCreatedForFiftyThousandGoldAndOpensItsManageWindow()
+	public void AGuildIsCreatedForFiftyThousandGoldAndOpensItsManageWindow()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -234,7 +234,7 @@ public class GuildTests
 
 	// a name of under 3 bytes, over 12 or with a sign is refused before any request; a guild's name by the server
 	[Fact]
-	public void G2_AGuildNameIsCheckedBeforeItIsCreated()
+	public void AGuildNameIsCheckedBeforeItIsCreated()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -262,7 +262,7 @@ public class GuildTests
 
 	// the leader's description and public switch go to the server (SetGud) as the manage window closes
 	[Fact]
-	public void G3_TheLeaderEditsTheDescriptionAndMakesTheGuildPrivate()
+	public void TheLeaderEditsTheDescriptionAndMakesTheGuildPrivate()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -293,7 +293,7 @@ public class GuildTests
 
 	// a description over 24 bytes is refused; an invite answers for oneself, an unknown name, a player with a guild and one without
 	[Fact]
-	public void G3_ALongDescriptionIsRefusedAndInvitesAnswerByWhoIsAsked()
+	public void ALongDescriptionIsRefusedAndInvitesAnswerByWhoIsAsked()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -329,7 +329,7 @@ public class GuildTests
 
 	// kicking asks first: "no" keeps the member, "yes" removes them on the server and from the list
 	[Fact]
-	public void G3_TheLeaderKicksAMemberOnlyAfterTheConfirm()
+	public void TheLeaderKicksAMemberOnlyAfterTheConfirm()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -366,7 +366,7 @@ public class GuildTests
 	// the next start of a guild's leader: the sign-in's guild (GudInfo) opens the members tab and the guild's room; the
 	// manage window's member list (to kick) hides its buttons
 	[Fact]
-	public void G1_APlayerWhoseSignInAnswerHoldsAGuildOpensTheMembersTabByBtnGuild()
+	public void APlayerWhoseSignInAnswerHoldsAGuildOpensTheMembersTabByBtnGuild()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -394,7 +394,7 @@ public class GuildTests
 	}
 
 	[Fact]
-	public void G4_TheRankingListsGuildsByPointsWithLastWeeksRankAndTheInfoPopup()
+	public void TheRankingListsGuildsByPointsWithLastWeeksRankAndTheInfoPopup()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try

@@ -35,7 +35,7 @@ public class HeroGrowthTests
 	}
 
 	// the hero screen as icon pages (its list-type button answers half a second after the screen opens); the lobby's hero
-	// button is tapped by its own call, as the lobby shows its bottom bar again after another screen only with issue 14
+	// button is tapped by its own call
 	static void HeroScreenIcons()
 	{
 		UIManager.instance.botBtn_Unit.SimulateTap();

@@ -1,4 +1,4 @@
-// Items (D1-D4) and the shop (E1-E4), from the program's start through the game's own screens and the server stand-in.
+// Items and the shop, from the program's start through the game's own screens and the server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

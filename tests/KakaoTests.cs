@@ -58,7 +58,7 @@ public class KakaoTests
 	static void Select(InviteFriendListItem row) { row.listBtn.SimulateTap(); EngineHost.Run(2); }
 
 	[Fact]
-	public void F2_TheInviteTabListsTheKakaoFriendsAndAnInviteSendsTheMessageAndCountsIt()
+	public void TheInviteTabListsTheKakaoFriendsAndAnInviteSendsTheMessageAndCountsIt()
 	{
 		GameServer.Server server = Start();
 		try
@@ -87,7 +87,7 @@ public class KakaoTests
 	}
 
 	[Fact]
-	public void F2_ARecentInviteIsLockedAndLastAndASelectionStopsAtUnsupportedPhonesAndTheTiersLimit()
+	public void ARecentInviteIsLockedAndLastAndASelectionStopsAtUnsupportedPhonesAndTheTiersLimit()
 	{
 		GameServer.Server server = Start();
 		try
@@ -117,7 +117,7 @@ public class KakaoTests
 	}
 
 	[Fact]
-	public void A2_ACancelledKakaoSignInLeavesTheTitleWaitingWithItsButtons()
+	public void ACancelledKakaoSignInLeavesTheTitleWaitingWithItsButtons()
 	{
 		GameServer.Server server = Start();
 		try
@@ -138,7 +138,7 @@ public class KakaoTests
 	}
 
 	[Fact]
-	public void A2_AGuestSignsInUnderThisPhonesIdKeptToMoveToAKakaoAccountLater()
+	public void AGuestSignsInUnderThisPhonesIdKeptToMoveToAKakaoAccountLater()
 	{
 		GameServer.Server server = Start();
 		try
@@ -162,7 +162,7 @@ public class KakaoTests
 	}
 
 	[Fact]
-	public void B4_AReturningKoreanPlayerWithNewPlayerRewardDaysGetsTheDailyRewardPopupOverTheDateCards()
+	public void AReturningKoreanPlayerWithNewPlayerRewardDaysGetsTheDailyRewardPopupOverTheDateCards()
 	{
 		GameServer.Server server = Start();
 		try
@@ -188,7 +188,7 @@ public class KakaoTests
 	}
 
 	[Fact]
-	public void B4_ADay20RewardPlayerGetsTheBannerThenTheEventShopOfferWhoseUnpaidPurchaseGivesNothing()
+	public void ADay20RewardPlayerGetsTheBannerThenTheEventShopOfferWhoseUnpaidPurchaseGivesNothing()
 	{
 		GameServer.Server server = Start();
 		try

@@ -26,7 +26,7 @@ public class NewPlayerTests
 	static string Alert() { return Find<NormalPopControl>().infoText.text; }
 
 	[Fact]
-	public void A3_ANewPlayerWatchesTheIntroBattleTypesANicknameAndTakesAHero()
+	public void ANewPlayerWatchesTheIntroBattleTypesANicknameAndTakesAHero()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try

@@ -1,4 +1,4 @@
-// Services (M1 download and image cache, M2 sound, M3 session and network errors) and missions (H1), each through the game's own code.
+// Services (download and image cache, sound, session and network errors) and missions, each through the game's own code.
 using System;
 using System.IO;
 using UnityEngine;
@@ -70,7 +70,7 @@ public class ServiceTests : IDisposable
 		return pops[pops.Length - 1];
 	}
 
-	// M1: the version reply's CDN lists a zip; after the one-time notice it is unpacked where LoadText and the image cache read.
+	// the version reply's CDN lists a zip; after the one-time notice it is unpacked where LoadText and the image cache read.
 	// Its version is kept: the next start finds nothing new and ends at once.
 	[Fact]
 	public void ResourceDownloadUnpacksTheCdnZipForLoadTextAndTheImageCache()
@@ -101,7 +101,7 @@ public class ServiceTests : IDisposable
 		Assert.Equal(0, PopUpManager.instance.get_PopNum());
 	}
 
-	// M1 rules: a zip that can't be fetched alerts and never reports the end; an image that isn't there still
+	// a zip that can't be fetched alerts and never reports the end; an image that isn't there still
 	// calls back, with no texture.
 	[Fact]
 	public void FailedDownloadAlertsAndAMissingImageHasNoTexture()
@@ -129,7 +129,7 @@ public class ServiceTests : IDisposable
 		Until(() => called == "Tip/9");
 	}
 
-	// M2: sound on by default; the title BGM and a button effect play; the options turn both off and the saved
+	// sound on by default; the title BGM and a button effect play; the options turn both off and the saved
 	// setting holds at the next start.
 	[Fact]
 	public void SoundPlaysBgmAndEffectsAndKeepsTheOptionsOff()
@@ -157,7 +157,7 @@ public class ServiceTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(Bgm_Control)));
 	}
 
-	// M3: server time; a request sent every 420 s while idle (the heartbeat) meets a dead server: the retry popup;
+	// server time; a request sent every 420 s while idle (the heartbeat) meets a dead server: the retry popup;
 	// with the server back, Yes sends it again and the queue moves on.
 	[Fact]
 	public void HeartbeatAfterIdleRetriesAfterANetworkError()
@@ -181,7 +181,7 @@ public class ServiceTests : IDisposable
 		Until(() => answered);
 	}
 
-	// M3 rules: a request that failed and is not retried is dropped; a boot request (GetNotice) then quits the game,
+	// a request that failed and is not retried is dropped; a boot request (GetNotice) then quits the game,
 	// any other restarts it from the title.
 	[Fact]
 	public void RefusedRetryQuitsOnABootRequestAndRestartsOtherwise()
@@ -207,7 +207,7 @@ public class ServiceTests : IDisposable
 		Assert.True(EngineHost.QuitRequested);
 	}
 
-	// H1 rules: counts never go down (a lower count from the server is ignored); the level mission counts the player's level.
+	// counts never go down (a lower count from the server is ignored); the level mission counts the player's level.
 	[Fact]
 	public void MissionCountsNeverGoDownAndTheLevelMissionFollowsThePlayer()
 	{
@@ -224,7 +224,7 @@ public class ServiceTests : IDisposable
 		Assert.Equal(UserMain.instance.playerLv, MissionManager.instance.GetMissionCnt(MissionType.PlayeLv));
 	}
 
-	// M2 rules: the same BGM isn't loaded twice, NONE stops it, and only effect numbers (100..1000) play as effects.
+	// the same BGM isn't loaded twice, NONE stops it, and only effect numbers (100..1000) play as effects.
 	[Fact]
 	public void OneBgmAtATimeAndOnlyEffectNumbersPlay()
 	{
@@ -241,7 +241,7 @@ public class ServiceTests : IDisposable
 		Assert.Empty(SoundManager.instance.effectList);
 	}
 
-	// H1: a stage clear counts the daily mission to its goal (the mission badge lights); the mission screen lists it
+	// a stage clear counts the daily mission to its goal (the mission badge lights); the mission screen lists it
 	// from GetMsnLst with a claim button; the claim (GetMissionReward) pays the reward and the mission leaves the list.
 	[Fact]
 	public void DailyMissionCountsToItsGoalAndItsRewardIsClaimed()

@@ -1,4 +1,4 @@
-// Friends (F1-F3) and guild (G1-G4), from the program's start through the game's own screens and buttons.
+// Friends and guild, from the program's start through the game's own screens and buttons.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void F1_AFriendIsDeletedAndInvitesAreAcceptedOrDeclinedOnTheFriendScreen()
+	public void AFriendIsDeletedAndInvitesAreAcceptedOrDeclinedOnTheFriendScreen()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -52,7 +52,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void F3_AFriendsInfoShowsTheFriendTheirPartiesAndAHerosDetail()
+	public void AFriendsInfoShowsTheFriendTheirPartiesAndAHerosDetail()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -82,7 +82,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void F1_AHeartGoesToAFriendOnceAndAFoundPlayerIsInvited()
+	public void AHeartGoesToAFriendOnceAndAFoundPlayerIsInvited()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -119,7 +119,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void F1_FriendsAreRankedByBattlePointAndEqualPointsShareARank()
+	public void FriendsAreRankedByBattlePointAndEqualPointsShareARank()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -145,7 +145,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void F1_AnAnswerTheServerRefusesKeepsTheInviteAndSearchingForOneselfOrNoOneFindsNothing()
+	public void AnAnswerTheServerRefusesKeepsTheInviteAndSearchingForOneselfOrNoOneFindsNothing()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
@@ -178,7 +178,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void F3_AFriendWithoutABattlePointShowsTheSumOfTheirLeadingPartysHeroes()
+	public void AFriendWithoutABattlePointShowsTheSumOfTheirLeadingPartysHeroes()
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
 		try
