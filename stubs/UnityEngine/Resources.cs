@@ -50,11 +50,11 @@ namespace UnityEngine
 			try
 			{
 				var g = new GameObject(name);
-				var lengths = new Dictionary<string, string[]>();
+				var specs = new Dictionary<string, string[]>();
 				foreach (string raw in lines)
 				{
 					string[] w = raw.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-					if (w.Length > 1) lengths[w[0]] = w[1..];
+					if (w.Length > 1) specs[w[0]] = w[1..];
 					else if (w.Length == 1 && !w[0].StartsWith("#"))
 					{
 						Type t = FindType(w[0]);
@@ -62,9 +62,9 @@ namespace UnityEngine
 						else Console.WriteLine("Resources: no component type " + w[0] + " for " + name);
 					}
 				}
-				foreach (Component c in g.components.ToArray()) Fill(c, g.transform, lengths, 0);
+				foreach (Component c in g.components.ToArray()) Fill(c, g.transform, specs, 0);
 				// "clips A B ...": the animation clips of the view's Animation components
-				if (lengths.TryGetValue("clips", out string[] clips))
+				if (specs.TryGetValue("clips", out string[] clips))
 					foreach (Animation a in g.GetComponentsInChildren<Animation>()) a.clips = Array.ConvertAll(clips, n => new AnimationClip { name = n });
 				return g;
 			}
@@ -84,7 +84,7 @@ namespace UnityEngine
 			if (found != null) types[name] = found;
 			return found;
 		}
-		static void Fill(object target, Transform owner, Dictionary<string, string[]> lengths, int depth)
+		static void Fill(object target, Transform owner, Dictionary<string, string[]> specs, int depth)
 		{
 			if (depth >= MaxDepth) return;
 			for (Type t = target.GetType(); t != null && t != typeof(object) && t.Namespace != "UnityEngine"; t = t.BaseType)
@@ -93,8 +93,8 @@ namespace UnityEngine
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					// a field the descriptor lists is set from it even over the field's initial value, as the engine's saved data is
 					// "Type.field" lines: that component type's field only (two views' fields of one name)
-					string key = lengths.ContainsKey(t.Name + "." + f.Name) ? t.Name + "." + f.Name : f.Name;
-					bool listed = lengths.TryGetValue(key, out string[] spec);
+					string key = specs.ContainsKey(t.Name + "." + f.Name) ? t.Name + "." + f.Name : f.Name;
+					bool listed = specs.TryGetValue(key, out string[] spec);
 					// "field N" on a number field, "field NAME" on an enum field: its saved value
 					if (listed && f.FieldType == typeof(int) && int.TryParse(spec[0], out int num)) { f.SetValue(target, num); continue; }
 					if (listed && f.FieldType == typeof(float) && float.TryParse(spec[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float real)) { f.SetValue(target, real); continue; }
@@ -107,17 +107,17 @@ namespace UnityEngine
 					{
 						Type et = f.FieldType.GetElementType();
 						Array a = Array.CreateInstance(et, n);
-						for (int i = 0; i < n; i++) a.SetValue(Make(et, f.Name + "[" + i + "]", owner, lengths, depth), i);
+						for (int i = 0; i < n; i++) a.SetValue(Make(et, f.Name + "[" + i + "]", owner, specs, depth), i);
 						v = a;
 					}
 					else if (Object.IsList(f.FieldType))
 					{
 						var l = (IList)Activator.CreateInstance(f.FieldType);
 						Type et = f.FieldType.GetGenericArguments()[0];
-						for (int i = 0; i < n; i++) l.Add(Make(et, f.Name + "[" + i + "]", owner, lengths, depth));
+						for (int i = 0; i < n; i++) l.Add(Make(et, f.Name + "[" + i + "]", owner, specs, depth));
 						v = l;
 					}
-					else v = Make(f.FieldType, f.Name, owner, lengths, depth, key);
+					else v = Make(f.FieldType, f.Name, owner, specs, depth, key);
 					if (v != null) f.SetValue(target, v);
 				}
 		}
@@ -137,16 +137,16 @@ namespace UnityEngine
 			return null;
 		}
 		static Component Has(GameObject g, Type t) { return g.components.Find(c => t.IsInstanceOfType(c)); }
-		static object Make(Type t, string name, Transform owner, Dictionary<string, string[]> lengths, int depth, string key = null)
+		static object Make(Type t, string name, Transform owner, Dictionary<string, string[]> specs, int depth, string key = null)
 		{
 			if (t == typeof(string)) return "";
-			if (t == typeof(Object) && lengths.ContainsKey(name)) t = typeof(GameObject); // a prefab the view refers to
+			if (t == typeof(Object) && specs.ContainsKey(name)) t = typeof(GameObject); // a prefab the view refers to
 			if (t == typeof(object) || t.IsValueType || t.IsAbstract || t.IsInterface || t.IsArray || t.ContainsGenericParameters) return null;
 			if (t == typeof(GameObject) || t == typeof(Transform) || typeof(Component).IsAssignableFrom(t))
 			{
 				// descriptor words after the field's name: component Types on the field's child, "in Holder" (the child under a
 				// holder child), "asset" (a prefab the field refers to, outside the scene), "off" (starts inactive); "field none" leaves the field unset
-				lengths.TryGetValue(key ?? name, out string[] spec);
+				specs.TryGetValue(key ?? name, out string[] spec);
 				bool asset = false, off = false;
 				List<Type> extras = new List<Type>();
 				for (int i = 0; spec != null && i < spec.Length; i++)
@@ -156,18 +156,18 @@ namespace UnityEngine
 					else if (!int.TryParse(spec[i], out _) && FindType(spec[i]) != null) extras.Add(FindType(spec[i]));
 				GameObject g = asset ? new GameObject(name) : Child(owner, name).gameObject;
 				if (off) g.SetActive(false);
-				foreach (Type extra in extras) if (extra != t) Fill(Has(g, extra) ?? g.AddComponent(extra), g.transform, lengths, depth + 1);
+				foreach (Type extra in extras) if (extra != t) Fill(Has(g, extra) ?? g.AddComponent(extra), g.transform, specs, depth + 1);
 				if (t == typeof(GameObject)) return g;
 				if (t == typeof(Transform)) return g.transform;
 				Component c = Has(g, t) ?? g.AddComponent(t);
-				Fill(c, g.transform, lengths, depth + 1);
+				Fill(c, g.transform, specs, depth + 1);
 				return c;
 			}
 			if (t.GetConstructor(Type.EmptyTypes) == null || typeof(Delegate).IsAssignableFrom(t)) return null;
 			if (typeof(Object).IsAssignableFrom(t)) return Activator.CreateInstance(t);
 			if (!t.IsDefined(typeof(SerializableAttribute), false) || t.IsGenericType) return null;
 			object o = Activator.CreateInstance(t);
-			Fill(o, owner, lengths, depth + 1);
+			Fill(o, owner, specs, depth + 1);
 			return o;
 		}
 	}
