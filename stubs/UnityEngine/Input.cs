@@ -29,7 +29,6 @@ namespace UnityEngine
 			touchedObject = on;
 			if (mouse.down != down) mouse = (down, Time.frameCount);
 		}
-		public static void SetTouches(params Touch[] current) { touches = current; }
 		static bool Edge((bool down, int frame) s, bool down) { return s.down == down && s.frame + 1 == Time.frameCount; }
 		public static bool GetKeyDown(KeyCode key) { return keys.TryGetValue(key, out var k) && Edge(k, true); }
 		public static bool GetMouseButton(int button) { return button == 0 && mouse.down; }
