@@ -1,4 +1,4 @@
-// Lobby jobs from the program's start: top bar, menus and back key, mail, options and help, notices and events, tutorial.
+// Lobby tests from the program's start: top bar, menus and back key, mail, options and help, notices and events, tutorial.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -131,7 +131,7 @@ public class LobbyTests
 			Play.Do("tap ReciveButton", "wait 5");
 			Assert.Equal(2, server.player.List("Posts").Count);
 			// the gift of the post that left (gold 1000 or cash 100) was added
-			bool goldTaken = GameServer.Player.Num((Dictionary<string, object>)server.player.List("Posts")[0], "ItTp") != 3;
+			bool goldTaken = GameServer.Player.Num((Dictionary<string, object>)server.player.List("Posts")[0], "ItTp") != (long)MoneyType.Game;
 			Assert.Equal(goldTaken ? gold + 1000 : gold, Num(server, "Gold"));
 			Assert.Equal(goldTaken ? cash : cash + 100, Num(server, "GoBell"));
 			Assert.Equal(Num(server, "Gold"), UserMain.instance.playerPoint(MoneyType.Game));
@@ -280,7 +280,7 @@ public class LobbyTests
 			Play.Do("tap CardTouch", "tap OkBtn", "wait 5");
 			Assert.Equal(1L, GameServer.Player.Num(date, "Complete"));
 			Dictionary<string, object> post = (Dictionary<string, object>)server.player.List("Posts")[3];
-			Assert.Equal(new[] { 3L, 500L }, new[] { GameServer.Player.Num(post, "ItTp"), GameServer.Player.Num(post, "ItNum") });
+			Assert.Equal(new[] { (long)MoneyType.Game, 500L }, new[] { GameServer.Player.Num(post, "ItTp"), GameServer.Player.Num(post, "ItNum") });
 			Assert.Equal("4", UIManager.instance.PostCntText.text);
 			// the cards turn over, then OK closes
 			Play.WaitFor("OkBtn");

@@ -212,7 +212,7 @@ public class SocketServer
 				lock (sessions) to = sessions.Find(x => x.Nick == nick && x.Room == null);
 				if (to == null) { Send(s, Kind.NONE, 101, Body(nick)); break; }
 				to.Invited = r;
-				Send(to, kind, 0, Body((byte)r.Level, r.Stage, s.Nick, s.Nick + " : raid " + r.Stage));
+				Send(to, kind, 0, Body(r.Level, r.Stage, s.Nick, s.Nick + " : raid " + r.Stage));
 				break;
 			}
 			case Kind.RAID_INVITE_RESULT:

@@ -39,7 +39,7 @@ public class UnitSkillCmdData
 
 	public int skillID { get { return m_nSkillID; } }
 	public SkillType skillType { get { return m_Cmd == null ? 0 : m_Cmd.skillType; } }
-	public SkillShape shape { get { return m_Cmd == null ? 0 : m_Cmd.shape; } }
+	public SkillShape shape { get { return m_Cmd == null ? SkillShape.None : m_Cmd.shape; } }
 	public int shapeRange { get { return m_Cmd == null ? 0 : (int)m_Cmd.shapeRange; } }
 	public Att skillAtt { get { return m_att; } }
 	public Vector3 skillPos { get { return m_pos; } }
