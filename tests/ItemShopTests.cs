@@ -7,7 +7,7 @@ using Xunit;
 
 public class ItemShopTests
 {
-	// a new player in the lobby (the player's server data set first, when given), then the job's steps
+	// a new player in the lobby (the player's server data set first, when given), then the test's steps
 	static void FromLobby(Action<GameServer.Server> steps, Action<GameServer.Player> player = null)
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());

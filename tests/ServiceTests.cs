@@ -30,7 +30,7 @@ public class ServiceTests : IDisposable
 		Example.Program.PointAt(server.BaseUrl);
 	}
 
-	// Only the scene roots a job needs, with the texts Main.Awake loads.
+	// Only the scene roots a test needs, with the texts Main.Awake loads.
 	static void Roots(params string[] names)
 	{
 		foreach (string name in names) UnityEngine.Object.Instantiate(Resources.Load("Scene/" + name)).name = name;

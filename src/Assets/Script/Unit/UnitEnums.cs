@@ -1,9 +1,9 @@
 // Unit attributes, AI kinds and stat kinds read from the unit tables and used by UnitManager and the unit screens.
 // 1..5 are the elements (sprite names "Hero_N", "Att" + N, UnitEvolutionTable's columns); UNDEF in the table means FIRE
 public enum Att { UNDEF = -1, NONE = 0, FIRE = 1, WATER = 2, WOOD = 3, LIGHT = 4, DARK = 5, ALL, Max }
-// table values; indexes TextData.AITypeText
 // a unit table id's kind (tableID >> 11); 0 is the player's ordinary hero, shown in the book with Material
 public enum UnitType { Normal, Hero, Material, Boss, Goblin, Special }
+// table values; indexes TextData.AITypeText
 public enum HeroAIType { NONE, Attacker, Guardian, Healer }
 public enum MonAIType { HeroKiller, StraightDown, RandomTarget, Zigzag, SideMove, EmptyTarget, Runaway, HitAndRun }
 public enum AttackerTargetAIType { }
