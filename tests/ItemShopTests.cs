@@ -1,4 +1,4 @@
-// Items (D1-D4) and the shop (E1-E4), from the program's start through the game's own screens and the server stand-in.
+// Items and the shop, from the program's start through the game's own screens and the server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,7 +7,7 @@ using Xunit;
 
 public class ItemShopTests
 {
-	// a new player in the lobby (the player's server data set first, when given), then the job's steps
+	// a new player in the lobby (the player's server data set first, when given), then the test's steps
 	static void FromLobby(Action<GameServer.Server> steps, Action<GameServer.Player> player = null)
 	{
 		GameServer.Server server = GameServer.GameServerHost.Start(Play.FreePort());
