@@ -102,8 +102,7 @@ public static class Program
 			output.WriteLine("no active text field " + field[0]);
 			break;
 		case "key":
-			KeyCode key;
-			try { key = (KeyCode)Enum.Parse(typeof(KeyCode), arg); } catch (Exception) { output.WriteLine("no key " + arg); break; }
+			if (!Enum.TryParse(arg, out KeyCode key)) { output.WriteLine("no key " + arg); break; }
 			Input.SetKey(key, true); EngineHost.Frame(); Input.SetKey(key, false); EngineHost.Frame();
 			break;
 		case "show":
