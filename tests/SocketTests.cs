@@ -407,6 +407,35 @@ public class SocketTests : IDisposable
 		Assert.Null(RaidRoomUI.instance);
 	}
 
+	// a server whose stream brings several packets in one receive and the last of them over two: each reaches its list whole
+	[Fact]
+	public void PacketsJoinedOrSplitByTheStreamArriveWhole()
+	{
+		server.Stop();
+		TcpListener listener = new TcpListener(IPAddress.Loopback, SocketData.ServerPort);
+		listener.Start();
+		try
+		{
+			NetSockets.instance.ConnectServer("id-Tester", "Tester");
+			using TcpClient client = listener.AcceptTcpClient();
+			byte[] stream = new byte[0];
+			foreach (var (kind, text) in new[] { (NETKIND.LOGIN, "Channel 1"), (NETKIND.CHANEL_MESSAGE, "Rudolf : hi"), (NETKIND.CHANEL_MESSAGE, "Rudolf : bye") })
+			{
+				byte[] body = new byte[64];
+				int size = 0;
+				NETPACKET.InPutByte(body, ref size, 1);
+				NETPACKET.InPutByte(body, ref size, text);
+				stream = [.. stream, .. new NETPACKET { Kind = kind, Message = NETPACKET.ArrayCopy(body, size) }.SendData()];
+			}
+			client.GetStream().Write(stream, 0, stream.Length - 5);
+			Assert.True(WaitFor(() => NetSockets.instance.ChanelData.Contains("Rudolf : hi")), "joined packets");
+			client.GetStream().Write(stream, stream.Length - 5, 5);
+			Assert.True(WaitFor(() => NetSockets.instance.ChanelData.Contains("Rudolf : bye")), "split packet");
+			Assert.Equal(new[] { "Channel 1", "Rudolf : hi", "Rudolf : bye" }, NetSockets.instance.ChanelData);
+		}
+		finally { listener.Stop(); }
+	}
+
 	// the packet read from a receive: its header's kind, error and length, the body only that long however big the buffer
 	[Fact]
 	public void PacketReadFromAReceiveBufferTakesTheHeadersLength()

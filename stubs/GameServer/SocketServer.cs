@@ -1,7 +1,7 @@
 // Game server stand-in: the socket side of NetSockets (login, chat relay, channel, guild room, card-buy broadcast, raid rooms
 // with their game-data relay, result and item pick) on 127.0.0.1,
 // in the packet format of the game's NETPACKET: int32 kind, int32 error code, int32 body length, body (little-endian;
-// string = int32 byte count + UTF-8). The client reads one packet per receive, so packets to one client go out one at a time.
+// string = int32 byte count + UTF-8).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -373,7 +373,6 @@ public class SocketServer
 		{
 			try { s.Stream.Write(data, 0, data.Length); }
 			catch (Exception) { return; }
-			Thread.Sleep(30);
 		}
 	}
 

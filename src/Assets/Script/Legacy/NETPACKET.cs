@@ -1,8 +1,8 @@
 // One socket packet of SocketBase/NetSockets, the byte helpers that write and read its body, and the send queue.
 // Wire format (the socket server speaks the same), all numbers little-endian:
 //   header 12 bytes: int32 kind (NETKIND), int32 error code (0 = OK; 100/101 carry a string to show, 100 ends the session),
-//                    int32 body length; then the body. One packet per send: the client reads one packet from the start
-//                    of each receive (its buffer is 1024 bytes, so a packet is at most 1024 bytes).
+//                    int32 body length; then the body. The client keeps what it receives and takes each packet once its
+//                    header and body are in, so a packet may come over several receives and several in one.
 //   body values: int/float 4 bytes, long 8, byte/bool 1 (bool 0/1), Vector3 = 3 floats (x, y, z),
 //                string = int32 byte count + UTF-8 bytes, byte[] = its bytes as they are (ArrayCopyLenthAdd puts an int32 count first).
 using System;

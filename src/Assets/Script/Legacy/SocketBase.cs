@@ -22,6 +22,7 @@ public class SocketBase : MonoBehaviour {
 
     public Queue<NETPACKET> ReceiveDataList = new Queue<NETPACKET>();
     private byte[] ReceiveByte = new byte[ReceiveByteLenth];
+    private List<byte> ReceiveStream = new List<byte>();	//받은 바이트 중 아직 패킷이 되지 않은 것
 
     protected bool ConnectCheck() {
         return (ClientSorket != null) && (ClientSorket.Connected == true);
@@ -72,12 +73,22 @@ public class SocketBase : MonoBehaviour {
             recvSize	= ClientSorket.EndReceive(_ar);
 
             if(recvSize > 0) {
-                NETPACKET netData = new NETPACKET();
                 lock(ReceiveByte)
-                    netData.SetData(ReceiveByte);
+                    ReceiveStream.AddRange(new ArraySegment<byte>(ReceiveByte, 0, recvSize));
 
-                lock(ReceiveDataList)
-                    ReceiveDataList.Enqueue(netData);
+                while(ReceiveStream.Count >= NETPACKET.HeaderSize) {
+                    int index = 8, length = 0;
+                    NETPACKET.OutPutVariable(ReceiveStream.GetRange(0, NETPACKET.HeaderSize).ToArray(), ref index, ref length);
+                    int packetSize = NETPACKET.HeaderSize + length;
+                    if(ReceiveStream.Count < packetSize)
+                        break;
+                    NETPACKET netData = new NETPACKET();
+                    netData.SetData(ReceiveStream.GetRange(0, packetSize).ToArray());
+                    ReceiveStream.RemoveRange(0, packetSize);
+
+                    lock(ReceiveDataList)
+                        ReceiveDataList.Enqueue(netData);
+                }
 
                 BeginReceive();
             } else {
@@ -104,6 +115,7 @@ public class SocketBase : MonoBehaviour {
 
             ClientSorket = null;
         }
+        ReceiveStream.Clear();
     }
 
     //데이타 보내기
