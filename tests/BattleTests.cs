@@ -124,8 +124,9 @@ public class BattleTests
 			Play.Do("tap mainUnitSkillButton");
 			Assert.False(Play.Active("mainUnitSkillButton"));
 			Assert.True(StageTests.WaitFor(() => BattleManager.instance.battleState != BattleState.RunMainCharSkill, 60), "skill run");
-			// with no hero the stage is lost
+			// with no hero the stage is lost; the battle's end lets go of the goblins' unit asset as often as their pool loaded it
 			NoContinueToMap();
+			Assert.Null(AssetManager.instance.getAssetPrefab("42"));
 		}
 		finally
 		{

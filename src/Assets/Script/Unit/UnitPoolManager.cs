@@ -90,9 +90,9 @@ public class UnitPoolManager : MonoBehaviour
 		{
 			Destroy(unitList[i].obj);
 		}
-		foreach( int assetID in unitTableIDList )
+		foreach( UnitPoolData data in unitList )
 		{
-			AssetManager.instance.ReleaseAsset(assetID.ToString());
+			AssetManager.instance.ReleaseAsset(data.assetID.ToString());
 		}
 
 		unitList.Clear();
