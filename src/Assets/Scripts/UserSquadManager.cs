@@ -280,8 +280,8 @@ public class ItemCompositeSubWindow : MonoBehaviour
 			if(textTip.text == null)
 			{
 				textTip.text = TextData.EquipmentText[3];
-				TipTextTrans = textTip.transform;
 			}
+			TipTextTrans = textTip.transform;
 		}
 	}
 	public void Update()

@@ -49,8 +49,8 @@ public class ItemUpgradeSubWindow : MonoBehaviour {
 		else {
 			if(textTip.text == null) {
 				textTip.text = TextData.EquipmentText [2];
-				TipTextTrans = textTip.transform;
 			}
+			TipTextTrans = textTip.transform;
 		}
 	}
 	
