@@ -152,9 +152,9 @@ public class FriendListItem : MonoBehaviour {
             if(giftTxtSprite.activeSelf != isGiftOn)
             {
                 giftTxtSprite.SetActive(isGiftOn);
-                giftTime.gameObject.SetActive(!isGiftOn);
                 giftBtnSprite.color = isGiftOn ? Color.white : Color.gray;
             }
+            giftTime.gameObject.SetActive(!isGiftOn);
 
             if (!isGiftOn)
             {
