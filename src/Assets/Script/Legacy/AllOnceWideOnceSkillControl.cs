@@ -52,7 +52,7 @@ public class AllOnceWideOnceSkillControl : BaseSkillControl {
         {
             if (m_nRunTime >= m_pEffectData.checkTime && m_nRunTime <= m_pEffectData.checkEndTime)
             {
-                if (sendDamageUnit(col.gameObject, 1 - m_nWorldSkillIndex))
+                if (sendDamageUnit(col.gameObject, m_nWorldSkillIndex == 0 ? wideSkillType : worldSkillType))
                 {
                     m_pCollider.isTrigger = false;
                     m_pCollider.enabled = false;

@@ -149,9 +149,9 @@ public class BaseSkillControl : MonoBehaviour {
     }
 
 
-    protected bool sendDamageUnit(GameObject obj, int index)
+    protected bool sendDamageUnit(GameObject obj, SkillType _skillType)
     {
-        string target = SkillManager.instance.get_TargetTagName(m_pUnitSkillData.m_bHeroSkill, m_pUnitSkillData.skillType);
+        string target = SkillManager.instance.get_TargetTagName(m_pUnitSkillData.m_bHeroSkill, _skillType);
         if (obj.CompareTag(target))
         {
             setBoomUnit(obj);
