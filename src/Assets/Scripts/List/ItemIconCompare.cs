@@ -161,10 +161,10 @@ public class ItemIconCompare : IComparer<ItemIconObj> {
     }
 
     private int sortTableID(ItemIconObj x, ItemIconObj y) {
-        if (y.itemData.itemType > x.itemData.itemType) {
+        if (y.itemData.tableID > x.itemData.tableID) {
             return 1;
         }
-        if (y.itemData.itemType < x.itemData.itemType) {
+        if (y.itemData.tableID < x.itemData.tableID) {
             return -1;
         }
 
