@@ -57,7 +57,7 @@ public class ArenaRankTests
 			Play.Do("tap giftInfoBtn", "wait 10");
 			RankGiftParentItem[] ranks = UnityEngine.Object.FindObjectsOfType(typeof(RankGiftParentItem)).Cast<RankGiftParentItem>().ToArray();
 			Assert.Equal(new[] { TextData.RankText[1], TextData.RankText[2], TextData.RankText[3] }, ranks.Select(r => r.rankText.text));
-			RankGfitItem[] rewards = UnityEngine.Object.FindObjectsOfType(typeof(RankGfitItem)).Cast<RankGfitItem>().ToArray();
+			RankGiftItem[] rewards = UnityEngine.Object.FindObjectsOfType(typeof(RankGiftItem)).Cast<RankGiftItem>().ToArray();
 			Assert.Equal(new[] { "1 300 100", "2~10 200 50", "11~100 100 20" }, rewards.Select(r => r.rankText.text + " " + r.blackCoinText.text + " " + r.goldBellText.text));
 		}
 		finally

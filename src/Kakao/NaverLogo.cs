@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class KakaoLogo : MonoBehaviour
+public class NaverLogo : MonoBehaviour
 {
   void Start()
   {

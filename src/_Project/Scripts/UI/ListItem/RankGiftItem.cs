@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class RankGfitItem : MonoBehaviour
+public class RankGiftItem : MonoBehaviour
 {
 
     public TextMesh rankText;

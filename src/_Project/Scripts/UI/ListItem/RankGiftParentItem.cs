@@ -47,7 +47,7 @@ public class RankGiftParentItem : MonoBehaviour
         GameObject temp = Instantiate(Resources.Load("K_UI/ListItem/RankGiftItem")) as GameObject;
         temp.transform.parent = transform;
         temp.transform.localPosition = new Vector3(0,startY + -listItemHei * giftCount,-1);
-        temp.GetComponent<RankGfitItem>().set_RankGiftData(_rankText,_blackText,_goldText);
+        temp.GetComponent<RankGiftItem>().set_RankGiftData(_rankText,_blackText,_goldText);
         giftCount++;
 
         backImg.dimensions = new Vector2(backImgWid, backDefaultHei + listItemHei * giftCount);
